@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class ActionScreenOpener : MonoBehaviour
+{
+    [SerializeField]
+    private string screenName;
+
+    [SerializeField]
+    private string afterType;
+
+    private void action_screen()
+    {
+        ScreenManager.Instance.CreateScreen(screenName, false);
+
+        if (!string.IsNullOrEmpty(afterType))
+        {
+            // Runs the follow-up as a method named action_<afterType> on this GameObject's
+            // components.
+            gameObject.SendMessage("action_" + afterType);
+        }
+    }
+}

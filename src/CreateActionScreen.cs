@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members; it adds nothing beyond MonoBehaviour.
+/// </summary>
+public class CreateActionScreen : MonoBehaviour {
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class OutcomeStateKeyChangeText : MonoBehaviour
+{
+    [SerializeField]
+    private string stateName;
+
+    [SerializeField]
+    private string changeTextKey;
+
+    [SerializeField]
+    private bool change;
+
+    public void DoAction()
+    {
+        Outcome component = base.GetComponent<Outcome>();
+        // When change is set, the text replaces the description. Otherwise it follows it after a
+        // blank line.
+        string str = !this.change ? (Localization.Instance.GetLocale(component.description_id) + "\n\n" + Localization.Instance.GetLocale(this.changeTextKey) + " ") : Localization.Instance.GetLocale(this.changeTextKey);
+        if (!string.IsNullOrEmpty(this.stateName) && SaveLoadXML.HasKey(this.stateName))
+        {
+            // Appends the days left, so a stored day 12 on day 9 gives "3".
+            float num = SaveLoadXML.GetValue<float>(this.stateName, 0f) - PlayerInfo.Instance.day;
+            str = str + num.ToString();
+        }
+        PanelManager.Instance.EventPanel.descriptionText.text = str;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Plain tutorial screen with no element to lift.
+/// </summary>
+public class TutorialScreenTimeHelp : TutorialScreen {
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace UnityToolbag
+{
+	/// <summary>
+	/// Marker attribute used to draw a field as a sorting layer picker.
+	/// </summary>
+	public class SortingLayerAttribute : PropertyAttribute { }
+}
