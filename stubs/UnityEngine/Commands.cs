@@ -1,0 +1,77 @@
+// Stand-in for what the Unity player does on input: a tap goes through the EventSystem to the
+// pointer handlers of the object under it (or its nearest parent that has one), and a UI event's
+// persistent call reaches its target's method with the argument the scene stored.
+using System;
+using System.Reflection;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.StandIn
+{
+    public static class Commands
+    {
+        /// <summary>A tap on the object: pointer down, up and click, each to the nearest handler upwards.</summary>
+        public static bool Click(GameObject go)
+        {
+            PointerEventData data = new PointerEventData(EventSystem.current) { pointerPress = go };
+            bool handled = Execute<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            handled |= Execute<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+            handled |= Execute<IPointerClickHandler>(go, h => h.OnPointerClick(data));
+            return handled;
+        }
+
+        static bool Execute<T>(GameObject go, Action<T> call) where T : class
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                T[] handlers = t.gameObject.GetComponents<T>();
+                bool any = false;
+                foreach (T h in handlers)
+                {
+                    if (h is Behaviour b && !b.isActiveAndEnabled) continue;
+                    any = true;
+                    try { call(h); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
+                if (any) return true;
+            }
+            return false;
+        }
+
+        /// <summary>Calls the method on the object's behaviours (or on one target), the text argument converted to its parameter type.</summary>
+        public static bool Send(GameObject go, string method, string argument, Component target = null)
+        {
+            bool received = false;
+            foreach (Component c in go.GetComponents<MonoBehaviour>())
+            {
+                if (target != null && c != target) continue;
+                MethodInfo m = Find(c.GetType(), method, argument);
+                if (m == null) continue;
+                received = true;
+                ParameterInfo[] ps = m.GetParameters();
+                object[] args = ps.Length == 0 ? null : new[] { Convert(argument, ps[0].ParameterType) };
+                try
+                {
+                    if (m.Invoke(c, args) is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
+                }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            }
+            if (!received) Debug.LogError("SendMessage " + method + " has no receiver!");
+            return received;
+        }
+
+        static MethodInfo Find(Type type, string name, string argument)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == name && m.GetParameters().Length == (argument == null ? 0 : 1)) return m;
+            return null;
+        }
+
+        static object Convert(string text, Type type)
+        {
+            if (type == typeof(string)) return text;
+            if (type.IsEnum) return Enum.Parse(type, text);
+            return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+}
