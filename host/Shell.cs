@@ -103,7 +103,7 @@ namespace Host
             Text text = go.GetComponent<Text>();
             if (text != null && text.enabled) sb.Append(" \"").Append(text.text).Append('"');
             Image image = go.GetComponent<Image>();
-            if (image != null && image.enabled) sb.Append(" <").Append(image.sprite ? image.sprite.name : "none").Append('>');
+            if (image != null && image.enabled && image.sprite) sb.Append(" <").Append(image.sprite.name).Append('>');
             Button button = go.GetComponent<Button>();
             if (button != null) sb.Append(button.interactable ? " [button]" : " [button, off]");
             Toggle toggle = go.GetComponent<Toggle>();

@@ -4,6 +4,16 @@ using System.Collections.Generic;
 
 public class AudioManager : MonoBehaviour
 {
+	/// <summary>
+	/// Sounds of the interface, by their index in clipList.
+	/// </summary>
+	public enum AudioType
+	{
+		Click = 1,
+		Tap = 2,
+		BailiffPurchas = 6
+	}
+
 	public List<AudioClip> clipList = new List<AudioClip>();
 
 	static AudioManager _instance = null;
@@ -50,6 +60,16 @@ public class AudioManager : MonoBehaviour
 				GameObject.Destroy(result, result.clip.length);
 		}
 		return result;
+	}
+
+	public AudioSource Play(AudioType type, bool isDestroy, float delay = 0f)
+	{
+		return Play((int)type, isDestroy, delay);
+	}
+
+	public AudioSource Play(SoundName name, bool isDestroy = true, float delay = 0f)
+	{
+		return Play((int)name, isDestroy, delay);
 	}
 
 	public static AudioSource Play(string name, bool isDestroy = true)

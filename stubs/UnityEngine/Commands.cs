@@ -48,7 +48,9 @@ namespace UnityEngine.StandIn
                 if (m == null) continue;
                 received = true;
                 ParameterInfo[] ps = m.GetParameters();
-                object[] args = ps.Length == 0 ? null : new[] { Convert(argument, ps[0].ParameterType) };
+                object[] args = new object[ps.Length];
+                for (int i = 0; i < ps.Length; i++)
+                    args[i] = i == 0 && argument != null ? Convert(argument, ps[0].ParameterType) : ps[i].DefaultValue;
                 try
                 {
                     if (m.Invoke(c, args) is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
@@ -63,8 +65,17 @@ namespace UnityEngine.StandIn
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && m.GetParameters().Length == (argument == null ? 0 : 1)) return m;
+                    if (m.Name == name && Fits(m.GetParameters(), argument == null ? 0 : 1)) return m;
             return null;
+        }
+
+        // The method takes that many arguments, the rest of its parameters being optional.
+        static bool Fits(ParameterInfo[] ps, int count)
+        {
+            if (ps.Length < count) return false;
+            for (int i = count; i < ps.Length; i++)
+                if (!ps[i].HasDefaultValue) return false;
+            return true;
         }
 
         static object Convert(string text, Type type)

@@ -13,13 +13,15 @@ namespace Game.Tests
     /// <summary>A fresh run of the game as the host starts it, in a data folder of its own; errors the game logs are kept.</summary>
     public class Run : IDisposable
     {
-        public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        public readonly string DataFolder;
         public readonly List<string> Errors = new List<string>();
+        public readonly List<string> Logs = new List<string>();
         readonly StringWriter output = new StringWriter();
         readonly Shell shell;
 
-        public Run(bool offline = false, int seed = 1)
+        public Run(bool offline = false, int seed = 1, string dataFolder = null)
         {
+            DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataFolder);
             Environment.SetEnvironmentVariable("GAME_OFFLINE", offline ? "1" : null);
             Environment.SetEnvironmentVariable("GAME_SEED", seed.ToString());
@@ -30,6 +32,7 @@ namespace Game.Tests
 
         void OnLog(string message, string stack, LogType type)
         {
+            Logs.Add(message);
             if (type == LogType.Error || type == LogType.Exception) Errors.Add(message);
         }
 
@@ -44,12 +47,14 @@ namespace Game.Tests
 
         public string Show(string path = "") { return Shell.Show(path); }
 
+        public bool Keep;
+
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
             Player.Reset();
             Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-            if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
+            if (!Keep && Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
         }
     }
 }

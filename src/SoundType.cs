@@ -1,0 +1,7 @@
+/// <summary>
+/// Sounds by their index in AudioManager.clipList.
+/// </summary>
+public enum SoundType
+{
+    Sound = 7
+}
