@@ -13,7 +13,7 @@ public class GameData
 {
     public int currentCharacterID;
     public string lang = "en";
-    public float cash;
+    public float cash = 25f;
     public float cash_soft;
     public bool mute;
     public bool isTutorialCompleted;

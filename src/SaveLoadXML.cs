@@ -92,10 +92,12 @@ public static class SaveLoadXML
     }
 
     /// <summary>
-    /// Writes the run and the game data.
+    /// Writes the run, with the player's stats, and the game data.
     /// </summary>
     public static void FullSave(bool withGameData = true)
     {
+        if (PlayerInfo.Instance != null)
+            PlayerInfo.Instance.SaveGame();
         Write(Store, SavePath);
         if (withGameData)
             SaveGameDataXML(null);

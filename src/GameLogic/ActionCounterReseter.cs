@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace GameLogic
 {
-    public class ActionCounterReseter
+    public class ActionCounterReseter : MonoBehaviour
     {
         [SerializeField]
         ActionCounter counter;

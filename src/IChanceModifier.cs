@@ -1,0 +1,4 @@
+public interface IChanceModifier
+{
+    float GetModifier();
+}

@@ -1,0 +1,8 @@
+public class ItemMod
+{
+    public enum EItem
+    {
+        Add,
+        Remove
+    }
+}
