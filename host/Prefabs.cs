@@ -46,6 +46,51 @@ namespace Host
             }).gameObject);
 
             Player.RegisterPrefab("ChangeEffect", () => Blank.Make<EffectDestroer>("ChangeEffect").gameObject);
+
+            Player.RegisterPrefab("IntroScreen", () => Intro("IntroScreen", "INTRO_SCREEN_", 5, true));
+            Player.RegisterPrefab("IntroScreen2", () => Intro("IntroScreen2", "INTRO_SCREEN2_", 3, false));
+
+            // A completed character's celebration on its tier.
+            Player.RegisterPrefab("CompletedCharacter", () => Blank.Object("CompletedCharacter", null, typeof(Animator)));
+
+            // Their classes (settings, AttentionLoginScreen, RouletteScreen) are not built yet: for
+            // now each is a screen with its title that closes on a tap.
+            Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
+            Player.RegisterPrefab("AttentionLoginMMPanel", () => Titled("AttentionLoginMMPanel", "Log in to keep your progress"));
+            Player.RegisterPrefab("BigRoulettePanel", () => Titled("BigRoulettePanel", "Roulette"));
+        }
+
+        /// <summary>
+        /// An intro: its pages are the keys prefix1..prefixN; with the journal the arrival journal
+        /// follows the pages (two more taps) and Boyd shows from the fourth page on.
+        /// </summary>
+        static GameObject Intro(string name, string keyPrefix, int pages, bool journal)
+        {
+            IntroScreen intro = Blank.Make<IntroScreen>(name, null, s =>
+            {
+                string[] keys = new string[pages];
+                for (int i = 0; i < pages; i++) keys[i] = keyPrefix + (i + 1);
+                Blank.Set(s, "keyStrings", keys);
+                Blank.Set(s, "destroyOnClick", false);
+                Blank.Set(s, "textPanel", Blank.Label("textPanel", s.transform, ""));
+                GameObject boyd = Blank.Object("boyd", s.transform, typeof(Image));
+                boyd.SetActive(false);
+                Blank.Set(s, "boyd", boyd);
+            });
+            if (!journal)
+            {
+                foreach (string field in new[] { "animatorJournal", "animatorGlobe", "textData", "boyd" })
+                {
+                    Object.DestroyImmediate(intro.transform.Find(field).gameObject);
+                    Blank.Set(intro, field, null);
+                }
+            }
+            return intro.gameObject;
+        }
+
+        static GameObject Titled(string name, string title)
+        {
+            return Blank.Make<ScreenBase>(name, null, s => Blank.Label("Title", s.transform, title)).gameObject;
         }
 
         static Button Label(Button button, string text)

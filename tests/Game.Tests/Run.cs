@@ -19,12 +19,13 @@ namespace Game.Tests
         readonly StringWriter output = new StringWriter();
         readonly Shell shell;
 
-        public Run(bool offline = false, int seed = 1, string dataFolder = null)
+        public Run(bool offline = false, int seed = 1, string dataFolder = null, string versionUrl = null)
         {
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataFolder);
             Environment.SetEnvironmentVariable("GAME_OFFLINE", offline ? "1" : null);
             Environment.SetEnvironmentVariable("GAME_SEED", seed.ToString());
+            Environment.SetEnvironmentVariable("GAME_VERSION_URL", versionUrl);
             Application.logMessageReceived += OnLog;
             Program.Start();
             shell = new Shell(output);

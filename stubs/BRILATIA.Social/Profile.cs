@@ -1,0 +1,54 @@
+// Stand-in for the social SDK's profile types (BRILATIA.Social): the providers, the signed-in
+// user's profile and the static login events the game subscribes to.
+using System;
+
+namespace BRILATIA.Social
+{
+    /// <summary>A social network. One instance per network, so instances compare by reference.</summary>
+    public sealed class Provider
+    {
+        public static readonly Provider FACEBOOK = new Provider("facebook");
+        public static readonly Provider TWITTER = new Provider("twitter");
+        public static readonly Provider GOOGLE = new Provider("google");
+        public static readonly Provider FIREBASE = new Provider("firebase");
+
+        static readonly Provider[] all = { FACEBOOK, TWITTER, GOOGLE, FIREBASE };
+
+        readonly string value;
+
+        Provider(string value) { this.value = value; }
+
+        /// <summary>The provider named value ("facebook"), or null.</summary>
+        public static Provider fromString(string value)
+        {
+            return Array.Find(all, p => p.value == value);
+        }
+
+        public override string ToString() { return value; }
+    }
+
+    public class UserProfile
+    {
+        public Provider Provider { get; private set; }
+        public string ProfileId { get; private set; }
+
+        public UserProfile(Provider provider, string profileId)
+        {
+            Provider = provider;
+            ProfileId = profileId;
+        }
+    }
+
+    public static class ProfileEvents
+    {
+        public static event Action<Provider, bool, string> OnLoginStarted;
+        public static event Action<UserProfile, bool, string> OnLoginFinished;
+        public static event Action<Provider> OnLogoutFinished;
+
+        internal static void LoginStarted(Provider provider, bool autoLogin, string payload) { OnLoginStarted?.Invoke(provider, autoLogin, payload); }
+
+        internal static void LoginFinished(UserProfile profile, bool autoLogin, string payload) { OnLoginFinished?.Invoke(profile, autoLogin, payload); }
+
+        internal static void LogoutFinished(Provider provider) { OnLogoutFinished?.Invoke(provider); }
+    }
+}
