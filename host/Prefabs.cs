@@ -53,6 +53,24 @@ namespace Host
             // A completed character's celebration on its tier.
             Player.RegisterPrefab("CompletedCharacter", () => Blank.Object("CompletedCharacter", null, typeof(Animator)));
 
+            Player.RegisterPrefab("InfirmaryPanel", () => Blank.Make<InfirmaryScreen>("InfirmaryPanel", null, i =>
+                Blank.Label("Title", i.transform, "Infirmary. Your health:")).gameObject);
+            Player.RegisterPrefab("TimeTablePanel", () => Blank.Make<TimeTableScreen>("TimeTablePanel", null, t =>
+            {
+                Blank.Set(t, "timeItem", Player.GetPrefab("TimeTableItem").GetComponent<Text>());
+                Blank.Set(t, "forwardArrow", Blank.Button("forwardArrow", t.transform, t, "ChangePage", "1").gameObject);
+                Blank.Set(t, "backArrow", Blank.Button("backArrow", t.transform, t, "ChangePage", "-1").gameObject);
+            }).gameObject);
+            // A row of the timetable: the action's text, then the marks of the morning, day, evening and night.
+            Player.RegisterPrefab("TimeTableItem", () =>
+            {
+                GameObject row = Blank.Object("TimeTableItem", null, typeof(Text));
+                foreach (string slot in new[] { "morning", "day", "evening", "night" })
+                    Blank.Label(slot, row.transform, slot);
+                return row;
+            });
+            Player.RegisterPrefab("ParameterChangeEffect", () => Blank.Object("ParameterChangeEffect", null, typeof(Text)));
+
             // Their classes (settings, AttentionLoginScreen, RouletteScreen) are not built yet: for
             // now each is a screen with its title that closes on a tap.
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));

@@ -17,6 +17,7 @@ namespace Host
         public static void Register()
         {
             Player.RegisterScene(0, First, BuildMenu);
+            Player.RegisterScene(2, "Game", BuildGame);
             Prefabs.Register();
         }
 
@@ -120,9 +121,9 @@ namespace Host
         }
 
         /// <summary>The hard-cash counter: its text counts to the value and a change shows "+N".</summary>
-        static GameObject CashPanel(Transform parent)
+        static GameObject CashPanel(Transform parent, string name = "CashPanel")
         {
-            GameObject panel = Blank.Object("CashPanel", parent, typeof(UnityEngine.UI.Text), typeof(TextCounterDisplay), typeof(EffectCreator));
+            GameObject panel = Blank.Object(name, parent, typeof(UnityEngine.UI.Text), typeof(TextCounterDisplay), typeof(EffectCreator));
             Blank.Set(panel.GetComponent<TextCounterDisplay>(), "textCounter", panel.GetComponent<UnityEngine.UI.Text>());
             Blank.Set(panel.GetComponent<EffectCreator>(), "effect", Player.GetPrefab("ChangeEffect"));
             return panel;

@@ -53,16 +53,14 @@ public class ActionPanel : MonoBehaviour
         List<Action> actions = EventManager.Instance.GetCurrentActions();
         for (int i = 0; i < buttons.Length; i++)
         {
+            buttons[i].Clear();
             if (i < actions.Count)
                 buttons[i].Draw(actions[i]);
-            else
-                buttons[i].Clear();
         }
         Story story = StoryManager.Instance.GetFirstActiveStory();
+        storyButton.Clear();
         if (story != null)
             storyButton.DrawSpecialAction(story.action, storyColor);
-        else
-            storyButton.Clear();
     }
 
     /// <summary>

@@ -16,14 +16,14 @@ public class EventActionPanel : MonoBehaviour
 
     public void Draw(IEnumerable<Action> actions)
     {
+        foreach (BaseActionController button in buttons)
+            button.Clear();
         int i = 0;
         foreach (Action action in actions)
         {
             if (i < buttons.Length)
                 buttons[i++].Draw(action);
         }
-        for (; i < buttons.Length; i++)
-            buttons[i].Clear();
     }
 
     public BaseActionController GetAction(int index)

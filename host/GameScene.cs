@@ -1,0 +1,287 @@
+// The game scene (build index 2), as its scene file would hold it: the player, the clock, the day's
+// time slots with their actions and outcomes, a random event, a story line, and the HUD.
+using System.Collections.Generic;
+using GameLogic;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        const string Morning = "morning", Daytime = "day", Evening = "evening", Night = "night";
+
+        static void BuildGame()
+        {
+            Transform canvas = Blank.Object("Canvas", null, typeof(Canvas)).transform;
+            Transform top = Blank.Object("TopPanel", canvas).transform;
+            CashDisplayPanelController cash = CashPanel(top).AddComponent<CashDisplayPanelController>();
+            CashSoftDisplayPanelController cashSoft = CashPanel(top, "CashSoftPanel").AddComponent<CashSoftDisplayPanelController>();
+            ConfigureCash(cash, "PurchasePanel");
+            ConfigureCash(cashSoft, "PurchaseMatchPanel");
+            Blank.Make<PlayerInfo>("Player", null, p =>
+            {
+                p.CashPanel = cash;
+                p.CashSoftPanel = cashSoft;
+                p.traitList.Add(new Trait { name = "tough", text = "Tough", value = 0.5f });
+            });
+            Blank.Make<WorldTime>("WorldTime");
+            Blank.Make<QuestManager>("QuestManager");
+            Blank.Make<GUIController>("GUIController", null, g => Blank.Set(g, "changeEffect", Player.GetPrefab("ParameterChangeEffect")));
+
+            ActionPanel actionPanel = Blank.Make<ActionPanel>("ActionPanel", canvas, a =>
+            {
+                GameObject stats = Blank.Object("StatPanel", a.transform);
+                a.StatPanel = stats;
+                a.BodyText = Blank.Label("BodyText", stats.transform, "");
+                a.GuardRepText = Blank.Label("GuardRepText", stats.transform, "");
+                a.InmateRepText = Blank.Label("InmateRepText", stats.transform, "");
+                a.BodyChangeIcon = Icon("BodyChangeIcon", stats.transform);
+                a.GuardrepChangeIcon = Icon("GuardrepChangeIcon", stats.transform);
+                a.InmaterepChangeIcon = Icon("InmaterepChangeIcon", stats.transform);
+                GameObject energyHealth = Blank.Object("EnergyHealthPanel", a.transform);
+                a.EnergyHealthPanel = energyHealth;
+                a.EnergyText = Blank.Label("EnergyText", energyHealth.transform, "");
+                a.HealthText = Blank.Label("HealthText", energyHealth.transform, "");
+                a.HealthText.gameObject.AddComponent<GUIEffect>();
+                Button timePanel = Blank.Object("TimePanel", a.transform, typeof(Button)).GetComponent<Button>();
+                a.displayTime = Blank.Label("displayTime", timePanel.transform, "");
+                GameObject buttons = Blank.Object("ActionButtons", a.transform);
+                Blank.Set(a, "actionButtons", buttons);
+                BaseActionController[] list = new BaseActionController[6];
+                for (int i = 0; i < list.Length; i++) list[i] = ActionButton("Action" + i, buttons.transform);
+                Blank.Set(a, "buttons", list);
+                Blank.Set(a, "storyButton", ActionButton("StoryAction", buttons.transform));
+            });
+            ActionCounter workouts = WorkoutCounter(actionPanel.StatPanel.transform);
+
+            EventPanel eventPanel = Blank.Make<EventPanel>("EventPanel", canvas, e =>
+            {
+                e.descriptionText = Blank.Label("descriptionText", e.transform, "");
+                EventActionPanel answers = Blank.Make<EventActionPanel>("EventActionPanel", e.transform, p =>
+                {
+                    BaseActionController[] list = new BaseActionController[4];
+                    for (int i = 0; i < list.Length; i++) list[i] = ActionButton("Answer" + i, p.transform);
+                    Blank.Set(p, "buttons", list);
+                });
+                Blank.Set(e, "eventActionPanel", answers);
+            });
+
+            CraftingPanelController crafting = CraftingPanel(canvas);
+            PanelManager panels = Blank.Make<PanelManager>("PanelManager", canvas, p =>
+            {
+                p.ActionPanel = actionPanel;
+                p.EventPanel = eventPanel;
+                p.CashPanel = cash;
+                p.CashSoftPanel = cashSoft;
+                p.CraftingPanel = crafting;
+            });
+            Blank.OnClick(panels.CraftingButton, panels, "CallCraftingPanel");
+            ScreenManager screens = Blank.Make<ScreenManager>("Screens", canvas);
+            Blank.OnClick(actionPanel.displayTime.transform.parent.GetComponent<Button>(), screens, "CreateScreen", "TimeTablePanel");
+
+            Blank.Make<Inventory>("Inventory", canvas);
+            Day(workouts);
+            Services();
+        }
+
+        static void ConfigureCash(CashDisplayPanelController panel, string purchasePanel)
+        {
+            Blank.Set(panel, "purchasePanel", purchasePanel);
+            Blank.Set(panel, "plus", Blank.Label("Plus", panel.transform, "+").gameObject);
+        }
+
+        static Image Icon(string name, Transform parent)
+        {
+            GameObject icon = Blank.Object(name, parent, typeof(Image));
+            icon.SetActive(false);
+            return icon.GetComponent<Image>();
+        }
+
+        /// <summary>An action button: its text and its cost icons, hidden until drawn.</summary>
+        static BaseActionController ActionButton(string name, Transform parent)
+        {
+            BaseActionController button = Blank.Make<BaseActionController>(name, parent);
+            foreach (Transform child in button.transform)
+                if (child.name != "ActionText") child.gameObject.SetActive(false);
+            return button;
+        }
+
+        /// <summary>The number of workouts since the last sleep, counted by the gym action.</summary>
+        static ActionCounter WorkoutCounter(Transform parent)
+        {
+            GameObject counter = Blank.Object("WorkoutCounter", parent, typeof(Text), typeof(TextCounterDisplay), typeof(ActionCounter));
+            Blank.Set(counter.GetComponent<TextCounterDisplay>(), "textCounter", counter.GetComponent<Text>());
+            Blank.Set(counter.GetComponent<ActionCounter>(), "saveKey", "WORKOUTS");
+            return counter.GetComponent<ActionCounter>();
+        }
+
+        static CraftingPanelController CraftingPanel(Transform canvas)
+        {
+            return Blank.Make<CraftingPanelController>("CraftingPanel", canvas, c =>
+            {
+                RecipeController[] recipes = new RecipeController[2];
+                for (int i = 0; i < recipes.Length; i++)
+                    recipes[i] = Blank.Make<RecipeController>("Recipe" + i, c.transform, r =>
+                    {
+                        IngridientController[] rows = new IngridientController[2];
+                        for (int j = 0; j < rows.Length; j++)
+                        {
+                            GameObject row = Blank.Object("Ingridient" + j, r.transform, typeof(Toggle), typeof(IngridientController));
+                            Blank.Fill(row.GetComponent<IngridientController>(), 0);
+                            rows[j] = row.GetComponent<IngridientController>();
+                        }
+                        Blank.Set(r, "ingridientControllers", rows);
+                    });
+                Blank.Set(c, "recipeControllers", recipes);
+                Blank.Get<List<Recipe>>(c, "recipeList").Add(new Recipe { name = "knife", ingridients = { "spoon", "rope" } });
+                Blank.Set(c, "ArrowButtonF", Blank.Button("ArrowButtonF", c.transform, c, "onArrowButton", "1").gameObject);
+                Blank.Set(c, "ArrowButtonB", Blank.Button("ArrowButtonB", c.transform, c, "onArrowButton", "-1").gameObject);
+            });
+        }
+
+        // ---- the day ----
+
+        static Parameter P(string stat, float value, string eventName = "")
+        {
+            return new Parameter(stat, eventName, value);
+        }
+
+        /// <summary>An action under parent: its text key, the minutes it takes, and what it costs or gives.</summary>
+        static Action Act(Transform parent, string name, float time, params statReq[] require)
+        {
+            Action action = Blank.Object(name, parent, typeof(Action)).GetComponent<Action>();
+            action.gameObject.tag = "Action";
+            action.text_id = "ACTION_" + name.ToUpper();
+            action.requireStat.AddRange(require);
+            Blank.Set(action, "time", time);
+            return action;
+        }
+
+        static statReq Req(string name, int value)
+        {
+            return new statReq { name = name, value = value };
+        }
+
+        static Outcome Out(Action action, string name, params Parameter[] changes)
+        {
+            Outcome outcome = Blank.Object(name, action.transform, typeof(Outcome)).GetComponent<Outcome>();
+            outcome.description_id = "OUTCOME_" + name.ToUpper();
+            outcome.statChange.AddRange(changes);
+            return outcome;
+        }
+
+        static GeneralEvent Slot(Transform parent, string name, float start, float end, params Action[] actions)
+        {
+            GeneralEvent slot = Blank.Object(name, parent, typeof(GeneralEvent), typeof(ActionListController)).GetComponent<GeneralEvent>();
+            slot.eventTime = new GeneralEvent.EventTime { start = start, end = end };
+            slot.GetComponent<ActionListController>().actions.AddRange(actions);
+            return slot;
+        }
+
+        static void Day(ActionCounter workouts)
+        {
+            EventManager events = Blank.Make<EventManager>("EventManager");
+            Transform all = Blank.Object("Actions", events.transform).transform;
+
+            Action talk = Act(all, "talk_inmates", 60, Req("energy", 10));
+            Out(talk, "talk_inmates", P("energy", -10), P("inmate_rep", 5));
+            Action gym = Act(all, "gym", 60, Req("energy", 20));
+            Out(gym, "gym", P("energy", -20), P("body", 3), P("health", -5));
+            Blank.Set(gym.gameObject.AddComponent<AddCounterOnClick>(), "counter", workouts);
+            Action wrestle = Act(all, "arm_wrestle", 30, Req("body", 20));
+            LimitAction limit = wrestle.gameObject.AddComponent<LimitAction>();
+            limit.stat = "body";
+            limit.locale = 901;
+            Out(wrestle, "arm_wrestle", P("stat_bonus", 10, "inmate_rep"), P("trait", 1, "tough"));
+
+            Action laundry = Act(all, "work_laundry", 120, Req("energy", 15));
+            Out(laundry, "work_laundry", P("energy", -15), P("cash_soft", 10), P("hygiene", 1));
+            Action library = Act(all, "library", 60);
+            Outcome read = Out(library, "library", P("mind", 2), P("state_value_counter", 3, "BOOK_DUE"));
+            Blank.Set(read.gameObject.AddComponent<OutcomeStoryActivator>(), "storyName", "find_spoon");
+            OutcomeStateKeyChangeText due = read.gameObject.AddComponent<OutcomeStateKeyChangeText>();
+            Blank.Set(due, "stateName", "BOOK_DUE");
+            Blank.Set(due, "changeTextKey", "BOOK_DAYS_LEFT");
+            Action rest = Act(all, "rest", 60, Req("energy+", 20));
+            Out(rest, "rest", P("energy", 20), P("charisma", 1));
+            Action infirmary = Act(all, "infirmary", 0);
+            infirmary.type = "screen";
+            Blank.Set(infirmary.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "InfirmaryPanel");
+
+            Action bribe = Act(all, "bribe_guard", 30, Req("cash", 10));
+            ChangeCashRequireAction price = bribe.gameObject.AddComponent<ChangeCashRequireAction>();
+            price.value = 10;
+            price.percent = 5;
+            Out(bribe, "bribe_guard", P("cash", -10), P("guard_rep", 5), P("trigger", 1, "friendly_guards_bonus"));
+            Action skip = Act(all, "skip", 60);
+            Out(skip, "skip");
+            Action timetable = Act(all, "timetable", 0);
+            timetable.type = "screen";
+            Blank.Set(timetable.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "TimeTablePanel");
+
+            Action sleep = Act(all, "go_sleep", 0);
+            Outcome slept = Out(sleep, "go_sleep", P("time_set", WorldTime.DayStart), P("energy", 50), P("health", 10), P("no_state", 0, "BOOK_DUE"));
+            ActionCounterReseter reset = slept.gameObject.AddComponent<ActionCounterReseter>();
+            Blank.Set(reset, "counter", workouts);
+
+            RandomEvents(events.transform, talk);
+            Transform slots = events.transform;
+            events.GeneralEventList.Add(Slot(slots, Morning, 300, 720, talk, gym, wrestle).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Night, 1380, WorldTime.DayEnd, sleep, skip).gameObject);
+
+            Action continueAction = Act(events.transform, "continue", 0);
+            continueAction.gameObject.tag = "Untagged";
+            continueAction.text_id = "CONTINUE";
+            continueAction.color = Action.ActionColor.Accept;
+            events.continue_action = continueAction;
+
+            Stories();
+        }
+
+        /// <summary>Random events: talking to the inmates may lead to a fight offer.</summary>
+        static void RandomEvents(Transform events, Action talk)
+        {
+            Transform random = Blank.Object("Random_Events", events).transform;
+            Transform character = Blank.Object("character0", random).transform;
+            GeneralEvent fight = Blank.Object("fight_offer", character, typeof(GeneralEvent), typeof(ActionListController)).GetComponent<GeneralEvent>();
+            fight.description_id = "EVENT_FIGHT_OFFER";
+            Blank.Set(fight, "baseChance", 30f);
+            Transform answers = fight.transform;
+            Action accept = Act(answers, "fight_accept", 30);
+            accept.color = Action.ActionColor.Accept;
+            Out(accept, "fight_won", P("body", 1), P("inmate_rep", 10));
+            Out(accept, "fight_lost", P("health", -20), P("guard_rep", -5));
+            Action refuse = Act(answers, "fight_refuse", 0);
+            refuse.color = Action.ActionColor.Refuse;
+            Out(refuse, "fight_refuse", P("inmate_rep", -3));
+            fight.GetComponent<ActionListController>().actions.AddRange(new[] { accept, refuse });
+            RandomEventController controller = talk.gameObject.AddComponent<RandomEventController>();
+            controller.randomEventList.Add(fight);
+        }
+
+        /// <summary>A story line: after the library, find a spoon; with a spoon, dig.</summary>
+        static void Stories()
+        {
+            StoryManager stories = Blank.Make<StoryManager>("StoryManager", null, s => s.storyActions = Blank.Object("storyActions", s.transform));
+            Transform parent = stories.storyActions.transform;
+            Action find = Act(parent, "find_spoon", 30);
+            find.gameObject.tag = "StoryAction";
+            Outcome found = Out(find, "find_spoon", P("tunnel", 1));
+            Blank.Set(found.gameObject.AddComponent<OutcomeStoryActivator>(), "storyName", "dig_tunnel");
+            OutcomeNotItemChangeText needs = found.gameObject.AddComponent<OutcomeNotItemChangeText>();
+            Blank.Set(needs, "headerTextKey", "YOU_NEED");
+            Blank.Set(needs, "items", new[] { "spoon" });
+            Action dig = Act(parent, "dig_tunnel", 120);
+            dig.gameObject.tag = "StoryAction";
+            dig.gameObject.AddComponent<RequireStatAction>().requirements.Add(P("item_oneof", 0, "spoon"));
+            Out(dig, "dig_tunnel", P("tunnel", 10), P("no_item", 1, "spoon"));
+            List<Story> list = Blank.Get<List<Story>>(stories, "stories");
+            list.Add(new Story { name = "find_spoon", action = find });
+            list.Add(new Story { name = "dig_tunnel", action = dig });
+        }
+    }
+}
