@@ -15,6 +15,7 @@ public class PanelManager : MonoBehaviour
     public CashDisplayPanelController CashPanel;
     public CashSoftDisplayPanelController CashSoftPanel;
     public CraftingPanelController CraftingPanel;
+    public ParcelController ParcelButton;
     public Button CraftingButton;
     public Button InventoryButton;
 
