@@ -64,7 +64,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         [NonSerialized] float startedAt = -1f;
 
         public void Play() { startedAt = Time.time; }
@@ -104,17 +103,9 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { parameters[name] = value; }
 
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-
         public void SetTrigger(string name) { parameters[name] = true; }
 
-        public void ResetTrigger(string name) { parameters.Remove(name); }
-
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool b && b; }
-
         public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
-
-        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int i ? i : 0; }
     }
 
     public class Material : Object
@@ -130,8 +121,6 @@ namespace UnityEngine
         public Material() { }
 
         public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
-
-        public Texture GetTexture(string propertyName) { Texture t; textures.TryGetValue(propertyName, out t); return t; }
     }
 
     public class Renderer : Component
@@ -154,8 +143,6 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<int, Vector3> positions = new Dictionary<int, Vector3>();
 
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-
-        public Vector3 GetPosition(int index) { Vector3 v; positions.TryGetValue(index, out v); return v; }
     }
 
     public class Camera : Behaviour

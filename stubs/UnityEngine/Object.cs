@@ -276,21 +276,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name) { return Player.Find(name); }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Player.SceneObjects())
-                if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Player.SceneObjects())
-                if (go.activeInHierarchy && go.tag == tag) list.Add(go);
-            return list.ToArray();
-        }
-
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -436,14 +421,10 @@ namespace UnityEngine
 
         public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
-        public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Player.AddInvoke(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time); }
 
         public void CancelInvoke() { Player.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Player.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Player.IsInvoking(this, methodName); }
     }
 }

@@ -39,7 +39,6 @@ namespace UnityEngine.StandIn
             public MonoBehaviour owner;
             public string method;
             public float time;
-            public float repeat;
         }
 
         // ---- objects ----
@@ -362,19 +361,14 @@ namespace UnityEngine.StandIn
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == (object)owner && i.method == method);
         }
 
         static void RunInvokes()
@@ -383,8 +377,7 @@ namespace UnityEngine.StandIn
             {
                 if (!invokes.Contains(entry)) continue;
                 if (!entry.owner) { invokes.Remove(entry); continue; }
-                if (entry.repeat > 0) entry.time += entry.repeat;
-                else invokes.Remove(entry);
+                invokes.Remove(entry);
                 Messages.Call(entry.owner, entry.method, null, true);
             }
         }

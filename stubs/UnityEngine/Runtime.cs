@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
 
         internal static void Reset()
         {
@@ -100,8 +99,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
-        public static bool isMobilePlatform { get { return false; } }
-
         /// <summary>Reachable unless GAME_OFFLINE=1.</summary>
         public static NetworkReachability internetReachability
         {
@@ -120,8 +117,6 @@ namespace UnityEngine
         internal static void Raise(string message, LogType type) { logMessageReceived?.Invoke(message, "", type); }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
-
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public static class PlayerPrefs
@@ -165,12 +160,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             if (Values.Remove(key)) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
 
         public static int GetInt(string key, int defaultValue = 0)
@@ -275,35 +264,8 @@ namespace UnityEngine
         public static Vector3 acceleration { get { return Vector3.zero; } }
     }
 
-    public static class Screen
-    {
-        public static int width { get { return 1080; } }
-        public static int height { get { return 1920; } }
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max) { }
-    }
 
     [AttributeUsage(AttributeTargets.Field)]
     public abstract class PropertyAttribute : Attribute { }
