@@ -3,7 +3,8 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// A screen opened by ScreenManager. A tap on it raises onClick and, unless destroyOnClick is off,
-/// closes it; closing raises onDestroy.
+/// closes it; closing raises onDestroy. With isTopPanelHide the currency panels are hidden while it
+/// is open.
 /// </summary>
 public class ScreenBase : MonoBehaviour, IPointerClickHandler
 {
@@ -17,6 +18,18 @@ public class ScreenBase : MonoBehaviour, IPointerClickHandler
 
     public virtual void Awake()
     {
+        if (isTopPanelHide)
+            ShowTopPanel(false);
+    }
+
+    private static void ShowTopPanel(bool show)
+    {
+        if (PlayerInfo.Instance == null)
+            return;
+        if (PlayerInfo.Instance.CashPanel)
+            PlayerInfo.Instance.CashPanel.gameObject.SetActive(show);
+        if (PlayerInfo.Instance.CashSoftPanel)
+            PlayerInfo.Instance.CashSoftPanel.gameObject.SetActive(show);
     }
 
     public virtual void OnPointerClick(PointerEventData eventData)
@@ -37,6 +50,9 @@ public class ScreenBase : MonoBehaviour, IPointerClickHandler
         {
             ScreenManager.Instance.current = ScreenManager.Instance.transform.childCount <= 0 ? null : ScreenManager.Instance.transform.GetChild(ScreenManager.Instance.transform.childCount - 1).gameObject;
         }
+
+        if (isTopPanelHide)
+            ShowTopPanel(true);
 
         if (onDestroy != null)
             onDestroy();

@@ -170,6 +170,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AScreenThatHidesTheTopPanelShowsItAgainWhenItCloses()
+        {
+            using (Run run = InGame())
+            {
+                Player.RegisterPrefab("Hider", () => Host.Blank.Make<ScreenBase>("Hider", null, b => Host.Blank.Set(b, "isTopPanelHide", true)).gameObject);
+                ScreenManager.Instance.CreateScreen("Hider");
+                Assert.Null(GameObject.Find("TopPanel/CashPanel"));
+                Assert.Null(GameObject.Find("TopPanel/CashSoftPanel"));
+                run.Do("click Hider");
+                Assert.NotNull(GameObject.Find("TopPanel/CashPanel"));
+                Assert.NotNull(GameObject.Find("TopPanel/CashSoftPanel"));
+            }
+        }
+
+        [Fact]
         public void StatsAndTimeComeBackWhenTheRunContinues()
         {
             string folder;
