@@ -51,11 +51,7 @@ namespace UnityEngine.StandIn
                 object[] args = new object[ps.Length];
                 for (int i = 0; i < ps.Length; i++)
                     args[i] = i == 0 && argument != null ? Convert(argument, ps[0].ParameterType) : ps[i].DefaultValue;
-                try
-                {
-                    if (m.Invoke(c, args) is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
-                }
-                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                if (Messages.Invoke((MonoBehaviour)c, m, args) is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
             }
             if (!received) Debug.LogError("SendMessage " + method + " has no receiver!");
             return received;
@@ -63,10 +59,7 @@ namespace UnityEngine.StandIn
 
         static MethodInfo Find(Type type, string name, string argument)
         {
-            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && Fits(m.GetParameters(), argument == null ? 0 : 1)) return m;
-            return null;
+            return Messages.Methods(type, name).Find(m => Fits(m.GetParameters(), argument == null ? 0 : 1));
         }
 
         // The method takes that many arguments, the rest of its parameters being optional.

@@ -14,7 +14,7 @@ namespace UnityEngine.StandIn
         static readonly Dictionary<string, List<MethodInfo>> cache = new Dictionary<string, List<MethodInfo>>();
 
         // The methods of that name declared on the type or its bases, most derived first.
-        static List<MethodInfo> Methods(Type type, string name)
+        internal static List<MethodInfo> Methods(Type type, string name)
         {
             string key = type.AssemblyQualifiedName + ":" + name;
             List<MethodInfo> list;
@@ -22,16 +22,10 @@ namespace UnityEngine.StandIn
             list = new List<MethodInfo>();
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(Flags))
-                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1 && !list.Exists(x => x.GetBaseDefinition() == m.GetBaseDefinition() && Same(x, m)))
+                    if (m.Name == name && !m.IsGenericMethodDefinition)
                         list.Add(m);
             cache[key] = list;
             return list;
-        }
-
-        static bool Same(MethodInfo a, MethodInfo b)
-        {
-            ParameterInfo[] pa = a.GetParameters(), pb = b.GetParameters();
-            return pa.Length == pb.Length && (pa.Length == 0 || pa[0].ParameterType == pb[0].ParameterType);
         }
 
         static MethodInfo Pick(Type type, string name, object value, out bool needsArgument)
@@ -69,13 +63,18 @@ namespace UnityEngine.StandIn
                     Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + name + " couldn't be called.");
                 return null;
             }
-            return Invoke(target, m, value);
+            return Invoke(target, m, Args(m, value));
         }
 
-        static object Invoke(Behaviour target, MethodInfo m, object value)
+        // The arguments of a call with one value: none, or the value (the default when it is null).
+        static object[] Args(MethodInfo m, object value)
         {
             ParameterInfo[] ps = m.GetParameters();
-            object[] args = ps.Length == 0 ? null : new object[] { value ?? ps[0].DefaultValue };
+            return ps.Length == 0 ? null : new object[] { value ?? ps[0].DefaultValue };
+        }
+
+        internal static object Invoke(Behaviour target, MethodInfo m, object[] args)
+        {
             try
             {
                 return m.Invoke(target, args);
@@ -105,7 +104,7 @@ namespace UnityEngine.StandIn
                     continue;
                 }
                 received = true;
-                if (Invoke(b, m, value) is IEnumerator routine)
+                if (Invoke(b, m, Args(m, value)) is IEnumerator routine)
                     Coroutines.Start(b, routine, null);
             }
             return received;

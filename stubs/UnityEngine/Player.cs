@@ -22,8 +22,6 @@ namespace UnityEngine.StandIn
         /// <summary>Game time of one frame, in seconds.</summary>
         public static float FrameStep = 1f / 30f;
 
-        public static bool InFrame { get; private set; }
-
         internal static bool BuildingAsset { get; private set; }
 
         internal static bool Deferring { get { return deferDepth > 0; } }
@@ -242,35 +240,25 @@ namespace UnityEngine.StandIn
         public static void Frame()
         {
             if (pendingScene != null) LoadScene(pendingScene);
-            InFrame = true;
-            try
-            {
-                Time.frameCount++;
-                Time.unscaledDeltaTime = FrameStep;
-                Time.deltaTime = FrameStep * Time.timeScale;
-                Time.time += Time.deltaTime;
-                Time.unscaledTime += FrameStep;
+            Time.frameCount++;
+            Time.deltaTime = FrameStep * Time.timeScale;
+            Time.time += Time.deltaTime;
 
-                List<MonoBehaviour> live = LiveBehaviours();
-                foreach (MonoBehaviour b in live)
-                {
-                    if (b.started || !IsLive(b)) continue;
-                    b.started = true;
-                    if (Messages.Call(b, "Start", null, false) is System.Collections.IEnumerator routine)
-                        Coroutines.Start(b, routine, null);
-                }
-                foreach (MonoBehaviour b in live)
-                    if (b.started && IsLive(b)) Messages.Call(b, "Update", null, false);
-                RunInvokes();
-                Coroutines.Resume(false);
-                foreach (MonoBehaviour b in LiveBehaviours())
-                    if (b.started && IsLive(b)) Messages.Call(b, "LateUpdate", null, false);
-                Coroutines.Resume(true);
-            }
-            finally
+            List<MonoBehaviour> live = LiveBehaviours();
+            foreach (MonoBehaviour b in live)
             {
-                InFrame = false;
+                if (b.started || !IsLive(b)) continue;
+                b.started = true;
+                if (Messages.Call(b, "Start", null, false) is System.Collections.IEnumerator routine)
+                    Coroutines.Start(b, routine, null);
             }
+            foreach (MonoBehaviour b in live)
+                if (b.started && IsLive(b)) Messages.Call(b, "Update", null, false);
+            RunInvokes();
+            Coroutines.Resume(false);
+            foreach (MonoBehaviour b in LiveBehaviours())
+                if (b.started && IsLive(b)) Messages.Call(b, "LateUpdate", null, false);
+            Coroutines.Resume(true);
             EndOfFrame();
         }
 
