@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Xml.Serialization;
 using UnityEngine;
 
 /// <summary>
@@ -40,7 +39,7 @@ public class GameData
             if (instance == null || loadedFrom != path)
             {
                 loadedFrom = path;
-                instance = File.Exists(path) ? Load(path) : new GameData();
+                instance = File.Exists(path) ? SaveLoadXML.Read<GameData>(path) : new GameData();
             }
             return instance;
         }
@@ -54,20 +53,9 @@ public class GameData
         instance = null;
     }
 
-    private static GameData Load(string path)
-    {
-        using (FileStream stream = File.OpenRead(path))
-        {
-            return (GameData)new XmlSerializer(typeof(GameData)).Deserialize(stream);
-        }
-    }
-
     public void Save()
     {
-        using (FileStream stream = File.Create(FilePath))
-        {
-            new XmlSerializer(typeof(GameData)).Serialize(stream, this);
-        }
+        SaveLoadXML.Write(this, FilePath);
     }
 
     public bool HasCharacterCompleted(int id)

@@ -28,25 +28,25 @@ public static class SaveLoadXML
             if (store == null || loadedFrom != path)
             {
                 loadedFrom = path;
-                store = File.Exists(path) ? Read(path) : new SaveStore();
+                store = File.Exists(path) ? Read<SaveStore>(path) : new SaveStore();
             }
             return store;
         }
     }
 
-    private static SaveStore Read(string path)
+    public static T Read<T>(string path)
     {
         using (FileStream stream = File.OpenRead(path))
         {
-            return (SaveStore)new XmlSerializer(typeof(SaveStore)).Deserialize(stream);
+            return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
         }
     }
 
-    private static void Write(SaveStore data, string path)
+    public static void Write<T>(T data, string path)
     {
         using (FileStream stream = File.Create(path))
         {
-            new XmlSerializer(typeof(SaveStore)).Serialize(stream, data);
+            new XmlSerializer(typeof(T)).Serialize(stream, data);
         }
     }
 

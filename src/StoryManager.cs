@@ -64,7 +64,7 @@ public class StoryManager : MonoBehaviour
 
     public Story GetFirstActiveStory()
     {
-        return stories.Find(x => active.Contains(x.name) && x.action.VerifyActionRequirements());
+        return stories.Find(IsOffered);
     }
 
     /// <summary>
@@ -72,9 +72,14 @@ public class StoryManager : MonoBehaviour
     /// </summary>
     public void CheckStory()
     {
-        activeStoreCounter = stories.FindAll(x => active.Contains(x.name) && x.action.VerifyActionRequirements()).Count;
+        activeStoreCounter = stories.FindAll(IsOffered).Count;
         if (PanelManager.Instance != null)
             PanelManager.Instance.RefreshCurrentPanel();
+    }
+
+    private bool IsOffered(Story story)
+    {
+        return active.Contains(story.name) && story.action.VerifyActionRequirements();
     }
 
     private void Save()

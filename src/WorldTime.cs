@@ -102,7 +102,6 @@ public class WorldTime : MonoBehaviour
     {
         settledTime = current_time;
         SaveLoadXML.SetValue("WORLD_TIME", current_time);
-        EventManager.Instance.UpdateCurrentEvent();
         PanelManager.Instance.RefreshCurrentPanel();
     }
 
