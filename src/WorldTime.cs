@@ -102,6 +102,7 @@ public class WorldTime : MonoBehaviour
     {
         settledTime = current_time;
         SaveLoadXML.SetValue("WORLD_TIME", current_time);
+        SaveLoadXML.FullSave(false);
         PanelManager.Instance.RefreshCurrentPanel();
     }
 

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -194,7 +195,13 @@ namespace Game.Tests
                 folder = run.DataFolder;
                 run.Do("click Action1\nclick Answer0\nwait 1");
             }
-            using (Run run = new Run(offline: true, dataFolder: folder))
+            // A new start reads the save from disk: the same files under a folder not loaded before.
+            string copy = folder + "-restart";
+            Directory.CreateDirectory(copy);
+            foreach (string file in Directory.GetFiles(folder))
+                File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
+            Directory.Delete(folder, true);
+            using (Run run = new Run(offline: true, dataFolder: copy))
             {
                 Assert.True(SaveLoadXML.ExistsData());
                 MainMenu.Instance.CharacterGeneration(0, false);
