@@ -86,7 +86,7 @@ namespace Host
             Services();
         }
 
-        static void ConfigureCash(CashDisplayPanelController panel, string purchasePanel)
+        internal static void ConfigureCash(CashDisplayPanelController panel, string purchasePanel)
         {
             Blank.Set(panel, "purchasePanel", purchasePanel);
             Blank.Set(panel, "plus", Blank.Label("Plus", panel.transform, "+").gameObject);
@@ -230,7 +230,7 @@ namespace Host
             Transform slots = events.transform;
             events.GeneralEventList.Add(Slot(slots, Morning, 300, 720, talk, gym, wrestle).gameObject);
             events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary).gameObject);
-            events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable, ShellGame(all)).gameObject);
             events.GeneralEventList.Add(Slot(slots, Night, 1380, WorldTime.DayEnd, sleep, skip).gameObject);
 
             Action continueAction = Act(events.transform, "continue", 0);
@@ -240,6 +240,15 @@ namespace Host
             events.continue_action = continueAction;
 
             Stories();
+        }
+
+        /// <summary>The shell game: an action that opens its screen.</summary>
+        static Action ShellGame(Transform parent)
+        {
+            Action action = Act(parent, "shell_game", 0);
+            action.type = "screen";
+            Blank.Set(action.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "ThimblerigPanel");
+            return action;
         }
 
         /// <summary>Random events: talking to the inmates may lead to a fight offer.</summary>

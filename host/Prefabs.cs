@@ -71,11 +71,11 @@ namespace Host
             });
             Player.RegisterPrefab("ParameterChangeEffect", () => Blank.Object("ParameterChangeEffect", null, typeof(Text)));
 
-            // Their classes (settings, AttentionLoginScreen, RouletteScreen) are not built yet: for
-            // now each is a screen with its title that closes on a tap.
+            // Their classes (settings, AttentionLoginScreen) are not built yet: for now each is a
+            // screen with its title that closes on a tap.
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
             Player.RegisterPrefab("AttentionLoginMMPanel", () => Titled("AttentionLoginMMPanel", "Log in to keep your progress"));
-            Player.RegisterPrefab("BigRoulettePanel", () => Titled("BigRoulettePanel", "Roulette"));
+            RegisterMiniGames();
         }
 
         /// <summary>
@@ -115,6 +115,91 @@ namespace Host
         {
             Blank.Label("Text", button.transform, text);
             return button;
+        }
+    
+        // ---- the shell game and the roulette ----
+
+        static void RegisterMiniGames()
+        {
+            Player.RegisterPrefab("ThimblerigPanel", () => Blank.Make<ThimblerigScreen>("ThimblerigPanel", null, s =>
+            {
+                Blank.Set(s, "destroyOnClick", false);
+                Blank.Set(s, "isTakeAwayCashSoft", true);
+                Blank.Set(s, "headerText", Blank.Label("headerText", s.transform, ""));
+                GameObject start = Blank.Object("screenStart", s.transform);
+                Label(Blank.Button("Start", start.transform, s, "OnClickButtonStart"), "Play for 10 matches");
+                Blank.Set(s, "screenStart", start);
+                Button round = Blank.Button("roundButton", s.transform, s, "OnClickRoundButton");
+                Blank.Set(s, "roundButtonText", Blank.Label("roundButtonText", round.transform, ""));
+                round.gameObject.SetActive(false);
+                Blank.Set(s, "roundButton", round.gameObject);
+                GameObject[] rounds = new GameObject[3];
+                for (int i = 0; i < rounds.Length; i++)
+                {
+                    rounds[i] = Blank.Label("roundComplete" + i, s.transform, "Round " + (i + 1) + " won").gameObject;
+                    rounds[i].SetActive(false);
+                }
+                Blank.Set(s, "roundsComplete", rounds);
+                Blank.Set(s, "rotator", Cups(s));
+                Label(Blank.Button("Exit", s.transform, s, "CreateExitDialog"), "Exit");
+            }).gameObject);
+
+            Player.RegisterPrefab("BigRoulettePanel", () => Blank.Make<RouletteScreen>("BigRoulettePanel", null, s =>
+            {
+                Blank.Set(s, "destroyOnClick", false);
+                // Sectors of 45 degrees: cigarettes, matches, or nothing (135-180 and 270-360).
+                Blank.Set(s, "winningRange", new[] { new Vector3(0, 45, 10), new Vector3(90, 135, 5), new Vector3(180, 225, 20) });
+                Blank.Set(s, "winningRangeMatch", new[] { new Vector3(45, 90, 50), new Vector3(225, 270, 30) });
+                Blank.Set(s, "bttnStart", Label(Blank.Button("bttnStart", s.transform, s, "OnClickStart"), "Watch a video and spin"));
+                Button stop = Label(Blank.Button("bttnStop", s.transform, s, "OnClickStop"), "Stop");
+                stop.gameObject.SetActive(false);
+                Blank.Set(s, "bttnStop", stop);
+                Blank.Set(s, "rouletteRotator", Blank.Make<RouletteRotator>("Wheel", s.transform, w => Blank.Set(w, "screen", s)));
+                Label(Blank.Button("Return", s.transform, s, "OnClickButtonReturn"), "Back");
+                // The menu has no player: the screen's own bar holds the currencies it pays into.
+                Blank.Make<PlayerInfo>("TopPanel", s.transform, p =>
+                {
+                    p.CashPanel = Scenes.CashPanel(p.transform).AddComponent<CashDisplayPanelController>();
+                    p.CashSoftPanel = Scenes.CashPanel(p.transform, "CashSoftPanel").AddComponent<CashSoftDisplayPanelController>();
+                    Scenes.ConfigureCash(p.CashPanel, "PurchasePanel");
+                    Scenes.ConfigureCash(p.CashSoftPanel, "PurchaseMatchPanel");
+                });
+            }).gameObject);
+
+            // The matches shop comes with the shop's prefab; until then a hint stands in for it.
+            if (Player.GetPrefab("PurchaseMatchPanel") == null)
+                Player.RegisterPrefab("PurchaseMatchPanel", () => Titled("PurchaseMatchPanel", "Matches shop"));
+        }
+
+        /// <summary>Three cups in a row (x -200, 0, 200), the chip under the middle one, and the swap anchors between them.</summary>
+        static ThimblerigRotator Cups(ThimblerigScreen screen)
+        {
+            return Blank.Make<ThimblerigRotator>("rotator", screen.transform, r =>
+            {
+                float[] anchorX = { -100, 100, 0 };
+                Transform[] anchors = new Transform[anchorX.Length];
+                CupController[] cups = new CupController[3];
+                for (int i = 0; i < cups.Length; i++)
+                {
+                    anchors[i] = Blank.Object("Anchor" + i, r.transform).transform;
+                    anchors[i].localPosition = new Vector3(anchorX[i], 0, 0);
+                    cups[i] = Blank.Make<CupController>("Cup" + i, r.transform, c =>
+                    {
+                        Blank.Set(c, "rotator", r);
+                        Image image = c.gameObject.AddComponent<Image>();
+                        image.raycastTarget = false;
+                        Blank.Set(c, "image", image);
+                        GameObject chip = Blank.Label("chip", c.transform, "chip").gameObject;
+                        chip.SetActive(false);
+                        Blank.Set(c, "chip", chip);
+                    });
+                    cups[i].transform.localPosition = new Vector3(-200 + 200 * i, 0, 0);
+                }
+                Blank.Set(r, "Anchors", anchors);
+                Blank.Set(r, "cups", cups);
+                Blank.Set(r, "chip", cups[1].transform.Find("chip"));
+                Blank.Set(r, "screen", screen);
+            });
         }
     }
 }

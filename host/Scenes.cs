@@ -118,10 +118,12 @@ namespace Host
             if (UnityEngine.Object.FindObjectOfType<AudioManager>() == null)
                 Blank.Make<AudioManager>("AudioManager", null, a => a.clipList = Clips());
             Blank.Make<Localization>("Localization");
+            if (MobileAdvertisement.Instance == null)
+                Blank.Make<MobileAdvertisement>("MobileAdvertisement");
         }
 
         /// <summary>The hard-cash counter: its text counts to the value and a change shows "+N".</summary>
-        static GameObject CashPanel(Transform parent, string name = "CashPanel")
+        internal static GameObject CashPanel(Transform parent, string name = "CashPanel")
         {
             GameObject panel = Blank.Object(name, parent, typeof(UnityEngine.UI.Text), typeof(TextCounterDisplay), typeof(EffectCreator));
             Blank.Set(panel.GetComponent<TextCounterDisplay>(), "textCounter", panel.GetComponent<UnityEngine.UI.Text>());

@@ -9,8 +9,8 @@ using UnityEngine.Advertisements;
 /// </summary>
 public class MobileRewardedChartboost : IMobileRewarded
 {
-    private Action OnClosed;
-    private Action OnClosedWithoutReward;
+    private System.Action OnClosed;
+    private System.Action OnClosedWithoutReward;
 
     private CBLocation _chartboostLocation;
 
@@ -50,7 +50,7 @@ public class MobileRewardedChartboost : IMobileRewarded
         return _isLoaded;
     }
 
-    public void Show(Action action, Action actionOnClosedWithoutReward)
+    public void Show(System.Action action, System.Action actionOnClosedWithoutReward)
     {
         // Clears callbacks left from an earlier Show so only the newest pair can fire.
         OnClosed = null;

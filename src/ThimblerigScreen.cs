@@ -43,7 +43,7 @@ public class ThimblerigScreen : MgBase
 		{
 			if(isTakeAwayCashSoft)
 			{
-				if(GameData.current.cash_soft < startAddCashSoft)
+				if(GameData.current.cash_soft < -startAddCashSoft)
 				{
 					ScreenManager.Instance.CreateScreen("PurchaseMatchPanel", false);
 				}
