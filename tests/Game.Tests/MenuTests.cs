@@ -131,7 +131,7 @@ namespace Game.Tests
                 Assert.Null(GameObject.Find("Canvas/NewGamePanel"));
                 run.Do("click StartPanel/NewGame\nclick NewGamePanel/RouletteButton");
                 Assert.NotNull(GameObject.Find("Screens/BigRoulettePanel"));
-                run.Do("click BigRoulettePanel\nclick NewGamePanel/Return\nclick StartPanel/NewGame");
+                run.Do("click BigRoulettePanel/Return\nclick NewGamePanel/Return\nclick StartPanel/NewGame");
                 Assert.Null(GameObject.Find("NewGamePanel/RouletteButton"));
                 Assert.Empty(run.Errors);
             }
