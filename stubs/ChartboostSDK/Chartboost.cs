@@ -22,8 +22,7 @@ namespace ChartboostSDK
 
     public enum CBImpressionError
     {
-        Internal = 0,
-        NoAdFound = 6
+        NoAdFound
     }
 
     public class Chartboost : MonoBehaviour
