@@ -76,6 +76,7 @@ namespace Host
                 p.CashPanel = cash;
                 p.CashSoftPanel = cashSoft;
                 p.CraftingPanel = crafting;
+                p.StarterPackButton = StarterPackButton(top);
             });
             Blank.OnClick(panels.CraftingButton, panels, "CallCraftingPanel");
             ScreenManager screens = Blank.Make<ScreenManager>("Screens", canvas);
@@ -90,6 +91,16 @@ namespace Host
         {
             Blank.Set(panel, "purchasePanel", purchasePanel);
             Blank.Set(panel, "plus", Blank.Label("Plus", panel.transform, "+").gameObject);
+        }
+
+        /// <summary>The starter-pack offer's button with its countdown, out of sight until it slides in.</summary>
+        static StarterPackController StarterPackButton(Transform parent)
+        {
+            StarterPackController button = Blank.Make<StarterPackController>("StarterPackButton", parent);
+            button.transform.localPosition = new Vector3(152, 0, 0);
+            button.gameObject.AddComponent<Image>();
+            Blank.OnClick(button.gameObject.AddComponent<Button>(), button, "OnButtonClick");
+            return button;
         }
 
         static Image Icon(string name, Transform parent)

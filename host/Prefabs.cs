@@ -76,6 +76,7 @@ namespace Host
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
             Player.RegisterPrefab("AttentionLoginMMPanel", () => Titled("AttentionLoginMMPanel", "Log in to keep your progress"));
             Player.RegisterPrefab("BigRoulettePanel", () => Titled("BigRoulettePanel", "Roulette"));
+            RegisterShop();
         }
 
         /// <summary>
@@ -115,6 +116,40 @@ namespace Host
         {
             Blank.Label("Text", button.transform, text);
             return button;
+        }
+
+        /// <summary>The shop (cigarettes for money), matches for cigarettes, the starter-pack offer and the bailiff's gun.</summary>
+        static void RegisterShop()
+        {
+            Player.RegisterPrefab("PurchasePanel", () => Blank.Make<PurchaseScreen>("PurchasePanel", null, s =>
+            {
+                Blank.Label("Title", s.transform, "Cigarettes");
+                Label(Blank.Button("Buy0", s.transform, s, "OnClickPurchase", "cigs_100"), "100 cigarettes $0.99");
+                Label(Blank.Button("Buy1", s.transform, s, "OnClickPurchase", "cigs_500"), "500 cigarettes $3.99");
+                Label(Blank.Button("Return", s.transform, s, "OnClickButtonReturn"), "Return");
+            }).gameObject);
+            Player.RegisterPrefab("PurchaseMatchPanel", () => Blank.Make<PurchaseMatchScreen>("PurchaseMatchPanel", null, s =>
+            {
+                Blank.Label("Title", s.transform, "Matches");
+                Label(Blank.Button("Trade0", s.transform, s, "OnClickPurchase", "100,5"), "100 matches for 5 cigarettes");
+                Label(Blank.Button("Trade1", s.transform, s, "OnClickPurchase", "1000,40"), "1000 matches for 40 cigarettes");
+                Label(Blank.Button("Return", s.transform, s, "OnClickButtonReturn"), "Return");
+            }).gameObject);
+            Player.RegisterPrefab("StarterPackPanel", () => Blank.Make<StarterPackScreen>("StarterPackPanel", null, s =>
+            {
+                Blank.Set(s, "gunImage", Blank.Object("gunImage", s.transform, typeof(Image)).GetComponent<Image>());
+                s.transform.Find("gunImage").GetComponent<Image>().sprite = Resources.Load<Sprite>("Tools/bailiff/inv");
+                Blank.Set(s, "bulletSprite", Resources.Load<Sprite>("Tools/bullet/inv"));
+                Button buy = Blank.Button("Buy", s.transform, s, "OnByButtonClick");
+                Blank.Set(s, "buyButtonText", Blank.Label("buyButtonText", buy.transform, ""));
+                Label(Blank.Button("Later", s.transform, s, "OnLaterButtonClick"), "Later");
+            }).gameObject);
+            Player.RegisterPrefab("BailiffPurchasesPanel", () => Blank.Make<BailiffPurchasesScreen>("BailiffPurchasesPanel", null, s =>
+            {
+                Blank.Set(s, "image", Blank.Object("image", s.transform, typeof(Image)).GetComponent<Image>());
+                s.transform.Find("image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Tools/bailiff/inv");
+                Label(Blank.Button("Buy", s.transform, s, "OnButtonClick"), "Bailiff's gun: 1000 matches");
+            }).gameObject);
         }
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using ObjectsExtensionMethods;
 
 public class BailiffPurchasesScreen : ScreenBase
 {

@@ -16,6 +16,7 @@ public class PanelManager : MonoBehaviour
     public CashSoftDisplayPanelController CashSoftPanel;
     public CraftingPanelController CraftingPanel;
     public ParcelController ParcelButton;
+    public StarterPackController StarterPackButton;
     public Button CraftingButton;
     public Button InventoryButton;
 
