@@ -121,24 +121,13 @@ namespace Host
         /// <summary>The shop (cigarettes for money), matches for cigarettes, the starter-pack offer and the bailiff's gun.</summary>
         static void RegisterShop()
         {
-            Player.RegisterPrefab("PurchasePanel", () => Blank.Make<PurchaseScreen>("PurchasePanel", null, s =>
-            {
-                Blank.Label("Title", s.transform, "Cigarettes");
-                Label(Blank.Button("Buy0", s.transform, s, "OnClickPurchase", "cigs_100"), "100 cigarettes $0.99");
-                Label(Blank.Button("Buy1", s.transform, s, "OnClickPurchase", "cigs_500"), "500 cigarettes $3.99");
-                Label(Blank.Button("Return", s.transform, s, "OnClickButtonReturn"), "Return");
-            }).gameObject);
-            Player.RegisterPrefab("PurchaseMatchPanel", () => Blank.Make<PurchaseMatchScreen>("PurchaseMatchPanel", null, s =>
-            {
-                Blank.Label("Title", s.transform, "Matches");
-                Label(Blank.Button("Trade0", s.transform, s, "OnClickPurchase", "100,5"), "100 matches for 5 cigarettes");
-                Label(Blank.Button("Trade1", s.transform, s, "OnClickPurchase", "1000,40"), "1000 matches for 40 cigarettes");
-                Label(Blank.Button("Return", s.transform, s, "OnClickButtonReturn"), "Return");
-            }).gameObject);
+            Player.RegisterPrefab("PurchasePanel", () => Shop<PurchaseScreen>("PurchasePanel", "Cigarettes",
+                "cigs_100", "100 cigarettes $0.99", "cigs_500", "500 cigarettes $3.99"));
+            Player.RegisterPrefab("PurchaseMatchPanel", () => Shop<PurchaseMatchScreen>("PurchaseMatchPanel", "Matches",
+                "100,5", "100 matches for 5 cigarettes", "1000,40", "1000 matches for 40 cigarettes"));
             Player.RegisterPrefab("StarterPackPanel", () => Blank.Make<StarterPackScreen>("StarterPackPanel", null, s =>
             {
-                Blank.Set(s, "gunImage", Blank.Object("gunImage", s.transform, typeof(Image)).GetComponent<Image>());
-                s.transform.Find("gunImage").GetComponent<Image>().sprite = Resources.Load<Sprite>("Tools/bailiff/inv");
+                Blank.Set(s, "gunImage", Gun("gunImage", s.transform));
                 Blank.Set(s, "bulletSprite", Resources.Load<Sprite>("Tools/bullet/inv"));
                 Button buy = Blank.Button("Buy", s.transform, s, "OnByButtonClick");
                 Blank.Set(s, "buyButtonText", Blank.Label("buyButtonText", buy.transform, ""));
@@ -146,10 +135,28 @@ namespace Host
             }).gameObject);
             Player.RegisterPrefab("BailiffPurchasesPanel", () => Blank.Make<BailiffPurchasesScreen>("BailiffPurchasesPanel", null, s =>
             {
-                Blank.Set(s, "image", Blank.Object("image", s.transform, typeof(Image)).GetComponent<Image>());
-                s.transform.Find("image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Tools/bailiff/inv");
+                Blank.Set(s, "image", Gun("image", s.transform));
                 Label(Blank.Button("Buy", s.transform, s, "OnButtonClick"), "Bailiff's gun: 1000 matches");
             }).gameObject);
+        }
+
+        /// <summary>A shop: its title, a button Buy0, Buy1.. per product (its argument, then its label), and Return.</summary>
+        static GameObject Shop<T>(string name, string title, params string[] products) where T : PurchaseScreen
+        {
+            return Blank.Make<T>(name, null, s =>
+            {
+                Blank.Label("Title", s.transform, title);
+                for (int i = 0; i < products.Length; i += 2)
+                    Label(Blank.Button("Buy" + i / 2, s.transform, s, "OnClickPurchase", products[i]), products[i + 1]);
+                Label(Blank.Button("Return", s.transform, s, "OnClickButtonReturn"), "Return");
+            }).gameObject;
+        }
+
+        static Image Gun(string name, Transform parent)
+        {
+            Image image = Blank.Object(name, parent, typeof(Image)).GetComponent<Image>();
+            image.sprite = Resources.Load<Sprite>("Tools/bailiff/inv");
+            return image;
         }
     }
 }
