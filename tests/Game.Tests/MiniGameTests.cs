@@ -79,7 +79,7 @@ namespace Game.Tests
                 Assert.Equal(9, GameData.current.cash_soft);
                 Assert.False(Shown("ThimblerigPanel/roundButton"));
 
-                run.Do("click PurchaseMatchPanel\nclick ThimblerigPanel/Exit\nclick HintPanel/answerButtons/No");
+                run.Do("click PurchaseMatchPanel/Return\nclick ThimblerigPanel/Exit\nclick HintPanel/answerButtons/No");
                 Assert.True(Shown("Screens/ThimblerigPanel"));
                 run.Do("click ThimblerigPanel/Exit\nclick HintPanel/answerButtons/Yes");
                 Assert.False(Shown("Screens/ThimblerigPanel"));
