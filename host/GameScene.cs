@@ -253,7 +253,7 @@ namespace Host
             Transform answers = fight.transform;
             Action accept = Act(answers, "fight_accept", 30);
             accept.color = Action.ActionColor.Accept;
-            Out(accept, "fight_won", P("body", 1), P("inmate_rep", 10));
+            Illustrated(Out(accept, "fight_won", P("body", 1), P("inmate_rep", 10)), "Illustrations/fight_won");
             Out(accept, "fight_lost", P("health", -20), P("guard_rep", -5));
             Action refuse = Act(answers, "fight_refuse", 0);
             refuse.color = Action.ActionColor.Refuse;
@@ -271,6 +271,7 @@ namespace Host
             Action find = Act(parent, "find_spoon", 30);
             find.gameObject.tag = "StoryAction";
             Outcome found = Out(find, "find_spoon", P("tunnel", 1));
+            Illustrated(found, "Illustrations/find_spoon");
             Blank.Set(found.gameObject.AddComponent<OutcomeStoryActivator>(), "storyName", "dig_tunnel");
             OutcomeNotItemChangeText needs = found.gameObject.AddComponent<OutcomeNotItemChangeText>();
             Blank.Set(needs, "headerTextKey", "YOU_NEED");
@@ -282,6 +283,12 @@ namespace Host
             List<Story> list = Blank.Get<List<Story>>(stories, "stories");
             list.Add(new Story { name = "find_spoon", action = find });
             list.Add(new Story { name = "dig_tunnel", action = dig });
+        }
+
+        /// <summary>An outcome that shows an illustration when it happens.</summary>
+        static void Illustrated(Outcome outcome, string illustration)
+        {
+            Blank.Set(outcome.gameObject.AddComponent<IllustrationLoader>(), "illustration", illustration);
         }
     }
 }

@@ -76,6 +76,7 @@ namespace Host
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
             Player.RegisterPrefab("AttentionLoginMMPanel", () => Titled("AttentionLoginMMPanel", "Log in to keep your progress"));
             Player.RegisterPrefab("BigRoulettePanel", () => Titled("BigRoulettePanel", "Roulette"));
+            RegisterBuild();
         }
 
         /// <summary>
@@ -115,6 +116,21 @@ namespace Host
         {
             Blank.Label("Text", button.transform, text);
             return button;
+        }
+
+        /// <summary>The developer's debug panel, a button for each of its jobs (the stat buttons add 10), and the illustration screen.</summary>
+        static void RegisterBuild()
+        {
+            Player.RegisterPrefab("BuildPanel", () => Blank.Make<BuildScreen>("BuildPanel", null, b =>
+            {
+                Blank.Set(b, "destroyOnClick", false);
+                foreach (string method in new[] { "StartIllustration", "Endgame", "Save", "Load", "Close" })
+                    Label(Blank.Button(method, b.transform, b, method), method);
+                foreach (string method in new[] { "AddCigs", "AddBody", "AddMind", "AddCharisma", "AddInmateRep", "AddGuardRep" })
+                    Label(Blank.Button(method, b.transform, b, method, "10"), method + " +10");
+            }).gameObject);
+            Player.RegisterPrefab("IllustrationPanel", () => Blank.Make<ScreenBase>("IllustrationPanel", null, s =>
+                Blank.Object("Illustration", s.transform, typeof(Image))).gameObject);
         }
     }
 }

@@ -30,6 +30,7 @@ namespace Host
             Blank.Set(menu, "startPanel", StartPanel(canvas).gameObject);
             Blank.Set(menu, "newGamePanel", NewGamePanel(canvas));
             Blank.Make<ScreenManager>("Screens", canvas);
+            Videos(canvas);
             Services();
             Blank.Make<SocialHolder>("SocialHolder");
             Blank.Make<CloudLoader>("CloudLoader");

@@ -110,6 +110,8 @@ namespace Host
             if (toggle != null) sb.Append(toggle.isOn ? " [x]" : " [ ]");
             InputField field = go.GetComponent<InputField>();
             if (field != null) sb.Append(" [input \"").Append(field.text).Append("\"]");
+            VideoDecoder video = go.GetComponent<VideoDecoder>();
+            if (video != null) sb.Append(video.IsPlaying ? " [video, playing " : " [video, at ").Append(video.Position.ToString("0.00", CultureInfo.InvariantCulture)).Append("s]");
             sb.AppendLine();
             foreach (Transform child in go.transform) Tree(sb, child.gameObject, depth + 1);
         }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using UnityEngine;
+using ObjectsExtensionMethods;
 
 /// <summary>
 /// Debug panel: plays illustrations, saves and loads, and raises player stats directly.
