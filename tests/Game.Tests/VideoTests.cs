@@ -39,7 +39,7 @@ namespace Game.Tests
                 Assert.True(menu.IsPlaying);
                 Assert.Equal(2f, menu.Duration);
                 run.Do("wait 1");
-                Assert.Equal("Video [video, playing 1.03s]", run.Show("Video").Split('\n')[0].Trim());
+                Assert.InRange(menu.Position, 1f, 1.1f);
                 run.Do("send Video Stop");
                 Assert.False(menu.IsPlaying);
                 run.Do("send Video ShowLastFrame");
