@@ -76,6 +76,7 @@ namespace Host
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
             Player.RegisterPrefab("AttentionLoginMMPanel", () => Titled("AttentionLoginMMPanel", "Log in to keep your progress"));
             Player.RegisterPrefab("BigRoulettePanel", () => Titled("BigRoulettePanel", "Roulette"));
+            RegisterShop();
             RegisterBuild();
         }
 
@@ -116,6 +117,47 @@ namespace Host
         {
             Blank.Label("Text", button.transform, text);
             return button;
+        }
+
+        /// <summary>The shop (cigarettes for money), matches for cigarettes, the starter-pack offer and the bailiff's gun.</summary>
+        static void RegisterShop()
+        {
+            Player.RegisterPrefab("PurchasePanel", () => Shop<PurchaseScreen>("PurchasePanel", "Cigarettes",
+                "cigs_100", "100 cigarettes $0.99", "cigs_500", "500 cigarettes $3.99"));
+            Player.RegisterPrefab("PurchaseMatchPanel", () => Shop<PurchaseMatchScreen>("PurchaseMatchPanel", "Matches",
+                "100,5", "100 matches for 5 cigarettes", "1000,40", "1000 matches for 40 cigarettes"));
+            Player.RegisterPrefab("StarterPackPanel", () => Blank.Make<StarterPackScreen>("StarterPackPanel", null, s =>
+            {
+                Blank.Set(s, "gunImage", Gun("gunImage", s.transform));
+                Blank.Set(s, "bulletSprite", Resources.Load<Sprite>("Tools/bullet/inv"));
+                Button buy = Blank.Button("Buy", s.transform, s, "OnByButtonClick");
+                Blank.Set(s, "buyButtonText", Blank.Label("buyButtonText", buy.transform, ""));
+                Label(Blank.Button("Later", s.transform, s, "OnLaterButtonClick"), "Later");
+            }).gameObject);
+            Player.RegisterPrefab("BailiffPurchasesPanel", () => Blank.Make<BailiffPurchasesScreen>("BailiffPurchasesPanel", null, s =>
+            {
+                Blank.Set(s, "image", Gun("image", s.transform));
+                Label(Blank.Button("Buy", s.transform, s, "OnButtonClick"), "Bailiff's gun: 1000 matches");
+            }).gameObject);
+        }
+
+        /// <summary>A shop: its title, a button Buy0, Buy1.. per product (its argument, then its label), and Return.</summary>
+        static GameObject Shop<T>(string name, string title, params string[] products) where T : PurchaseScreen
+        {
+            return Blank.Make<T>(name, null, s =>
+            {
+                Blank.Label("Title", s.transform, title);
+                for (int i = 0; i < products.Length; i += 2)
+                    Label(Blank.Button("Buy" + i / 2, s.transform, s, "OnClickPurchase", products[i]), products[i + 1]);
+                Label(Blank.Button("Return", s.transform, s, "OnClickButtonReturn"), "Return");
+            }).gameObject;
+        }
+
+        static Image Gun(string name, Transform parent)
+        {
+            Image image = Blank.Object(name, parent, typeof(Image)).GetComponent<Image>();
+            image.sprite = Resources.Load<Sprite>("Tools/bailiff/inv");
+            return image;
         }
 
         /// <summary>The developer's debug panel, a button for each of its jobs (the stat buttons add 10), and the illustration screen.</summary>
