@@ -76,6 +76,7 @@ namespace Host
                 p.CashPanel = cash;
                 p.CashSoftPanel = cashSoft;
                 p.CraftingPanel = crafting;
+                p.ParcelButton = BonusButtons(canvas);
             });
             Blank.OnClick(panels.CraftingButton, panels, "CallCraftingPanel");
             ScreenManager screens = Blank.Make<ScreenManager>("Screens", canvas);
@@ -282,6 +283,23 @@ namespace Host
             List<Story> list = Blank.Get<List<Story>>(stories, "stories");
             list.Add(new Story { name = "find_spoon", action = find });
             list.Add(new Story { name = "dig_tunnel", action = dig });
+        }
+
+        // ---- the daily bonus and the parcel ----
+
+        /// <summary>The HUD's daily-bonus button and parcel button (returned for the PanelManager); the time server setting.</summary>
+        static ParcelController BonusButtons(Transform canvas)
+        {
+            CheckTime.server = System.Environment.GetEnvironmentVariable("GAME_NTP_SERVER");
+            GameObject daily = Blank.Object("DailyBonusButton", canvas, typeof(Image), typeof(Animator), typeof(Button), typeof(DailyDayBonusController));
+            Blank.OnClick(daily.GetComponent<Button>(), daily.GetComponent<DailyDayBonusController>(), "OnButtonClick");
+            return Blank.Make<ParcelController>("ParcelButton", canvas, p =>
+            {
+                p.gameObject.AddComponent<Image>();
+                Blank.OnClick(p.gameObject.AddComponent<Button>(), p, "OnButtonClick");
+                Blank.Set(p, "ParcelButtonText", Blank.Label("ParcelButtonText", p.transform, "Parcel").gameObject);
+                Blank.Set(p, "ParcelButtonTextActive", Blank.Label("ParcelButtonTextActive", p.transform, "Parcel is here!").gameObject);
+            });
         }
     }
 }

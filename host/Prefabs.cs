@@ -76,6 +76,7 @@ namespace Host
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
             Player.RegisterPrefab("AttentionLoginMMPanel", () => Titled("AttentionLoginMMPanel", "Log in to keep your progress"));
             Player.RegisterPrefab("BigRoulettePanel", () => Titled("BigRoulettePanel", "Roulette"));
+            RegisterBonus();
         }
 
         /// <summary>
@@ -115,6 +116,46 @@ namespace Host
         {
             Blank.Label("Text", button.transform, text);
             return button;
+        }
+
+        /// <summary>
+        /// The daily bonus (a week of folders, the seventh the bullet folder; the day arrow; the
+        /// notification receiver) and the parcel screens.
+        /// </summary>
+        static void RegisterBonus()
+        {
+            Player.RegisterPrefab("DailyDayBonusPanel", () => Blank.Make<DailyDayBonusScreen>("DailyDayBonusPanel", null, s =>
+            {
+                s.gameObject.AddComponent<LocalNotifications.LocalNotification>();
+                GameObject arrow = Blank.Object("DailyBonusArrow", s.transform, typeof(Animator), typeof(AnimatorFloatCounter));
+                Blank.Set(arrow.GetComponent<AnimatorFloatCounter>(), "animator", arrow.GetComponent<Animator>());
+                Blank.Set(arrow.GetComponent<AnimatorFloatCounter>(), "fullCounterValue", 7);
+                Blank.Set(arrow.GetComponent<AnimatorFloatCounter>(), "parameterName", "day");
+                Blank.Set(s, "DailyBonusArrowAnimator", arrow.GetComponent<Animator>());
+                DailyBonusFolderController[] folders = new DailyBonusFolderController[7];
+                for (int i = 0; i < 6; i++) folders[i] = Blank.Make<DailyBonusFolderController>("Day" + (i + 1), s.transform);
+                folders[6] = Blank.Make<DailyBonusFolderBulletController>("Day7", s.transform,
+                    f => Blank.Set(f, "bullets", Resources.Load<Sprite>("Tools/bullet/inv")));
+                Blank.Set(s, "Folders", folders);
+                Button claim = Blank.Button("GetDailyBonusButton", s.transform, s, "OnButtonClick");
+                Blank.Set(s, "GetDailyBonusButtonText", Blank.Label("GetDailyBonusButtonText", claim.transform, ""));
+                Blank.Set(s, "destroyOnClick", false);
+            }).gameObject);
+
+            Player.RegisterPrefab("WaitParcelPanel", () => Blank.Make<WaitParcelScreen>("WaitParcelPanel", null, w =>
+            {
+                Blank.Set(w, "isTopPanelHide", true);
+                Blank.Set(w, "timerText", Blank.Label("timerText", w.transform, ""));
+                Label(Blank.Button("Close", w.transform, w, "OnButtonClick"), "OK");
+            }).gameObject);
+
+            Player.RegisterPrefab("GetParcelPanel", () => Blank.Make<GetParcelScreen>("GetParcelPanel", null, g =>
+            {
+                Blank.Set(g, "isTopPanelHide", true);
+                Blank.Set(g, "destroyOnClick", false);
+                Button open = Blank.Button("OpenButton", g.transform, g, "OnButtonClick");
+                Blank.Set(g, "buttonText", Blank.Label("buttonText", open.transform, ""));
+            }).gameObject);
         }
     }
 }

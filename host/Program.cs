@@ -8,7 +8,7 @@ namespace Host
 {
     public static class Program
     {
-        const string Usage = "usage: dotnet run --project host -- [--data DIR] [--offline] [--seed N] [--version-url FILE] [COMMAND-FILE]";
+        const string Usage = "usage: dotnet run --project host -- [--data DIR] [--offline] [--seed N] [--version-url FILE] [--ntp-server HOST:PORT] [--sntp-port N] [--sntp-offset SECONDS] [COMMAND-FILE]";
 
         public static int Main(string[] args)
         {
@@ -21,6 +21,9 @@ namespace Host
                     case "--offline": Environment.SetEnvironmentVariable("GAME_OFFLINE", "1"); break;
                     case "--seed": Environment.SetEnvironmentVariable("GAME_SEED", args[++i]); break;
                     case "--version-url": Environment.SetEnvironmentVariable("GAME_VERSION_URL", args[++i]); break;
+                    case "--ntp-server": Environment.SetEnvironmentVariable("GAME_NTP_SERVER", args[++i]); break;
+                    case "--sntp-port": Environment.SetEnvironmentVariable("GAME_SNTP_PORT", args[++i]); break;
+                    case "--sntp-offset": Environment.SetEnvironmentVariable("GAME_SNTP_OFFSET", args[++i]); break;
                     case "--help": Console.WriteLine(Usage); return 0;
                     default:
                         if (args[i].StartsWith("--")) { Console.Error.WriteLine(Usage); return 2; }
@@ -28,6 +31,7 @@ namespace Host
                         break;
                 }
             }
+            StartTimeServer();
             Start();
             TextReader input = file != null ? new StreamReader(file) : Console.In;
             Shell shell = new Shell(Console.Out);
@@ -50,6 +54,19 @@ namespace Host
             Scenes.Register();
             Player.LoadScene(Scenes.First);
             Player.Frame();
+        }
+
+        /// <summary>
+        /// With a port set, the SNTP responder stand-in answers on the loopback address (port 0: a
+        /// free one), its clock moved by the offset, and the game's time server setting points at it.
+        /// </summary>
+        static void StartTimeServer()
+        {
+            string port = Environment.GetEnvironmentVariable("GAME_SNTP_PORT");
+            if (string.IsNullOrEmpty(port)) return;
+            string offset = Environment.GetEnvironmentVariable("GAME_SNTP_OFFSET");
+            Sntp.SntpResponder sntp = new Sntp.SntpResponder(int.Parse(port), TimeSpan.FromSeconds(string.IsNullOrEmpty(offset) ? 0 : double.Parse(offset)));
+            Environment.SetEnvironmentVariable("GAME_NTP_SERVER", sntp.Address);
         }
     }
 }

@@ -35,7 +35,7 @@ public class DailyDayBonusScreen : ScreenBase
         "soap", "plastic_fork", "glass_shard", "metal_sheet", 
         "magazine", "wire", "duct_tape", "drill", 
         "bolts", "glue", "bandage", "sand", 
-        "cushion", "foil", "сombustible_liquid", "barbed_wire"
+        "cushion", "foil", "combustible_liquid", "barbed_wire"
     };
     private string[] weapons = 
     {
