@@ -65,7 +65,7 @@ namespace Host
             string port = Environment.GetEnvironmentVariable("GAME_SNTP_PORT");
             if (string.IsNullOrEmpty(port)) return;
             string offset = Environment.GetEnvironmentVariable("GAME_SNTP_OFFSET");
-            Sntp.SntpResponder sntp = new Sntp.SntpResponder(int.Parse(port), TimeSpan.FromSeconds(string.IsNullOrEmpty(offset) ? 0 : double.Parse(offset)));
+            Sntp.SntpResponder sntp = new Sntp.SntpResponder(int.Parse(port), TimeSpan.FromSeconds(string.IsNullOrEmpty(offset) ? 0 : double.Parse(offset, System.Globalization.CultureInfo.InvariantCulture)));
             Environment.SetEnvironmentVariable("GAME_NTP_SERVER", sntp.Address);
         }
     }

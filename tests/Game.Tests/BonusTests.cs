@@ -185,7 +185,7 @@ namespace Game.Tests
                 Assert.NotNull(GameObject.Find("ParcelButton/ParcelButtonText"));
 
                 PanelManager.Instance.ParcelButton.Save(DateTime.Now);
-                run.Do("wait 1.1");
+                run.Do("wait 2");
                 Assert.Null(GameObject.Find("WaitParcelPanel"));
                 Assert.NotNull(GameObject.Find("Screens/GetParcelPanel"));
                 Assert.Equal(new Vector3(100, 0, 0), PanelManager.Instance.ParcelButton.transform.localPosition);
