@@ -220,6 +220,9 @@ namespace Host
             Action timetable = Act(all, "timetable", 0);
             timetable.type = "screen";
             Blank.Set(timetable.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "TimeTablePanel");
+            Action match3 = Act(all, "match3", 0);
+            match3.type = "screen";
+            Blank.Set(match3.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "Match3");
 
             Action sleep = Act(all, "go_sleep", 0);
             Outcome slept = Out(sleep, "go_sleep", P("time_set", WorldTime.DayStart), P("energy", 50), P("health", 10), P("no_state", 0, "BOOK_DUE"));
@@ -229,7 +232,7 @@ namespace Host
             RandomEvents(events.transform, talk);
             Transform slots = events.transform;
             events.GeneralEventList.Add(Slot(slots, Morning, 300, 720, talk, gym, wrestle).gameObject);
-            events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary, match3).gameObject);
             events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable).gameObject);
             events.GeneralEventList.Add(Slot(slots, Night, 1380, WorldTime.DayEnd, sleep, skip).gameObject);
 

@@ -1,5 +1,6 @@
 // The prefabs the game opens by name, as the Unity project's prefab files would hold them: the
 // root component and what differs from a blank prefab (Blank.cs).
+using MatchTreeEngine;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -76,6 +77,7 @@ namespace Host
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
             Player.RegisterPrefab("AttentionLoginMMPanel", () => Titled("AttentionLoginMMPanel", "Log in to keep your progress"));
             Player.RegisterPrefab("BigRoulettePanel", () => Titled("BigRoulettePanel", "Roulette"));
+            RegisterMatch3();
         }
 
         /// <summary>
@@ -115,6 +117,81 @@ namespace Host
         {
             Blank.Label("Text", button.transform, text);
             return button;
+        }
+            /// <summary>
+        /// The match-3 screen (Match3_mg on the engine stand-in) with its level: a 3x3 field with a
+        /// two-hit block in the middle, one goal (the blocks) and 20 moves; the goals panel, the
+        /// energy bar, the bomb button and the two merchant offers. Also the pieces the engine
+        /// puts on the field by name.
+        /// </summary>
+        static void RegisterMatch3()
+        {
+            Player.RegisterPrefab("Match3", () => Blank.Make<Match3_mg>("Match3", null, m =>
+            {
+                Blank.Set(m, "destroyOnClick", false);
+                Blank.Object("Camera", m.transform, typeof(Camera));
+                GameObject game = Blank.Object("Game", m.transform, typeof(ControlAssistant), typeof(SessionAssistant), typeof(FieldAssistant), typeof(CustomChipActions));
+                game.GetComponent<FieldAssistant>().level = new LevelProfile
+                {
+                    width = 3, height = 3, blocks = new[] { 0, 0, 0, 0, 2, 0, 0, 0, 0 },
+                    targets = { FieldTarget.Block }, limitation = Limitation.Moves, limit = 20
+                };
+                Blank.Set(m, "Game", game);
+                Blank.Set(m, "controlAssistant", game.GetComponent<ControlAssistant>());
+                GameObject finish = Blank.Label("polsonFinish", m.transform, "Victory!").gameObject;
+                finish.SetActive(false);
+                Blank.Set(m, "polsonFinish", finish);
+                Blank.Set(m, "merchantEnergyPanel", Offer(m, "merchantEnergyPanel", "+5 moves for 100 cigarettes", "PurchaseMerchantEnergyPanel", "SkipMerchantEnergyPanel"));
+                Blank.Set(m, "merchantWhizzbangPanel", Offer(m, "merchantWhizzbangPanel", "3 bombs for 300 cigarettes", "PurchaseMerchantWhizzbangPanel", "HideMerchantWhizzbangPanel"));
+                Blank.Set(m, "energyIndicator", Blank.Make<FillAmountCounterDisplay>("energyIndicator", m.transform, e => Blank.Set(e, "fullCounterValue", 100)));
+                BombButtonController bombs = Blank.Button("bombButton", m.transform, m, "OpenMerchantWhizzbangPanel").gameObject.AddComponent<BombButtonController>();
+                Blank.Set(bombs, "counterText", Blank.Label("counterText", bombs.transform, ""));
+                Blank.Set(m, "bombButtonController", bombs);
+                Label(Blank.Button("Exit", m.transform, m, "CreateExitDialog"), "Exit");
+
+                HelpMGController help = m.gameObject.AddComponent<HelpMGController>();
+                GameObject helpPanel = Blank.Label("helpPanel", m.transform, "Match three chips in a row; break the stone twice.").gameObject;
+                helpPanel.AddComponent<OnClickTrigger>();
+                helpPanel.SetActive(false);
+                Blank.Set(help, "helpPanel", helpPanel);
+                Blank.Set(help, "helpBttn", Label(Blank.Button("helpBttn", m.transform, help, "Show"), "?"));
+                Blank.Set(help, "text", helpPanel.GetComponent<Text>());
+                Blank.Set(help, "stateName", "MATCH3");
+                Blank.Fill(help, 0);
+
+                Blank.Make<TargetPanel>("TargetPanel", m.transform, t =>
+                {
+                    Blank.Set(t, "labelScore", Counted("Score", t.transform));
+                    Blank.Set(t, "labelMoves", Counted("Moves", t.transform));
+                    Blank.Set(t, "labelTime", Counted("Time", t.transform));
+                    Blank.Set(t, "targetsController", Blank.Make<LevelTargetsController>("Targets", t.transform, c =>
+                    {
+                        GameObject target = Blank.Object("Target0", c.transform);
+                        Blank.Object("icon", target.transform, typeof(Image));
+                        Blank.Label("count", target.transform, "");
+                        Blank.Set(c, "targetsInfo", new[] { new LevelTargetsController.TargetItem { target = FieldTarget.Block, sprites = new[] { Resources.Load<Sprite>("Match3/block") } } });
+                    }));
+                });
+            }).gameObject);
+            Player.RegisterPrefab("Block", () => Blank.Object("Block", null, typeof(SpriteRenderer), typeof(Block)));
+            Player.RegisterPrefab("SimpleChip", () => Blank.Object("SimpleChip", null, typeof(SpriteRenderer), typeof(Chip), typeof(SimpleChip)));
+            Player.RegisterPrefab("ElectricityEffect", () => Blank.Object("ElectricityEffect", null));
+        }
+
+        /// <summary>A merchant offer, hidden until opened: its text, buy and no-thanks.</summary>
+        static GameObject Offer(Match3_mg m, string name, string text, string buy, string close)
+        {
+            GameObject offer = Blank.Label(name, m.transform, text).gameObject;
+            Label(Blank.Button("Buy", offer.transform, m, buy), "Buy");
+            Label(Blank.Button("No", offer.transform, m, close), "No thanks");
+            offer.SetActive(false);
+            return offer;
+        }
+
+        /// <summary>A number on the goals panel, in a box that pulses when it rises.</summary>
+        static Text Counted(string name, Transform parent)
+        {
+            return Blank.Label("label" + name, Blank.Object(name, parent, typeof(PulsingObject)).transform, "");
         }
     }
 }
