@@ -129,7 +129,9 @@ namespace Host
             Player.RegisterPrefab("Match3", () => Blank.Make<Match3_mg>("Match3", null, m =>
             {
                 Blank.Set(m, "destroyOnClick", false);
-                Blank.Object("Camera", m.transform, typeof(Camera));
+                // The camera draws every layer; while a screen covers the board it draws only the chips' layer.
+                Blank.Object("Camera", m.transform, typeof(Camera)).GetComponent<Camera>().cullingMask = -1;
+                Blank.Set(m, "chipMask", (LayerMask)(1 << 8));
                 GameObject game = Blank.Object("Game", m.transform, typeof(ControlAssistant), typeof(SessionAssistant), typeof(FieldAssistant), typeof(CustomChipActions));
                 game.GetComponent<FieldAssistant>().level = new LevelProfile
                 {
