@@ -20,13 +20,6 @@ namespace Game.Tests
             return run;
         }
 
-        /// <summary>A plain shop screen, unless the host has the real one.</summary>
-        static void Shop()
-        {
-            if (Player.GetPrefab("PurchasePanel") == null)
-                Player.RegisterPrefab("PurchasePanel", () => new GameObject("PurchasePanel", typeof(ScreenBase)));
-        }
-
         static bool Active(string path) { return GameObject.Find(path) != null; }
 
         [Fact]
@@ -68,7 +61,6 @@ namespace Game.Tests
                 for (int i = 0; i < 5; i++) run.Do("send Game Move 2," + (i % 3));
                 Assert.True(Active("Match3/merchantEnergyPanel"));
                 GameData.current.cash = 99;
-                Shop();
                 Camera camera = Object.FindObjectOfType<Camera>();
                 LayerMask shown = camera.cullingMask;
                 run.Do("click merchantEnergyPanel/Buy");
@@ -135,7 +127,6 @@ namespace Game.Tests
         {
             using (Run run = Open(energy: 50, cash: 299))
             {
-                Shop();
                 run.Do("click bombButton\nclick merchantWhizzbangPanel/Buy");
                 Assert.Equal("PurchasePanel", ScreenManager.Instance.current.name);
                 Assert.Equal("0", Text("bombButton/counterText"));
