@@ -76,6 +76,7 @@ namespace Host
                 p.CashPanel = cash;
                 p.CashSoftPanel = cashSoft;
                 p.CraftingPanel = crafting;
+                p.ParcelButton = BonusButtons(canvas);
                 p.StarterPackButton = StarterPackButton(top);
             });
             Blank.OnClick(panels.CraftingButton, panels, "CallCraftingPanel");
@@ -231,6 +232,9 @@ namespace Host
             Action timetable = Act(all, "timetable", 0);
             timetable.type = "screen";
             Blank.Set(timetable.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "TimeTablePanel");
+            Action match3 = Act(all, "match3", 0);
+            match3.type = "screen";
+            Blank.Set(match3.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "Match3");
 
             Action sleep = Act(all, "go_sleep", 0);
             Outcome slept = Out(sleep, "go_sleep", P("time_set", WorldTime.DayStart), P("energy", 50), P("health", 10), P("no_state", 0, "BOOK_DUE"));
@@ -240,7 +244,7 @@ namespace Host
             RandomEvents(events.transform, talk);
             Transform slots = events.transform;
             events.GeneralEventList.Add(Slot(slots, Morning, 300, 720, talk, gym, wrestle).gameObject);
-            events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary, match3).gameObject);
             events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable, ShellGame(all)).gameObject);
             events.GeneralEventList.Add(Slot(slots, Night, 1380, WorldTime.DayEnd, sleep, skip).gameObject);
 
@@ -309,6 +313,23 @@ namespace Host
         static void Illustrated(Outcome outcome, string illustration)
         {
             Blank.Set(outcome.gameObject.AddComponent<IllustrationLoader>(), "illustration", illustration);
+        }
+
+        // ---- the daily bonus and the parcel ----
+
+        /// <summary>The HUD's daily-bonus button and parcel button (returned for the PanelManager); the time server setting.</summary>
+        static ParcelController BonusButtons(Transform canvas)
+        {
+            CheckTime.server = System.Environment.GetEnvironmentVariable("GAME_NTP_SERVER");
+            GameObject daily = Blank.Object("DailyBonusButton", canvas, typeof(Image), typeof(Animator), typeof(Button), typeof(DailyDayBonusController));
+            Blank.OnClick(daily.GetComponent<Button>(), daily.GetComponent<DailyDayBonusController>(), "OnButtonClick");
+            return Blank.Make<ParcelController>("ParcelButton", canvas, p =>
+            {
+                p.gameObject.AddComponent<Image>();
+                Blank.OnClick(p.gameObject.AddComponent<Button>(), p, "OnButtonClick");
+                Blank.Set(p, "ParcelButtonText", Blank.Label("ParcelButtonText", p.transform, "Parcel").gameObject);
+                Blank.Set(p, "ParcelButtonTextActive", Blank.Label("ParcelButtonTextActive", p.transform, "Parcel is here!").gameObject);
+            });
         }
     }
 }
