@@ -1,3 +1,4 @@
+using ObjectsExtensionMethods;
 using UnityEngine;
 
 /// <summary>

@@ -214,7 +214,7 @@ public class PlayerInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Records the current character as completed.
+    /// Records the current character as completed and opens its ending.
     /// </summary>
     public void CharacterComplete()
     {
@@ -222,6 +222,7 @@ public class PlayerInfo : MonoBehaviour
         if (!GameData.current.HasCharacterCompleted(id))
             GameData.current.completedCharacters.Add(id);
         SaveLoadXML.SaveGameDataXML(null);
+        ScreenManager.Instance.CreateScreen("EndGameCharacter");
     }
 }
 

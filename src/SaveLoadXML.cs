@@ -15,7 +15,7 @@ public static class SaveLoadXML
     private static SaveStore store;
     private static string loadedFrom;
 
-    private static string SavePath
+    public static string SavePath
     {
         get { return Path.Combine(Application.persistentDataPath, SaveFile); }
     }
@@ -141,6 +141,14 @@ public static class SaveLoadXML
         }
         File.Copy(SavePath + QuickSaveSuffix, SavePath, true);
         File.Copy(GameData.FilePath + QuickSaveSuffix, GameData.FilePath, true);
+        Reload();
+    }
+
+    /// <summary>
+    /// Reads both saves again from disk, after they were replaced there.
+    /// </summary>
+    public static void Reload()
+    {
         store = null;
         GameData.Reload();
     }

@@ -1,5 +1,6 @@
 // Stand-in for the social SDK's profile types (BRILATIA.Social): the providers, the signed-in
-// user's profile and the static login events the game subscribes to.
+// user's profile, the kinds of social action and the static login and social-action events the
+// game subscribes to.
 using System;
 
 namespace BRILATIA.Social
@@ -39,16 +40,39 @@ namespace BRILATIA.Social
         }
     }
 
+    public enum SocialActionType
+    {
+        UpdateStory
+    }
+
     public static class ProfileEvents
     {
         public static event Action<Provider, bool, string> OnLoginStarted;
         public static event Action<UserProfile, bool, string> OnLoginFinished;
+        public static event Action<Provider, bool, string> OnLoginCancelled;
+        public static event Action<Provider, string, bool, string> OnLoginFailed;
         public static event Action<Provider> OnLogoutFinished;
+        public static event Action<Provider, SocialActionType, string> OnSocialActionStarted;
+        public static event Action<Provider, SocialActionType, string> OnSocialActionFinished;
+        public static event Action<Provider, SocialActionType, string> OnSocialActionCancelled;
+        public static event Action<Provider, SocialActionType, string, string> OnSocialActionFailed;
 
         internal static void LoginStarted(Provider provider, bool autoLogin, string payload) { OnLoginStarted?.Invoke(provider, autoLogin, payload); }
 
         internal static void LoginFinished(UserProfile profile, bool autoLogin, string payload) { OnLoginFinished?.Invoke(profile, autoLogin, payload); }
 
+        internal static void LoginCancelled(Provider provider, bool autoLogin, string payload) { OnLoginCancelled?.Invoke(provider, autoLogin, payload); }
+
+        internal static void LoginFailed(Provider provider, string message, bool autoLogin, string payload) { OnLoginFailed?.Invoke(provider, message, autoLogin, payload); }
+
         internal static void LogoutFinished(Provider provider) { OnLogoutFinished?.Invoke(provider); }
+
+        internal static void SocialActionStarted(Provider provider, SocialActionType action, string payload) { OnSocialActionStarted?.Invoke(provider, action, payload); }
+
+        internal static void SocialActionFinished(Provider provider, SocialActionType action, string payload) { OnSocialActionFinished?.Invoke(provider, action, payload); }
+
+        internal static void SocialActionCancelled(Provider provider, SocialActionType action, string payload) { OnSocialActionCancelled?.Invoke(provider, action, payload); }
+
+        internal static void SocialActionFailed(Provider provider, SocialActionType action, string message, string payload) { OnSocialActionFailed?.Invoke(provider, action, message, payload); }
     }
 }

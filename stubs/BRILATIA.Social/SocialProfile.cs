@@ -1,6 +1,10 @@
 // Stand-in for the social SDK's sign-in (BRILATIA.Social.SocialProfile): no network. A login
 // succeeds at once with a local profile, raising the started and then the finished event; the
 // profile is stored on the device (in PlayerPrefs) until logout, as the SDK keeps its session.
+// A story post needs the provider's stored profile and is written to the log. GAME_SOCIAL set to
+// "cancel" or "fail" (host option --social) makes logins and posts end cancelled or failed, as
+// when the player backs out of the dialog or the network drops.
+using System;
 using UnityEngine;
 
 namespace BRILATIA.Social
@@ -9,9 +13,21 @@ namespace BRILATIA.Social
     {
         static string Key(Provider provider) { return "BRILATIA.Social.profile." + provider; }
 
+        static string Result() { return Environment.GetEnvironmentVariable("GAME_SOCIAL"); }
+
         public static void Login(Provider provider, string payload)
         {
             ProfileEvents.LoginStarted(provider, false, payload);
+            if (Result() == "cancel")
+            {
+                ProfileEvents.LoginCancelled(provider, false, payload);
+                return;
+            }
+            if (Result() == "fail")
+            {
+                ProfileEvents.LoginFailed(provider, "the " + provider + " login failed", false, payload);
+                return;
+            }
             UserProfile profile = new UserProfile(provider, "local-" + provider);
             PlayerPrefs.SetString(Key(provider), profile.ProfileId);
             ProfileEvents.LoginFinished(profile, false, payload);
@@ -27,6 +43,24 @@ namespace BRILATIA.Social
         public static UserProfile GetStoredUserProfile(Provider provider)
         {
             return PlayerPrefs.HasKey(Key(provider)) ? new UserProfile(provider, PlayerPrefs.GetString(Key(provider))) : null;
+        }
+
+        /// <summary>Posts a story (a link with its picture) to the user's feed, raising the social-action events.</summary>
+        public static void UpdateStoryDialog(Provider provider, string name, string caption, string description, string link, string picture, string payload, object userData = null)
+        {
+            SocialActionType action = SocialActionType.UpdateStory;
+            ProfileEvents.SocialActionStarted(provider, action, payload);
+            if (GetStoredUserProfile(provider) == null)
+                ProfileEvents.SocialActionFailed(provider, action, "not logged in to " + provider, payload);
+            else if (Result() == "cancel")
+                ProfileEvents.SocialActionCancelled(provider, action, payload);
+            else if (Result() == "fail")
+                ProfileEvents.SocialActionFailed(provider, action, "the " + provider + " post failed", payload);
+            else
+            {
+                Debug.Log("Story posted to " + provider + " as " + GetStoredUserProfile(provider).ProfileId + ": " + name + " | " + caption + " | " + description + " | " + link + " | " + picture);
+                ProfileEvents.SocialActionFinished(provider, action, payload);
+            }
         }
     }
 }
