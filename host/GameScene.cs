@@ -84,6 +84,8 @@ namespace Host
             Blank.Make<Inventory>("Inventory", canvas);
             Day(workouts);
             Services();
+            Social();
+            Blank.Make<FacebookLoginController>("FacebookLogin", top, f => Blank.OnClick(f.gameObject.AddComponent<Button>(), f, "OnButtonClick"));
         }
 
         static void ConfigureCash(CashDisplayPanelController panel, string purchasePanel)
@@ -231,7 +233,7 @@ namespace Host
             events.GeneralEventList.Add(Slot(slots, Morning, 300, 720, talk, gym, wrestle).gameObject);
             events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary).gameObject);
             events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable).gameObject);
-            events.GeneralEventList.Add(Slot(slots, Night, 1380, WorldTime.DayEnd, sleep, skip).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Night, 1380, WorldTime.DayEnd, sleep, skip, Phone(events.transform)).gameObject);
 
             Action continueAction = Act(events.transform, "continue", 0);
             continueAction.gameObject.tag = "Untagged";

@@ -71,11 +71,11 @@ namespace Host
             });
             Player.RegisterPrefab("ParameterChangeEffect", () => Blank.Object("ParameterChangeEffect", null, typeof(Text)));
 
-            // Their classes (settings, AttentionLoginScreen, RouletteScreen) are not built yet: for
-            // now each is a screen with its title that closes on a tap.
+            // Their classes (settings, RouletteScreen) are not built yet: for now each is a screen
+            // with its title that closes on a tap.
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
-            Player.RegisterPrefab("AttentionLoginMMPanel", () => Titled("AttentionLoginMMPanel", "Log in to keep your progress"));
             Player.RegisterPrefab("BigRoulettePanel", () => Titled("BigRoulettePanel", "Roulette"));
+            RegisterSocial();
         }
 
         /// <summary>
@@ -115,6 +115,52 @@ namespace Host
         {
             Blank.Label("Text", button.transform, text);
             return button;
+        }
+    
+        /// <summary>
+        /// The login prompts (menu and game: OK logs in with Facebook, a tap elsewhere declines), the
+        /// social screen, the cloud loader (its waiting text, then the restore window) and the ending.
+        /// </summary>
+        static void RegisterSocial()
+        {
+            foreach (string name in new[] { "AttentionLoginMMPanel", "AttentionLoginPanel" })
+                Player.RegisterPrefab(name, () => Blank.Make<AttentionLoginScreen>(name, null, a =>
+                {
+                    a.gameObject.AddComponent<Animator>();
+                    Transform window = Blank.Object("window", a.transform).transform;
+                    Blank.Set(a, "window", window);
+                    Blank.Label("Title", window, "Log in to keep your progress");
+                    Label(Blank.Button("Ok", window, a, "OnClickOk"), "OK");
+                    Blank.Set(a, "destroyOnClick", false);
+                }).gameObject);
+
+            Player.RegisterPrefab("SocialPanel", () => Blank.Make<SocialScreen>("SocialPanel", null, s =>
+            {
+                foreach (string provider in new[] { "Facebook", "Twitter", "Google" })
+                    Blank.Set(s, provider + "LoginButton", Label(Blank.Button(provider, s.transform, s, "SocialLogin", provider.ToLower()), provider));
+                Label(Blank.Button("Play", s.transform, s, "Play"), "Play");
+                Blank.Set(s, "destroyOnClick", false);
+            }).gameObject);
+
+            Player.RegisterPrefab("CloudLoaderPanel", () => Blank.Make<CloudLoaderScreen>("CloudLoaderPanel", null, c =>
+            {
+                Image window = Blank.Object("window", c.transform, typeof(Image)).GetComponent<Image>();
+                Blank.Set(c, "window", window);
+                Blank.Set(c, "descriptionText", Blank.Label("descriptionText", window.transform, "A saved game was found. Load it?"));
+                Label(Blank.Button("Ok", window.transform, c, "OnClickOk"), "Load");
+                Label(Blank.Button("Close", window.transform, c, "OnClickCancel"), "Close");
+                window.gameObject.SetActive(false);
+                Blank.Set(c, "LoadText", Blank.Label("LoadText", c.transform, "Logging in...").gameObject);
+                Blank.Set(c, "destroyOnClick", false);
+            }).gameObject);
+
+            Player.RegisterPrefab("EndGameCharacter", () => Blank.Make<EndGameCharacter>("EndGameCharacter", null, e =>
+            {
+                Blank.Set(e, "CharacterText", Blank.Label("CharacterText", e.transform, ""));
+                Blank.Set(e, "FacebookButtonText", Blank.Label("Text", Blank.Button("Share", e.transform, e, "FBPost").transform, ""));
+                Label(Blank.Button("MainMenu", e.transform, e, "OnButtonClick"), "Main menu");
+                Blank.Set(e, "destroyOnClick", false);
+            }).gameObject);
         }
     }
 }

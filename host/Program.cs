@@ -8,7 +8,7 @@ namespace Host
 {
     public static class Program
     {
-        const string Usage = "usage: dotnet run --project host -- [--data DIR] [--offline] [--seed N] [--version-url FILE] [COMMAND-FILE]";
+        const string Usage = "usage: dotnet run --project host -- [--data DIR] [--offline] [--seed N] [--version-url FILE] [--social cancel|fail] [--cloud DIR] [COMMAND-FILE]";
 
         public static int Main(string[] args)
         {
@@ -21,6 +21,8 @@ namespace Host
                     case "--offline": Environment.SetEnvironmentVariable("GAME_OFFLINE", "1"); break;
                     case "--seed": Environment.SetEnvironmentVariable("GAME_SEED", args[++i]); break;
                     case "--version-url": Environment.SetEnvironmentVariable("GAME_VERSION_URL", args[++i]); break;
+                    case "--social": Environment.SetEnvironmentVariable("GAME_SOCIAL", args[++i]); break;
+                    case "--cloud": Environment.SetEnvironmentVariable("GAME_CLOUD_DIR", args[++i]); break;
                     case "--help": Console.WriteLine(Usage); return 0;
                     default:
                         if (args[i].StartsWith("--")) { Console.Error.WriteLine(Usage); return 2; }

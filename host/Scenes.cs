@@ -31,8 +31,8 @@ namespace Host
             Blank.Set(menu, "newGamePanel", NewGamePanel(canvas));
             Blank.Make<ScreenManager>("Screens", canvas);
             Services();
-            Blank.Make<SocialHolder>("SocialHolder");
-            Blank.Make<CloudLoader>("CloudLoader");
+            Social();
+            Blank.Label("Text", Blank.Button("Social", menu.transform.Find("StartPanel"), ScreenManager.Instance, "CreateScreen", "SocialPanel").transform, "Social");
             Blank.Make<VersionCheckerScript>("VersionCheckerScript", null,
                 v => Blank.Set(v, "url", Environment.GetEnvironmentVariable("GAME_VERSION_URL")));
         }

@@ -53,7 +53,7 @@ public class CloudLoader : MonoBehaviour
     private void OnLoginFinished(UserProfile userProfile, bool autoLogin, string payload)
     {
         string folder = Path.Combine(string.IsNullOrEmpty(cloudFolder) ? Path.Combine(Application.persistentDataPath, "cloud") : cloudFolder, userProfile.ProfileId);
-        if (!Directory.Exists(folder))
+        if (!File.Exists(Path.Combine(folder, Path.GetFileName(GameData.FilePath))))
         {
             Copy(Application.persistentDataPath, folder);
             CloseBlocker();
