@@ -32,7 +32,7 @@ namespace Host
             Blank.Make<ScreenManager>("Screens", canvas);
             Services();
             Social();
-            Blank.Label("Text", Blank.Button("Social", menu.transform.Find("StartPanel"), ScreenManager.Instance, "CreateScreen", "SocialPanel").transform, "Social");
+            Blank.Label("Text", Blank.Button("Social", canvas.Find("StartPanel"), canvas.Find("Screens").GetComponent<ScreenManager>(), "CreateScreen", "SocialPanel").transform, "Social");
             Blank.Make<VersionCheckerScript>("VersionCheckerScript", null,
                 v => Blank.Set(v, "url", Environment.GetEnvironmentVariable("GAME_VERSION_URL")));
         }
