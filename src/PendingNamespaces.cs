@@ -1,3 +1,2 @@
-// Namespaces CloudLoaderScreen names with a using and no call: the billing and ad stand-ins, until they come.
-namespace BRILATIA.Iap { }
+// The ad stand-in's namespace, which CloudLoaderScreen names with a using and no call, until the ad stand-in comes.
 namespace UnityEngine.Advertisements { }
