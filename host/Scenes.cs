@@ -30,6 +30,7 @@ namespace Host
             Blank.Set(menu, "startPanel", StartPanel(canvas).gameObject);
             Blank.Set(menu, "newGamePanel", NewGamePanel(canvas));
             Blank.Make<ScreenManager>("Screens", canvas);
+            Videos(canvas);
             Services();
             Social();
             Blank.Label("Text", Blank.Button("Social", canvas.Find("StartPanel"), canvas.Find("Screens").GetComponent<ScreenManager>(), "CreateScreen", "SocialPanel").transform, "Social");

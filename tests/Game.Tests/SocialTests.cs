@@ -155,7 +155,7 @@ namespace Game.Tests
         {
             Play(true, run =>
             {
-                run.Do("send Player CharacterComplete");
+                run.Do("send Screens CreateScreen BuildPanel\nclick BuildPanel/Endgame");
                 Assert.True(GameData.current.HasCharacterCompleted(0));
                 Assert.Equal(Localization.Instance.GetLocale(3213), GameTests.Text("EndGameCharacter/CharacterText"));
 
