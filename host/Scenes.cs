@@ -18,6 +18,7 @@ namespace Host
         {
             Player.RegisterScene(0, First, BuildMenu);
             Player.RegisterScene(2, "Game", BuildGame);
+            Player.RegisterScene(3, "CloudState", BuildCloudState);
             Prefabs.Register();
         }
 
@@ -154,6 +155,24 @@ namespace Host
             }
             foreach (string name in NamedSounds) clips.Add(AudioClip.Blank(name, 1f));
             return clips;
+        }
+
+        /// <summary>The cloud-state panel: UIHandler's input fields and a button per action, the social login panel.</summary>
+        static void BuildCloudState()
+        {
+            Transform canvas = Blank.Object("Canvas", null, typeof(Canvas)).transform;
+            Blank.Make<SocialHolder>("SocialHolder");
+            Blank.Make<SocialScreenN>("SocialScreenN", canvas, s =>
+            {
+                foreach (string provider in new[] { "Facebook", "Twitter", "Google" })
+                    Blank.Set(s, provider + "LoginButton", Blank.Button(provider + "LoginButton", s.transform, s, "SocialLogin", provider.ToLower()));
+                Blank.Button("LogoutButton", s.transform, s, "SocialLogout");
+            });
+            Blank.Make<UIHandler>("UIHandler", canvas, h =>
+            {
+                foreach (System.Reflection.MethodInfo m in typeof(UIHandler).GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly))
+                    if (m.GetParameters().Length == 0) Blank.Button(m.Name, h.transform, h, m.Name);
+            });
         }
     }
 }

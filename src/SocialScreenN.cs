@@ -25,7 +25,7 @@ public class SocialScreenN : MonoBehaviour
 
         BRILATIA.Social.ProfileEvents.OnLogoutFinished += _OnLogoutFinished;
 
-        if ( SocialHolderN.Instance.IsAuthenticated )
+        if ( SocialHolder.Instance.IsAuthenticated )
         {
             _LockControlUI();
         }
@@ -74,19 +74,19 @@ public class SocialScreenN : MonoBehaviour
 
         // A sign-in is started only when not signed in. The buttons are locked before the call so
         // repeated taps cannot start a second one.
-        if (!SocialHolderN.Instance.IsAuthenticated)
+        if (!SocialHolder.Instance.IsAuthenticated)
         {
             _LockControlUI();
             // This payload tags the sign-in so the handlers below react only to sign-ins started
             // from this screen.
-            SocialHolderN.Instance.SocialLogin(provider, "SocialScreenN");
+            SocialHolder.Instance.SocialLogin(provider, "SocialScreenN");
         }
     }
 
     public void SocialLogout()
     {
         Debug.Log("SocialScreenN: SocialLogout()");
-        SocialHolderN.Instance.SocialLogout();
+        SocialHolder.Instance.SocialLogout();
     }
 
     void _OnLoginStarted(BRILATIA.Social.Provider provider, bool autoLogin, string payload)

@@ -103,13 +103,13 @@ public class UIHandler : MonoBehaviour {
 
 	public void UpdateStatus(){ 
 		Debug.Log ("UIHandler: UpdateStatus()");
-		BRILATIA.Social.SocialProfile.UpdateStatus (SocialHolderN.Instance.AuthenticatedProvider, 
+		BRILATIA.Social.SocialProfile.UpdateStatus (SocialHolder.Instance.AuthenticatedProvider, 
 			"I LOVE SOOMLA !  http://www.soom.la");
 	}
 
 	public void UpdateStory(){ 
 		Debug.Log ("UIHandler: UpdateStory()");
-		BRILATIA.Social.SocialProfile.UpdateStory (SocialHolderN.Instance.AuthenticatedProvider, 
+		BRILATIA.Social.SocialProfile.UpdateStory (SocialHolder.Instance.AuthenticatedProvider, 
 			"The story of SOOMBOT (Profile Test App)", 
 			"The story of SOOMBOT (Profile Test App)", 
 			"SOOMBOT Story", 
@@ -120,7 +120,7 @@ public class UIHandler : MonoBehaviour {
 
 	public void Screenshot(){ 
 		Debug.Log ("UIHandler: Screenshot()");
-		BRILATIA.Social.SocialProfile.UploadCurrentScreenShot (this, SocialHolderN.Instance.AuthenticatedProvider, 
+		BRILATIA.Social.SocialProfile.UploadCurrentScreenShot (this, SocialHolder.Instance.AuthenticatedProvider, 
 			"Awesome Test App of SOOMLA Profile!", 
 			"This a screenshot of the current state of SOOMLA's test app on my computer.");
 	}
@@ -148,9 +148,9 @@ public class UIHandler : MonoBehaviour {
 		Debug.Log ("UIHandler: SignInWithSocial()");
 		// Does nothing unless a social provider is already authenticated, because the stored
 		// profile of that provider is what gets passed in.
-		if (SocialHolderN.Instance.IsAuthenticated) {
-			Debug.Log (string.Format ("Attempting to sign in as {0} user", SocialHolderN.Instance.AuthenticatedProvider.ToString ()));
-			BRILATIA.State.Auth.Instance.SignInWithSocialAsync (BRILATIA.Social.SocialProfile.GetStoredUserProfile (SocialHolderN.Instance.AuthenticatedProvider)).ContinueWith (task => {
+		if (SocialHolder.Instance.IsAuthenticated) {
+			Debug.Log (string.Format ("Attempting to sign in as {0} user", SocialHolder.Instance.AuthenticatedProvider.ToString ()));
+			BRILATIA.State.Auth.Instance.SignInWithSocialAsync (BRILATIA.Social.SocialProfile.GetStoredUserProfile (SocialHolder.Instance.AuthenticatedProvider)).ContinueWith (task => {
 				if (task.IsCanceled) {
 					Debug.Log ("SignInWithSocialAsync was canceled.");
 				} else if (task.IsFaulted) {
@@ -168,8 +168,8 @@ public class UIHandler : MonoBehaviour {
 		Debug.Log ("UIHandler: LinkWithSocial()");
 		// Linking needs both an authenticated social provider and a signed-in user; otherwise
 		// nothing happens.
-		if (SocialHolderN.Instance.IsAuthenticated && user != null) {
-			user.LinkSocialAsync (BRILATIA.Social.SocialProfile.GetStoredUserProfile (SocialHolderN.Instance.AuthenticatedProvider)).ContinueWith (task => {
+		if (SocialHolder.Instance.IsAuthenticated && user != null) {
+			user.LinkSocialAsync (BRILATIA.Social.SocialProfile.GetStoredUserProfile (SocialHolder.Instance.AuthenticatedProvider)).ContinueWith (task => {
 				if (task.IsCanceled) {
 					Debug.Log ("LinkSocialAsync was canceled.");
 				} else if (task.IsFaulted) {

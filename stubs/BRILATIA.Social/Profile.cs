@@ -1,6 +1,7 @@
 // Stand-in for the social SDK's profile types (BRILATIA.Social): the providers, the signed-in
 // user's profile and the static login events the game subscribes to.
 using System;
+using System.Collections.Generic;
 
 namespace BRILATIA.Social
 {
@@ -32,11 +33,22 @@ namespace BRILATIA.Social
         public Provider Provider { get; private set; }
         public string ProfileId { get; private set; }
 
+        /// <summary>The session's tokens by name (access_token, token_secret, id_token); this stand-in's tokens are the profile id.</summary>
+        public Dictionary<string, ExtraField> Extra { get; private set; }
+
         public UserProfile(Provider provider, string profileId)
         {
             Provider = provider;
             ProfileId = profileId;
+            Extra = new Dictionary<string, ExtraField>();
+            foreach (string key in new[] { "access_token", "token_secret", "id_token" })
+                Extra[key] = new ExtraField { str = profileId };
         }
+    }
+
+    public class ExtraField
+    {
+        public string str;
     }
 
     public static class ProfileEvents
@@ -44,6 +56,8 @@ namespace BRILATIA.Social
         public static event Action<Provider, bool, string> OnLoginStarted;
         public static event Action<UserProfile, bool, string> OnLoginFinished;
         public static event Action<Provider> OnLogoutFinished;
+        public static event Action<Provider, bool, string> OnLoginCancelled;
+        public static event Action<Provider, string, bool, string> OnLoginFailed;
 
         internal static void LoginStarted(Provider provider, bool autoLogin, string payload) { OnLoginStarted?.Invoke(provider, autoLogin, payload); }
 

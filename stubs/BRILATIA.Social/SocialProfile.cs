@@ -23,6 +23,22 @@ namespace BRILATIA.Social
             ProfileEvents.LogoutFinished(provider);
         }
 
+        // Posting reaches no network: each post is written to the log.
+        public static void UpdateStatus(Provider provider, string status)
+        {
+            Debug.Log("Social post to " + provider + ": " + status);
+        }
+
+        public static void UpdateStory(Provider provider, string message, string name, string caption, string description, string link, string picture)
+        {
+            Debug.Log("Social story to " + provider + ": " + string.Join(" | ", message, name, caption, description, link, picture));
+        }
+
+        public static void UploadCurrentScreenShot(MonoBehaviour owner, Provider provider, string title, string message)
+        {
+            Debug.Log("Social screenshot to " + provider + ": " + title + " | " + message);
+        }
+
         /// <summary>The profile of the user logged in with provider, or null.</summary>
         public static UserProfile GetStoredUserProfile(Provider provider)
         {

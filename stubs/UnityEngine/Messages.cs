@@ -75,15 +75,18 @@ namespace UnityEngine.StandIn
 
         internal static object Invoke(Behaviour target, MethodInfo m, object[] args)
         {
-            try
+            return MainThread.Run(() =>
             {
-                return m.Invoke(target, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException ?? e);
-                return null;
-            }
+                try
+                {
+                    return m.Invoke(target, args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException ?? e);
+                    return null;
+                }
+            });
         }
 
         /// <summary>SendMessage on one object: every behaviour with the method gets it. True if one did.</summary>

@@ -254,6 +254,7 @@ namespace UnityEngine.StandIn
             }
             foreach (MonoBehaviour b in live)
                 if (b.started && IsLive(b)) Messages.Call(b, "Update", null, false);
+            MainThread.RunPending();
             RunInvokes();
             Coroutines.Resume(false);
             foreach (MonoBehaviour b in LiveBehaviours())
@@ -385,6 +386,7 @@ namespace UnityEngine.StandIn
             pendingScene = null;
             ActiveScene = "";
             Coroutines.Clear();
+            MainThread.Clear();
             Time.Reset();
             Resources.Clear();
         }

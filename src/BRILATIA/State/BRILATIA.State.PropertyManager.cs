@@ -131,6 +131,11 @@ namespace BRILATIA.State
 			{
 				_FinalizePropertyExchange();
 			}
+			// A property acts for the user it was registered for.
+			if (_userId != user.UserId)
+			{
+				_propertyMap.Clear();
+			}
 			_user = user;
 			_userId = _user.UserId;
 			_InitializePropertyExchange();

@@ -281,15 +281,15 @@ namespace BRILATIA.State
 			string p = null;
 			if (provider == BRILATIA.Social.Provider.FACEBOOK)
 			{
-				p = "Facebook";
+				p = "facebook.com";
 			}
 			else if (provider == BRILATIA.Social.Provider.TWITTER)
 			{
-				p = "Twitter";
+				p = "twitter.com";
 			}
 			else if (provider == BRILATIA.Social.Provider.GOOGLE)
 			{
-				p = "Google";
+				p = "google.com";
 			}
 
 			if (p == null)
