@@ -4,7 +4,8 @@ using System.Collections.Generic;
 using System.Globalization;
 
 /// <summary>
-/// A value as readable text for the log: strings quoted, maps as { key: value }, lists as [ a, b ].
+/// A value as readable text for the log: strings quoted, maps as [ key: value ], lists as [ a, b ]; no braces,
+/// since callers pass the text to Debug.LogFormat as its format.
 /// </summary>
 public static class ObjectDumper
 {
@@ -20,7 +21,7 @@ public static class ObjectDumper
 		{
 			foreach (DictionaryEntry entry in map)
 				parts.Add(Dump(entry.Key) + ": " + Dump(entry.Value));
-			return "{ " + string.Join(", ", parts) + " }";
+			return "[ " + string.Join(", ", parts) + " ]";
 		}
 		IEnumerable list = value as IEnumerable;
 		if (list != null)
