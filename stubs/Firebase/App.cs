@@ -58,7 +58,7 @@ namespace Firebase
 
 namespace Firebase.Unity.Editor
 {
-    // The namespace holds nothing the game calls.
+    // The game calls nothing here; this type only makes the namespace exist.
     internal static class Namespace
     {
     }
