@@ -143,8 +143,11 @@ namespace Firebase.Auth
 
         public void SignOut()
         {
-            if (current == null) return;
-            current = null;
+            lock (accounts)
+            {
+                if (current == null) return;
+                current = null;
+            }
             Raise();
         }
 

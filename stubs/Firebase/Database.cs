@@ -110,7 +110,7 @@ namespace Firebase.Database
                 double d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 return d == Math.Floor(d) && Math.Abs(d) < 9e18 ? (object)(long)d : d;
             }
-            if (value is IConvertible) return Convert.ToInt64(value, CultureInfo.InvariantCulture);
+            if (value.GetType().IsPrimitive) return Convert.ToInt64(value, CultureInfo.InvariantCulture);
             throw new ArgumentException("unsupported value type " + value.GetType().Name);
         }
 
