@@ -8,7 +8,7 @@ namespace Host
 {
     public static class Program
     {
-        const string Usage = "usage: dotnet run --project host -- [--data DIR] [--offline] [--seed N] [--version-url FILE] [--ntp-server HOST:PORT] [--sntp-port N] [--sntp-offset SECONDS] [COMMAND-FILE]";
+        const string Usage = "usage: dotnet run --project host -- [--data DIR] [--offline] [--seed N] [--version-url FILE] [--ntp-server HOST:PORT] [--sntp-port N] [--sntp-offset SECONDS] [--social cancel|fail] [--cloud DIR] [COMMAND-FILE]";
 
         public static int Main(string[] args)
         {
@@ -24,6 +24,8 @@ namespace Host
                     case "--ntp-server": Environment.SetEnvironmentVariable("GAME_NTP_SERVER", args[++i]); break;
                     case "--sntp-port": Environment.SetEnvironmentVariable("GAME_SNTP_PORT", args[++i]); break;
                     case "--sntp-offset": Environment.SetEnvironmentVariable("GAME_SNTP_OFFSET", args[++i]); break;
+                    case "--social": Environment.SetEnvironmentVariable("GAME_SOCIAL", args[++i]); break;
+                    case "--cloud": Environment.SetEnvironmentVariable("GAME_CLOUD_DIR", args[++i]); break;
                     case "--help": Console.WriteLine(Usage); return 0;
                     default:
                         if (args[i].StartsWith("--")) { Console.Error.WriteLine(Usage); return 2; }

@@ -33,8 +33,8 @@ namespace Host
             Blank.Make<ScreenManager>("Screens", canvas);
             Videos(canvas);
             Services();
-            Blank.Make<SocialHolder>("SocialHolder");
-            Blank.Make<CloudLoader>("CloudLoader");
+            Social();
+            Blank.Label("Text", Blank.Button("Social", canvas.Find("StartPanel"), canvas.Find("Screens").GetComponent<ScreenManager>(), "CreateScreen", "SocialPanel").transform, "Social");
             Blank.Make<VersionCheckerScript>("VersionCheckerScript", null,
                 v => Blank.Set(v, "url", Environment.GetEnvironmentVariable("GAME_VERSION_URL")));
         }
