@@ -2,6 +2,7 @@
 // user's profile, the kinds of social action and the static login and social-action events the
 // game subscribes to.
 using System;
+using System.Collections.Generic;
 
 namespace BRILATIA.Social
 {
@@ -33,11 +34,22 @@ namespace BRILATIA.Social
         public Provider Provider { get; private set; }
         public string ProfileId { get; private set; }
 
+        /// <summary>The session's tokens by name (access_token, token_secret, id_token); this stand-in's tokens are the profile id.</summary>
+        public Dictionary<string, ExtraField> Extra { get; private set; }
+
         public UserProfile(Provider provider, string profileId)
         {
             Provider = provider;
             ProfileId = profileId;
+            Extra = new Dictionary<string, ExtraField>();
+            foreach (string key in new[] { "access_token", "token_secret", "id_token" })
+                Extra[key] = new ExtraField { str = profileId };
         }
+    }
+
+    public class ExtraField
+    {
+        public string str;
     }
 
     public enum SocialActionType
