@@ -15,17 +15,9 @@ namespace Host
         static void BuildGame()
         {
             Transform canvas = Blank.Object("Canvas", null, typeof(Canvas)).transform;
-            Transform top = Blank.Object("TopPanel", canvas).transform;
-            CashDisplayPanelController cash = CashPanel(top).AddComponent<CashDisplayPanelController>();
-            CashSoftDisplayPanelController cashSoft = CashPanel(top, "CashSoftPanel").AddComponent<CashSoftDisplayPanelController>();
-            ConfigureCash(cash, "PurchasePanel");
-            ConfigureCash(cashSoft, "PurchaseMatchPanel");
-            Blank.Make<PlayerInfo>("Player", null, p =>
-            {
-                p.CashPanel = cash;
-                p.CashSoftPanel = cashSoft;
-                p.traitList.Add(new Trait { name = "tough", text = "Tough", value = 0.5f });
-            });
+            PlayerInfo player = TopPanel(canvas);
+            player.traitList.Add(new Trait { name = "tough", text = "Tough", value = 0.5f });
+            Transform top = player.CashPanel.transform.parent;
             Blank.Make<WorldTime>("WorldTime");
             Blank.Make<QuestManager>("QuestManager");
             Blank.Make<GUIController>("GUIController", null, g => Blank.Set(g, "changeEffect", Player.GetPrefab("ParameterChangeEffect")));
@@ -73,8 +65,8 @@ namespace Host
             {
                 p.ActionPanel = actionPanel;
                 p.EventPanel = eventPanel;
-                p.CashPanel = cash;
-                p.CashSoftPanel = cashSoft;
+                p.CashPanel = player.CashPanel;
+                p.CashSoftPanel = player.CashSoftPanel;
                 p.CraftingPanel = crafting;
                 p.ParcelButton = BonusButtons(canvas);
                 p.StarterPackButton = StarterPackButton(top);
@@ -90,7 +82,22 @@ namespace Host
             Blank.Make<FacebookLoginController>("FacebookLogin", top, f => Blank.OnClick(f.gameObject.AddComponent<Button>(), f, "OnButtonClick"));
         }
 
-        internal static void ConfigureCash(CashDisplayPanelController panel, string purchasePanel)
+        /// <summary>The currency bar (TopPanel: cigarettes and matches, each "+" opening its shop) and the player who holds them.</summary>
+        static PlayerInfo TopPanel(Transform canvas)
+        {
+            Transform top = Blank.Object("TopPanel", canvas).transform;
+            CashDisplayPanelController cash = CashPanel(top).AddComponent<CashDisplayPanelController>();
+            CashSoftDisplayPanelController cashSoft = CashPanel(top, "CashSoftPanel").AddComponent<CashSoftDisplayPanelController>();
+            ConfigureCash(cash, "PurchasePanel");
+            ConfigureCash(cashSoft, "PurchaseMatchPanel");
+            return Blank.Make<PlayerInfo>("Player", null, p =>
+            {
+                p.CashPanel = cash;
+                p.CashSoftPanel = cashSoft;
+            });
+        }
+
+        static void ConfigureCash(CashDisplayPanelController panel, string purchasePanel)
         {
             Blank.Set(panel, "purchasePanel", purchasePanel);
             Blank.Set(panel, "plus", Blank.Label("Plus", panel.transform, "+").gameObject);

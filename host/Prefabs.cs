@@ -381,14 +381,6 @@ namespace Host
                 Blank.Set(s, "bttnStop", stop);
                 Blank.Set(s, "rouletteRotator", Blank.Make<RouletteRotator>("Wheel", s.transform, w => Blank.Set(w, "screen", s)));
                 Label(Blank.Button("Return", s.transform, s, "OnClickButtonReturn"), "Back");
-                // The menu has no player: the screen's own bar holds the currencies it pays into.
-                Blank.Make<PlayerInfo>("TopPanel", s.transform, p =>
-                {
-                    p.CashPanel = Scenes.CashPanel(p.transform).AddComponent<CashDisplayPanelController>();
-                    p.CashSoftPanel = Scenes.CashPanel(p.transform, "CashSoftPanel").AddComponent<CashSoftDisplayPanelController>();
-                    Scenes.ConfigureCash(p.CashPanel, "PurchasePanel");
-                    Scenes.ConfigureCash(p.CashSoftPanel, "PurchaseMatchPanel");
-                });
             }).gameObject);
         }
 

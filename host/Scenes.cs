@@ -27,7 +27,7 @@ namespace Host
             Transform canvas = Blank.Object("Canvas", null, typeof(Canvas), typeof(MainMenu)).transform;
             MainMenu menu = canvas.GetComponent<MainMenu>();
             menu.charactersList = Characters();
-            CashPanel(canvas);
+            TopPanel(canvas);
             Blank.Set(menu, "startPanel", StartPanel(canvas).gameObject);
             Blank.Set(menu, "newGamePanel", NewGamePanel(canvas));
             Blank.Make<ScreenManager>("Screens", canvas);
@@ -125,7 +125,7 @@ namespace Host
         }
 
         /// <summary>The hard-cash counter: its text counts to the value and a change shows "+N".</summary>
-        internal static GameObject CashPanel(Transform parent, string name = "CashPanel")
+        static GameObject CashPanel(Transform parent, string name = "CashPanel")
         {
             GameObject panel = Blank.Object(name, parent, typeof(UnityEngine.UI.Text), typeof(TextCounterDisplay), typeof(EffectCreator));
             Blank.Set(panel.GetComponent<TextCounterDisplay>(), "textCounter", panel.GetComponent<UnityEngine.UI.Text>());

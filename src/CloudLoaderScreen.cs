@@ -26,7 +26,7 @@ public class CloudLoaderScreen : ScreenBase {
     public override void Awake()
     {
         // Computed before base.Awake, which may read isTopPanelHide.
-        isTopPanelHide = (PlayerInfo.Instance != null && PlayerInfo.Instance.CashPanel != null && PlayerInfo.Instance.CashPanel.gameObject.activeInHierarchy);
+        isTopPanelHide = (PlayerInfo.Instance.CashPanel != null && PlayerInfo.Instance.CashPanel.gameObject.activeInHierarchy);
 
         base.Awake();
     }

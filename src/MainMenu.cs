@@ -64,6 +64,9 @@ public class MainMenu : MonoBehaviour
         if (restart || id != GameData.current.currentCharacterID || !SaveLoadXML.ExistsData())
             SaveLoadXML.DeleteGame();
 
+        // The menu's player only holds the currency panels: the run's stats are the game scene's.
+        if (PlayerInfo.Instance != null)
+            DestroyImmediate(PlayerInfo.Instance);
         GameData.current.currentCharacterID = id;
         SaveLoadXML.FullSave();
         GameStrings.LoadCharacterStrings();

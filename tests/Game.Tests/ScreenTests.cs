@@ -98,7 +98,8 @@ namespace Game.Tests
                 Assert.Null(GameObject.Find("CashPanel/ChangeEffect(Clone)"));
 
                 run.Do("send CashPanel SetTextValue 7\nsend CashPanel CreateChangeEffect 0");
-                Assert.Equal("CashPanel \"7\"", run.Show("CashPanel").Trim());
+                Assert.DoesNotContain("ChangeEffect", run.Show("CashPanel"));
+                Assert.StartsWith("CashPanel \"7\"", run.Show("CashPanel"));
                 Assert.Empty(run.Errors);
             }
         }

@@ -24,6 +24,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheShopInTheMenuReturnsToTheCharacterChoice()
+        {
+            using (Run run = new Run())
+            {
+                run.Do("click TopPanel/CashPanel\nclick PurchasePanel/Return");
+                Assert.Null(GameObject.Find("PurchasePanel"));
+                Assert.NotNull(GameObject.Find("Canvas/NewGamePanel"));
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
         public void ThePlusOpensTheShopWhereBuyingIsNotPaid()
         {
             using (Run run = Game())
