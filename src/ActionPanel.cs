@@ -54,7 +54,9 @@ public class ActionPanel : MonoBehaviour
         for (int i = 0; i < buttons.Length; i++)
         {
             buttons[i].Clear();
-            if (i < actions.Count)
+            if (i < actions.Count && actions[i].type == "merchant")
+                buttons[i].DrawSpecialAction(actions[i], new Color32(50, 50, 50, 255));
+            else if (i < actions.Count)
                 buttons[i].Draw(actions[i]);
         }
         Story story = StoryManager.Instance.GetFirstActiveStory();

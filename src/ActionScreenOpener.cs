@@ -19,4 +19,12 @@ public class ActionScreenOpener : MonoBehaviour
             gameObject.SendMessage("action_" + afterType);
         }
     }
+
+    /// <summary>
+    /// A merchant action opens its screen as a screen action does.
+    /// </summary>
+    private void action_merchant()
+    {
+        action_screen();
+    }
 }

@@ -314,7 +314,7 @@ public class Battle : MonoBehaviour {
             int victoryCig = battleGroupController.GetVictoryCig (enemy);
             FeedbeackText.text = Localization.Instance.GetLocale ("BATTLE_FIND_CIGS") + "<color=#147832> " + victoryCig + "</color> " + Localization.Instance.GetLocale ("BATTLE_FIND_CIGS_NUM");
             battleGroupController.SetVictoryOutcome (
-                new Parameter("cash", string.Empty, victoryCig)
+                new[] { new Parameter("cash", string.Empty, victoryCig) }
             );
             // The feedback line slides up from -660 to -373 over half a second.
             FeedbeackText.transform.localPosition = new Vector3 (0, -660, 0);

@@ -18,8 +18,8 @@ public class CraftingPanelController : MonoBehaviour {
         } else {
             ArrowButtonB.SetActive (true);
         }
-        // A negative characterReq means the recipe is open to any character.
-        var recipeFilterResult = new List<Recipe> (recipeList.FindAll (x => (x.characterReq < 0 || x.characterReq == GameData.current.currentCharacterID)));
+        // A negative characterReq means the recipe is open to any character; the mind must reach mindReq.
+        var recipeFilterResult = new List<Recipe> (recipeList.FindAll (x => PlayerInfo.Instance.mind >= x.mindReq && (x.characterReq < 0 || x.characterReq == GameData.current.currentCharacterID)));
         // Index of the last page. For example, 7 recipes on 3 slots gives ceil(2.33) - 1 = 2. With
         // no recipes it is -1, hence the Max below.
         var lastPageNumber = Mathf.CeilToInt ((float) recipeFilterResult.Count / (float) recipeControllers.Length) - 1;
@@ -37,6 +37,7 @@ public class CraftingPanelController : MonoBehaviour {
         // run out.
         for (int i = current_page * recipeControllers.Length; i < recipeFilterResult.Count; i++) {
             recipeControllers[index++].DrawRecipe (recipeFilterResult[i]);
+            SaveLoadXML.SetValue (GetCraftShowName (recipeFilterResult[i]), true);
             if (index == recipeControllers.Length) {
                 break;
             }

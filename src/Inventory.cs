@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The tools the player holds, kept in the run's save.
+/// The tools the player holds, kept in the run's save, and the strip that shows them: one
+/// ToolHolder per kind of tool under the organizer, its ToolCounter counting the copies.
 /// </summary>
 public class Inventory : MonoBehaviour
 {
@@ -10,12 +11,24 @@ public class Inventory : MonoBehaviour
 
     public static Inventory Instance { get; private set; }
 
+    /// <summary>
+    /// The strip's content, which scrolls; its width follows the holders.
+    /// </summary>
+    public RectTransform organizer;
+    [SerializeField]
+    private ToolHolder holderPrefab;
+    [SerializeField]
+    private float holderWidth = 152f;
+
     private List<string> tools = new List<string>();
+    private List<ToolHolder> holders = new List<ToolHolder>();
 
     private void Awake()
     {
         Instance = this;
         tools = new List<string>(SaveLoadXML.GetValue(SaveKey, new string[0]));
+        foreach (string toolName in tools)
+            ShowTool(toolName);
     }
 
     private void OnDestroy()
@@ -37,7 +50,10 @@ public class Inventory : MonoBehaviour
     public void AddTool(string toolName, int count)
     {
         for (int i = 0; i < count; i++)
+        {
             tools.Add(toolName);
+            ShowTool(toolName);
+        }
         Save();
     }
 
@@ -46,8 +62,66 @@ public class Inventory : MonoBehaviour
     /// </summary>
     public void DestroyTool(string toolName)
     {
-        tools.Remove(toolName);
+        if (!tools.Remove(toolName))
+            return;
+        ToolHolder holder = FindToolHolder(toolName);
+        ToolCounter counter = holder.GetComponent<ToolCounter>();
+        if (counter.Counter > 1)
+        {
+            counter.Less();
+        }
+        else
+        {
+            holders.Remove(holder);
+            Destroy(holder.gameObject);
+            Arrange();
+        }
         Save();
+    }
+
+    public int GetToolsCount()
+    {
+        return tools.Count;
+    }
+
+    public int GetHolderCount()
+    {
+        return holders.Count;
+    }
+
+    public ToolHolder FindToolHolder(string toolName)
+    {
+        return holders.Find(x => x.Tool.Name == toolName);
+    }
+
+    /// <summary>
+    /// The holder's place in the strip, from 0; -1 when it is not in it.
+    /// </summary>
+    public int GetHolderPosition(ToolHolder holder)
+    {
+        return holders.IndexOf(holder);
+    }
+
+    private void ShowTool(string toolName)
+    {
+        ToolHolder holder = FindToolHolder(toolName);
+        if (holder != null)
+        {
+            holder.GetComponent<ToolCounter>().Add();
+            return;
+        }
+        holder = Instantiate(holderPrefab, organizer, false);
+        holder.name = toolName;
+        holder.Tool.Name = toolName;
+        holders.Add(holder);
+        Arrange();
+    }
+
+    private void Arrange()
+    {
+        for (int i = 0; i < holders.Count; i++)
+            holders[i].transform.localPosition = new Vector3(i * holderWidth, 0f, 0f);
+        organizer.sizeDelta = new Vector2(holders.Count * holderWidth, organizer.sizeDelta.y);
     }
 
     private void Save()

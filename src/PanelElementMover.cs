@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using ObjectsExtensionMethods;
 
 /// <summary>
 /// Panel element mover.
