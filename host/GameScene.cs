@@ -81,8 +81,8 @@ namespace Host
             ScreenManager screens = Blank.Make<ScreenManager>("Screens", canvas);
             Blank.OnClick(actionPanel.displayTime.transform.parent.GetComponent<Button>(), screens, "CreateScreen", "TimeTablePanel");
 
-            Blank.Make<Inventory>("Inventory", canvas);
             Day(workouts);
+            InventoryStrip(canvas, panels);
             Services();
         }
 
@@ -102,7 +102,7 @@ namespace Host
         /// <summary>An action button: its text and its cost icons, hidden until drawn.</summary>
         static BaseActionController ActionButton(string name, Transform parent)
         {
-            BaseActionController button = Blank.Make<BaseActionController>(name, parent);
+            BaseActionController button = Blank.Make<BaseActionController>(name, parent, b => b.HealthIcon = Blank.Object("HealthIcon", b.transform, typeof(Image)));
             foreach (Transform child in button.transform)
                 if (child.name != "ActionText") child.gameObject.SetActive(false);
             return button;
@@ -282,6 +282,65 @@ namespace Host
             List<Story> list = Blank.Get<List<Story>>(stories, "stories");
             list.Add(new Story { name = "find_spoon", action = find });
             list.Add(new Story { name = "dig_tunnel", action = dig });
+        }
+
+        // ---- the inventory strip, the badges and the merchant ----
+
+        /// <summary>
+        /// The strip of tools, which InventoryButton slides between its hidden and shown anchors
+        /// (a blocker behind it closes it), its scroll buttons, and the badges of new tools and new
+        /// recipes; the merchant on the daytime slot.
+        /// </summary>
+        static void InventoryStrip(Transform canvas, PanelManager panels)
+        {
+            Transform shown = Blank.Object("InventoryShown", canvas).transform;
+            shown.localPosition = new Vector3(0, -300, 0);
+            Transform hidden = Blank.Object("InventoryHidden", canvas).transform;
+            hidden.localPosition = new Vector3(0, -600, 0);
+            GameObject blocker = Blank.Object("PanelBlocker", canvas, typeof(Button));
+            blocker.SetActive(false);
+            Inventory inventory = Blank.Make<Inventory>("Inventory", canvas, i =>
+            {
+                i.transform.localPosition = hidden.localPosition;
+                ScrollRect scroll = Blank.Object("ScrollView", i.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
+                i.organizer = Blank.Object("organizer", scroll.transform).GetComponent<RectTransform>();
+                i.organizer.gameObject.AddComponent<DragObject>();
+                scroll.content = i.organizer;
+                Blank.Set(i, "holderPrefab", Player.GetPrefab("ToolHolder").GetComponent<ToolHolder>());
+                foreach (string side in new[] { "ScrollLeft", "ScrollRight" })
+                {
+                    InventoryScrollButtonResponder scroller = Blank.Object(side, i.transform, typeof(Button), typeof(InventoryScrollButtonResponder)).GetComponent<InventoryScrollButtonResponder>();
+                    Blank.Set(scroller, "scrollRect", scroll);
+                    Blank.Set(scroller, "fillSpeed", side == "ScrollLeft" ? -1f : 1f);
+                    Blank.OnClick(scroller.GetComponent<Button>(), scroller, "OnPress");
+                }
+                PanelElementMover mover = i.gameObject.AddComponent<PanelElementMover>();
+                Blank.Set(mover, "availableAnchor", shown);
+                Blank.Set(mover, "unavailableAnchor", hidden);
+                Blank.Set(mover, "ButtonBlocked", panels.InventoryButton);
+                mover.PanelBlocker = blocker;
+                Blank.Fill(mover, 0);
+                Blank.OnClick(blocker.GetComponent<Button>(), mover, "ChangeShow");
+                Blank.OnClick(panels.InventoryButton, mover, "ChangeShow");
+            });
+            Blank.OnClick(panels.InventoryButton, Badge<IndicatorShowNewItems>(panels.InventoryButton), "ResetCounter");
+            Badge<IndicatorShowNewTools>(panels.CraftingButton);
+
+            Action merchant = Act(GameObject.Find("EventManager/Actions").transform, "merchant", 0);
+            merchant.type = "merchant";
+            Blank.Set(merchant.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "MerchantPanel");
+            GameObject.Find("EventManager/" + Daytime).GetComponent<ActionListController>().actions.Add(merchant);
+        }
+
+        /// <summary>A badge on the button: hidden, with the number it counts.</summary>
+        static T Badge<T>(Button button) where T : IndicatorShowNewTools
+        {
+            GameObject badge = Blank.Object("Indicator", button.transform);
+            badge.SetActive(false);
+            T indicator = button.gameObject.AddComponent<T>();
+            Blank.Set(indicator, "CraftingIndicator", badge);
+            Blank.Set(indicator, "CraftingNumber", Blank.Label("Number", badge.transform, ""));
+            return indicator;
         }
     }
 }

@@ -10,6 +10,8 @@ namespace Host
     {
         public static void Register()
         {
+            // First, so that a shop screen registered below takes the place of its placeholder.
+            RegisterInventory();
             Player.RegisterPrefab("HintPanel", () => Blank.Make<Hint>("HintPanel", null, h =>
             {
                 GameObject answers = Blank.Object("answerButtons", h.transform);
@@ -115,6 +117,58 @@ namespace Host
         {
             Blank.Label("Text", button.transform, text);
             return button;
+        }
+
+        /// <summary>
+        /// The inventory's holder of a tool, the tool screen, the merchant and its item; the shop
+        /// screens the merchant opens are placeholder hints until their own prefabs are registered.
+        /// </summary>
+        static void RegisterInventory()
+        {
+            Player.RegisterPrefab("ToolHolder", () => Blank.Make<ToolHolder>("ToolHolder", null, h =>
+            {
+                h.toolAncher = Blank.Object("toolAncher", h.transform).transform;
+                Blank.Object("Tool", h.toolAncher, typeof(Image), typeof(DefaultTool));
+                ToolCounter counter = h.gameObject.AddComponent<ToolCounter>();
+                GameObject number = Blank.Object("bg_text", h.transform);
+                Blank.Set(counter, "bg_text", number);
+                Blank.Set(counter, "textField", Blank.Label("textField", number.transform, "1"));
+                number.SetActive(false);
+            }).gameObject);
+
+            Player.RegisterPrefab("ToolScreen", () => Blank.Make<ToolScreen>("ToolScreen", null, t =>
+            {
+                Button apply = Label(Blank.Button("selectBttn", t.transform, t, "OnApplayTool"), "Apply");
+                apply.gameObject.SetActive(false);
+                Blank.Set(t, "selectBttn", apply);
+            }).gameObject);
+
+            Player.RegisterPrefab("MerchantItem", () => Blank.Make<MerchantItemBattleController>("MerchantItem", null, m =>
+            {
+                Button buy = Blank.Button("PurchaseButton", m.transform, m, "OnClickBuy");
+                Blank.Set(m, "PurchaseButtonText", Blank.Label("PurchaseButtonText", buy.transform, ""));
+                Blank.Set(m, "PurchaseButtonImage", Blank.Object("PurchaseButtonImage", buy.transform, typeof(Image)));
+                GameObject anchor = Blank.Object("DamageAnchor", m.transform);
+                Blank.Set(m, "DamageAnchor", anchor.transform);
+                Blank.Set(m, "damageText", Blank.Label("damageText", anchor.transform, ""));
+            }).gameObject);
+            Player.RegisterPrefab("MerchantPanel", () => Blank.Make<MerchantBattleScreen>("MerchantPanel", null, m =>
+            {
+                Blank.Label("Title", m.transform, "Merchant");
+                Blank.Set(m, "itemPrefab", Player.GetPrefab("MerchantItem").GetComponent<MerchantItemBattleController>());
+            }).gameObject);
+
+            foreach (string shop in new[] { "PurchaseMatchPanel", "BailiffPurchasesPanel" })
+            {
+                string name = shop;
+                Player.RegisterPrefab(name, () => Blank.Make<Hint>(name, null, h =>
+                {
+                    Blank.Set(h, "messageText", Blank.Label("messageText", h.transform, name + ": the shop is not here yet"));
+                    GameObject answers = Blank.Object("answerButtons", h.transform);
+                    answers.SetActive(false);
+                    Blank.Set(h, "answerButtons", answers);
+                }).gameObject);
+            }
         }
     }
 }
