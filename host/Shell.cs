@@ -48,6 +48,14 @@ namespace Host
                         });
                         return true;
                     }
+                case "drag":
+                    {
+                        string[] parts = rest.Split(' ');
+                        float dx = 0, dy = 0;
+                        if (parts.Length < 3 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) || !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)) { output.WriteLine("usage: drag <path> <dx> <dy>"); return true; }
+                        Act(parts[0], go => { if (!Commands.Drag(go, new Vector2(dx, dy))) output.WriteLine("nothing to drag at " + parts[0]); });
+                        return true;
+                    }
                 case "wait":
                     {
                         float seconds;
@@ -66,7 +74,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    output.WriteLine("unknown command: " + words[0] + " (show, click, send, type, wait, scene, quit)");
+                    output.WriteLine("unknown command: " + words[0] + " (show, click, send, type, drag, wait, scene, quit)");
                     return true;
             }
         }

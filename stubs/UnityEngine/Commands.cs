@@ -19,6 +19,19 @@ namespace UnityEngine.StandIn
             return handled;
         }
 
+        /// <summary>A drag by delta from where the object is: begin, one move and end, each to the nearest handler upwards.</summary>
+        public static bool Drag(GameObject go, Vector2 delta)
+        {
+            Vector2 start = go.transform.position;
+            PointerEventData data = new PointerEventData(EventSystem.current) { pointerPress = go, position = start };
+            bool handled = Execute<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
+            data.position = start + delta;
+            data.delta = delta;
+            handled |= Execute<IDragHandler>(go, h => h.OnDrag(data));
+            handled |= Execute<IEndDragHandler>(go, h => h.OnEndDrag(data));
+            return handled;
+        }
+
         static bool Execute<T>(GameObject go, Action<T> call) where T : class
         {
             for (Transform t = go.transform; t != null; t = t.parent)

@@ -114,7 +114,7 @@ namespace Game.Tests
                 run.Do("click Action3");
                 string table = run.Show("TimeTablePanel");
                 Assert.Contains("\"" + Localization.Instance.GetLocale("ACTION_GO_SLEEP") + "\"\n    night", table.Replace("\r", ""));
-                Assert.Equal(11, table.Split("TimeTableItem(Clone)").Length - 1);
+                Assert.Equal(12, table.Split("TimeTableItem(Clone)").Length - 1);
 
                 run.Do("click TimeTablePanel");
                 SetTime(1790);
