@@ -76,6 +76,8 @@ namespace Host
                 p.CashPanel = cash;
                 p.CashSoftPanel = cashSoft;
                 p.CraftingPanel = crafting;
+                p.ParcelButton = BonusButtons(canvas);
+                p.StarterPackButton = StarterPackButton(top);
             });
             Blank.OnClick(panels.CraftingButton, panels, "CallCraftingPanel");
             ScreenManager screens = Blank.Make<ScreenManager>("Screens", canvas);
@@ -84,12 +86,24 @@ namespace Host
             Day(workouts);
             InventoryStrip(canvas, panels);
             Services();
+            Social();
+            Blank.Make<FacebookLoginController>("FacebookLogin", top, f => Blank.OnClick(f.gameObject.AddComponent<Button>(), f, "OnButtonClick"));
         }
 
-        static void ConfigureCash(CashDisplayPanelController panel, string purchasePanel)
+        internal static void ConfigureCash(CashDisplayPanelController panel, string purchasePanel)
         {
             Blank.Set(panel, "purchasePanel", purchasePanel);
             Blank.Set(panel, "plus", Blank.Label("Plus", panel.transform, "+").gameObject);
+        }
+
+        /// <summary>The starter-pack offer's button with its countdown, out of sight until it slides in.</summary>
+        static StarterPackController StarterPackButton(Transform parent)
+        {
+            StarterPackController button = Blank.Make<StarterPackController>("StarterPackButton", parent);
+            button.transform.localPosition = new Vector3(152, 0, 0);
+            button.gameObject.AddComponent<Image>();
+            Blank.OnClick(button.gameObject.AddComponent<Button>(), button, "OnButtonClick");
+            return button;
         }
 
         static Image Icon(string name, Transform parent)
@@ -220,6 +234,9 @@ namespace Host
             Action timetable = Act(all, "timetable", 0);
             timetable.type = "screen";
             Blank.Set(timetable.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "TimeTablePanel");
+            Action match3 = Act(all, "match3", 0);
+            match3.type = "screen";
+            Blank.Set(match3.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "Match3");
 
             Action sleep = Act(all, "go_sleep", 0);
             Outcome slept = Out(sleep, "go_sleep", P("time_set", WorldTime.DayStart), P("energy", 50), P("health", 10), P("no_state", 0, "BOOK_DUE"));
@@ -229,9 +246,9 @@ namespace Host
             RandomEvents(events.transform, talk);
             Transform slots = events.transform;
             events.GeneralEventList.Add(Slot(slots, Morning, 300, 720, talk, gym, wrestle).gameObject);
-            events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary).gameObject);
-            events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable).gameObject);
-            events.GeneralEventList.Add(Slot(slots, Night, 1380, WorldTime.DayEnd, sleep, skip).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary, match3).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable, ShellGame(all)).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Night, 1380, WorldTime.DayEnd, sleep, skip, Phone(events.transform)).gameObject);
 
             Action continueAction = Act(events.transform, "continue", 0);
             continueAction.gameObject.tag = "Untagged";
@@ -240,6 +257,15 @@ namespace Host
             events.continue_action = continueAction;
 
             Stories();
+        }
+
+        /// <summary>The shell game: an action that opens its screen.</summary>
+        static Action ShellGame(Transform parent)
+        {
+            Action action = Act(parent, "shell_game", 0);
+            action.type = "screen";
+            Blank.Set(action.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "ThimblerigPanel");
+            return action;
         }
 
         /// <summary>Random events: talking to the inmates may lead to a fight offer.</summary>
@@ -253,7 +279,7 @@ namespace Host
             Transform answers = fight.transform;
             Action accept = Act(answers, "fight_accept", 30);
             accept.color = Action.ActionColor.Accept;
-            Out(accept, "fight_won", P("body", 1), P("inmate_rep", 10));
+            Illustrated(Out(accept, "fight_won", P("body", 1), P("inmate_rep", 10)), "Illustrations/fight_won");
             Out(accept, "fight_lost", P("health", -20), P("guard_rep", -5));
             Action refuse = Act(answers, "fight_refuse", 0);
             refuse.color = Action.ActionColor.Refuse;
@@ -271,6 +297,7 @@ namespace Host
             Action find = Act(parent, "find_spoon", 30);
             find.gameObject.tag = "StoryAction";
             Outcome found = Out(find, "find_spoon", P("tunnel", 1));
+            Illustrated(found, "Illustrations/find_spoon");
             Blank.Set(found.gameObject.AddComponent<OutcomeStoryActivator>(), "storyName", "dig_tunnel");
             OutcomeNotItemChangeText needs = found.gameObject.AddComponent<OutcomeNotItemChangeText>();
             Blank.Set(needs, "headerTextKey", "YOU_NEED");
@@ -282,6 +309,29 @@ namespace Host
             List<Story> list = Blank.Get<List<Story>>(stories, "stories");
             list.Add(new Story { name = "find_spoon", action = find });
             list.Add(new Story { name = "dig_tunnel", action = dig });
+        }
+
+        /// <summary>An outcome that shows an illustration when it happens.</summary>
+        static void Illustrated(Outcome outcome, string illustration)
+        {
+            Blank.Set(outcome.gameObject.AddComponent<IllustrationLoader>(), "illustration", illustration);
+        }
+
+        // ---- the daily bonus and the parcel ----
+
+        /// <summary>The HUD's daily-bonus button and parcel button (returned for the PanelManager); the time server setting.</summary>
+        static ParcelController BonusButtons(Transform canvas)
+        {
+            CheckTime.server = System.Environment.GetEnvironmentVariable("GAME_NTP_SERVER");
+            GameObject daily = Blank.Object("DailyBonusButton", canvas, typeof(Image), typeof(Animator), typeof(Button), typeof(DailyDayBonusController));
+            Blank.OnClick(daily.GetComponent<Button>(), daily.GetComponent<DailyDayBonusController>(), "OnButtonClick");
+            return Blank.Make<ParcelController>("ParcelButton", canvas, p =>
+            {
+                p.gameObject.AddComponent<Image>();
+                Blank.OnClick(p.gameObject.AddComponent<Button>(), p, "OnButtonClick");
+                Blank.Set(p, "ParcelButtonText", Blank.Label("ParcelButtonText", p.transform, "Parcel").gameObject);
+                Blank.Set(p, "ParcelButtonTextActive", Blank.Label("ParcelButtonTextActive", p.transform, "Parcel is here!").gameObject);
+            });
         }
 
         // ---- the inventory strip, the badges and the merchant ----

@@ -1,5 +1,6 @@
 // The prefabs the game opens by name, as the Unity project's prefab files would hold them: the
 // root component and what differs from a blank prefab (Blank.cs).
+using MatchTreeEngine;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -10,8 +11,6 @@ namespace Host
     {
         public static void Register()
         {
-            // First, so that a shop screen registered below takes the place of its placeholder.
-            RegisterInventory();
             Player.RegisterPrefab("HintPanel", () => Blank.Make<Hint>("HintPanel", null, h =>
             {
                 GameObject answers = Blank.Object("answerButtons", h.transform);
@@ -73,11 +72,16 @@ namespace Host
             });
             Player.RegisterPrefab("ParameterChangeEffect", () => Blank.Object("ParameterChangeEffect", null, typeof(Text)));
 
-            // Their classes (settings, AttentionLoginScreen, RouletteScreen) are not built yet: for
-            // now each is a screen with its title that closes on a tap.
+            // The settings class is not built yet: for now it is a screen with its title that closes on
+            // a tap.
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
-            Player.RegisterPrefab("AttentionLoginMMPanel", () => Titled("AttentionLoginMMPanel", "Log in to keep your progress"));
-            Player.RegisterPrefab("BigRoulettePanel", () => Titled("BigRoulettePanel", "Roulette"));
+            RegisterBonus();
+            RegisterMatch3();
+            RegisterSocial();
+            RegisterShop();
+            RegisterBuild();
+            RegisterMiniGames();
+            RegisterInventory();
         }
 
         /// <summary>
@@ -120,8 +124,308 @@ namespace Host
         }
 
         /// <summary>
-        /// The inventory's holder of a tool, the tool screen, the merchant and its item; the shop
-        /// screens the merchant opens are placeholder hints until their own prefabs are registered.
+        /// The match-3 screen (Match3_mg on the engine stand-in) with its level: a 3x3 field with a
+        /// two-hit block in the middle, one goal (the blocks) and 20 moves; the goals panel, the
+        /// energy bar, the bomb button and the two merchant offers. Also the pieces the engine
+        /// puts on the field by name.
+        /// </summary>
+        static void RegisterMatch3()
+        {
+            Player.RegisterPrefab("Match3", () => Blank.Make<Match3_mg>("Match3", null, m =>
+            {
+                Blank.Set(m, "destroyOnClick", false);
+                // The camera draws every layer; while a screen covers the board it draws only the chips' layer.
+                Blank.Object("Camera", m.transform, typeof(Camera)).GetComponent<Camera>().cullingMask = -1;
+                Blank.Set(m, "chipMask", (LayerMask)(1 << 8));
+                GameObject game = Blank.Object("Game", m.transform, typeof(ControlAssistant), typeof(SessionAssistant), typeof(FieldAssistant), typeof(CustomChipActions));
+                game.GetComponent<FieldAssistant>().level = new LevelProfile
+                {
+                    width = 3, height = 3, blocks = new[] { 0, 0, 0, 0, 2, 0, 0, 0, 0 },
+                    targets = { FieldTarget.Block }, limitation = Limitation.Moves, limit = 20
+                };
+                Blank.Set(m, "Game", game);
+                Blank.Set(m, "controlAssistant", game.GetComponent<ControlAssistant>());
+                GameObject finish = Blank.Label("polsonFinish", m.transform, "Victory!").gameObject;
+                finish.SetActive(false);
+                Blank.Set(m, "polsonFinish", finish);
+                Blank.Set(m, "merchantEnergyPanel", Offer(m, "merchantEnergyPanel", "+5 moves for 100 cigarettes", "PurchaseMerchantEnergyPanel", "SkipMerchantEnergyPanel"));
+                Blank.Set(m, "merchantWhizzbangPanel", Offer(m, "merchantWhizzbangPanel", "3 bombs for 300 cigarettes", "PurchaseMerchantWhizzbangPanel", "HideMerchantWhizzbangPanel"));
+                Blank.Set(m, "energyIndicator", Blank.Make<FillAmountCounterDisplay>("energyIndicator", m.transform, e => Blank.Set(e, "fullCounterValue", 100)));
+                BombButtonController bombs = Blank.Button("bombButton", m.transform, m, "OpenMerchantWhizzbangPanel").gameObject.AddComponent<BombButtonController>();
+                Blank.Set(bombs, "counterText", Blank.Label("counterText", bombs.transform, ""));
+                Blank.Set(m, "bombButtonController", bombs);
+                Label(Blank.Button("Exit", m.transform, m, "CreateExitDialog"), "Exit");
+
+                HelpMGController help = m.gameObject.AddComponent<HelpMGController>();
+                GameObject helpPanel = Blank.Label("helpPanel", m.transform, "Match three chips in a row; break the stone twice.").gameObject;
+                helpPanel.AddComponent<OnClickTrigger>();
+                helpPanel.SetActive(false);
+                Blank.Set(help, "helpPanel", helpPanel);
+                Blank.Set(help, "helpBttn", Label(Blank.Button("helpBttn", m.transform, help, "Show"), "?"));
+                Blank.Set(help, "text", helpPanel.GetComponent<Text>());
+                Blank.Set(help, "stateName", "MATCH3");
+                Blank.Fill(help, 0);
+
+                Blank.Make<TargetPanel>("TargetPanel", m.transform, t =>
+                {
+                    Blank.Set(t, "labelScore", Counted("Score", t.transform));
+                    Blank.Set(t, "labelMoves", Counted("Moves", t.transform));
+                    Blank.Set(t, "labelTime", Counted("Time", t.transform));
+                    Blank.Set(t, "targetsController", Blank.Make<LevelTargetsController>("Targets", t.transform, c =>
+                    {
+                        GameObject target = Blank.Object("Target0", c.transform);
+                        Blank.Object("icon", target.transform, typeof(Image));
+                        Blank.Label("count", target.transform, "");
+                        Blank.Set(c, "targetsInfo", new[] { new LevelTargetsController.TargetItem { target = FieldTarget.Block, sprites = new[] { Resources.Load<Sprite>("Match3/block") } } });
+                    }));
+                });
+            }).gameObject);
+            Player.RegisterPrefab("Block", () => Blank.Object("Block", null, typeof(SpriteRenderer), typeof(Block)));
+            Player.RegisterPrefab("SimpleChip", () => Blank.Object("SimpleChip", null, typeof(SpriteRenderer), typeof(Chip), typeof(SimpleChip)));
+            Player.RegisterPrefab("ElectricityEffect", () => Blank.Object("ElectricityEffect", null));
+        }
+
+        /// <summary>A merchant offer, hidden until opened: its text, buy and no-thanks.</summary>
+        static GameObject Offer(Match3_mg m, string name, string text, string buy, string close)
+        {
+            GameObject offer = Blank.Label(name, m.transform, text).gameObject;
+            Label(Blank.Button("Buy", offer.transform, m, buy), "Buy");
+            Label(Blank.Button("No", offer.transform, m, close), "No thanks");
+            offer.SetActive(false);
+            return offer;
+        }
+
+        /// <summary>A number on the goals panel, in a box that pulses when it rises.</summary>
+        static Text Counted(string name, Transform parent)
+        {
+            return Blank.Label("label" + name, Blank.Object(name, parent, typeof(PulsingObject)).transform, "");
+        }
+
+        /// <summary>
+        /// The daily bonus (a week of folders, the seventh the bullet folder; the day arrow; the
+        /// notification receiver) and the parcel screens.
+        /// </summary>
+        static void RegisterBonus()
+        {
+            Player.RegisterPrefab("DailyDayBonusPanel", () => Blank.Make<DailyDayBonusScreen>("DailyDayBonusPanel", null, s =>
+            {
+                s.gameObject.AddComponent<LocalNotifications.LocalNotification>();
+                GameObject arrow = Blank.Object("DailyBonusArrow", s.transform, typeof(Animator), typeof(AnimatorFloatCounter));
+                Blank.Set(arrow.GetComponent<AnimatorFloatCounter>(), "animator", arrow.GetComponent<Animator>());
+                Blank.Set(arrow.GetComponent<AnimatorFloatCounter>(), "fullCounterValue", 7);
+                Blank.Set(arrow.GetComponent<AnimatorFloatCounter>(), "parameterName", "day");
+                Blank.Set(s, "DailyBonusArrowAnimator", arrow.GetComponent<Animator>());
+                DailyBonusFolderController[] folders = new DailyBonusFolderController[7];
+                for (int i = 0; i < 6; i++) folders[i] = Blank.Make<DailyBonusFolderController>("Day" + (i + 1), s.transform);
+                folders[6] = Blank.Make<DailyBonusFolderBulletController>("Day7", s.transform,
+                    f => Blank.Set(f, "bullets", Resources.Load<Sprite>("Tools/bullet/inv")));
+                Blank.Set(s, "Folders", folders);
+                Button claim = Blank.Button("GetDailyBonusButton", s.transform, s, "OnButtonClick");
+                Blank.Set(s, "GetDailyBonusButtonText", Blank.Label("GetDailyBonusButtonText", claim.transform, ""));
+                Blank.Set(s, "destroyOnClick", false);
+            }).gameObject);
+
+            Player.RegisterPrefab("WaitParcelPanel", () => Blank.Make<WaitParcelScreen>("WaitParcelPanel", null, w =>
+            {
+                Blank.Set(w, "isTopPanelHide", true);
+                Blank.Set(w, "timerText", Blank.Label("timerText", w.transform, ""));
+                Label(Blank.Button("Close", w.transform, w, "OnButtonClick"), "OK");
+            }).gameObject);
+
+            Player.RegisterPrefab("GetParcelPanel", () => Blank.Make<GetParcelScreen>("GetParcelPanel", null, g =>
+            {
+                Blank.Set(g, "isTopPanelHide", true);
+                Blank.Set(g, "destroyOnClick", false);
+                Button open = Blank.Button("OpenButton", g.transform, g, "OnButtonClick");
+                Blank.Set(g, "buttonText", Blank.Label("buttonText", open.transform, ""));
+            }).gameObject);
+        }
+
+        /// <summary>The shop (cigarettes for money), matches for cigarettes, the starter-pack offer and the bailiff's gun.</summary>
+        static void RegisterShop()
+        {
+            Player.RegisterPrefab("PurchasePanel", () => Shop<PurchaseScreen>("PurchasePanel", "Cigarettes",
+                "cigs_100", "100 cigarettes $0.99", "cigs_500", "500 cigarettes $3.99"));
+            Player.RegisterPrefab("PurchaseMatchPanel", () => Shop<PurchaseMatchScreen>("PurchaseMatchPanel", "Matches",
+                "100,5", "100 matches for 5 cigarettes", "1000,40", "1000 matches for 40 cigarettes"));
+            Player.RegisterPrefab("StarterPackPanel", () => Blank.Make<StarterPackScreen>("StarterPackPanel", null, s =>
+            {
+                Blank.Set(s, "gunImage", Gun("gunImage", s.transform));
+                Blank.Set(s, "bulletSprite", Resources.Load<Sprite>("Tools/bullet/inv"));
+                Button buy = Blank.Button("Buy", s.transform, s, "OnByButtonClick");
+                Blank.Set(s, "buyButtonText", Blank.Label("buyButtonText", buy.transform, ""));
+                Label(Blank.Button("Later", s.transform, s, "OnLaterButtonClick"), "Later");
+            }).gameObject);
+            Player.RegisterPrefab("BailiffPurchasesPanel", () => Blank.Make<BailiffPurchasesScreen>("BailiffPurchasesPanel", null, s =>
+            {
+                Blank.Set(s, "image", Gun("image", s.transform));
+                Label(Blank.Button("Buy", s.transform, s, "OnButtonClick"), "Bailiff's gun: 1000 matches");
+            }).gameObject);
+        }
+
+        /// <summary>A shop: its title, a button Buy0, Buy1.. per product (its argument, then its label), and Return.</summary>
+        static GameObject Shop<T>(string name, string title, params string[] products) where T : PurchaseScreen
+        {
+            return Blank.Make<T>(name, null, s =>
+            {
+                Blank.Label("Title", s.transform, title);
+                for (int i = 0; i < products.Length; i += 2)
+                    Label(Blank.Button("Buy" + i / 2, s.transform, s, "OnClickPurchase", products[i]), products[i + 1]);
+                Label(Blank.Button("Return", s.transform, s, "OnClickButtonReturn"), "Return");
+            }).gameObject;
+        }
+
+        static Image Gun(string name, Transform parent)
+        {
+            Image image = Blank.Object(name, parent, typeof(Image)).GetComponent<Image>();
+            image.sprite = Resources.Load<Sprite>("Tools/bailiff/inv");
+            return image;
+        }
+
+        /// <summary>
+        /// The login prompts (menu and game: OK logs in with Facebook, a tap elsewhere declines), the
+        /// social screen, the cloud loader (its waiting text, then the restore window) and the ending.
+        /// </summary>
+        static void RegisterSocial()
+        {
+            foreach (string name in new[] { "AttentionLoginMMPanel", "AttentionLoginPanel" })
+                Player.RegisterPrefab(name, () => Blank.Make<AttentionLoginScreen>(name, null, a =>
+                {
+                    a.gameObject.AddComponent<Animator>();
+                    Transform window = Blank.Object("window", a.transform).transform;
+                    Blank.Set(a, "window", window);
+                    Blank.Label("Title", window, "Log in to keep your progress");
+                    Label(Blank.Button("Ok", window, a, "OnClickOk"), "OK");
+                    Blank.Set(a, "destroyOnClick", false);
+                }).gameObject);
+
+            Player.RegisterPrefab("SocialPanel", () => Blank.Make<SocialScreen>("SocialPanel", null, s =>
+            {
+                foreach (string provider in new[] { "Facebook", "Twitter", "Google" })
+                    Blank.Set(s, provider + "LoginButton", Label(Blank.Button(provider, s.transform, s, "SocialLogin", provider.ToLower()), provider));
+                Label(Blank.Button("Play", s.transform, s, "Play"), "Play");
+                Blank.Set(s, "destroyOnClick", false);
+            }).gameObject);
+
+            Player.RegisterPrefab("CloudLoaderPanel", () => Blank.Make<CloudLoaderScreen>("CloudLoaderPanel", null, c =>
+            {
+                Image window = Blank.Object("window", c.transform, typeof(Image)).GetComponent<Image>();
+                Blank.Set(c, "window", window);
+                Blank.Set(c, "descriptionText", Blank.Label("descriptionText", window.transform, "A saved game was found. Load it?"));
+                Label(Blank.Button("Ok", window.transform, c, "OnClickOk"), "Load");
+                Label(Blank.Button("Close", window.transform, c, "OnClickCancel"), "Close");
+                window.gameObject.SetActive(false);
+                Blank.Set(c, "LoadText", Blank.Label("LoadText", c.transform, "Logging in...").gameObject);
+                Blank.Set(c, "destroyOnClick", false);
+            }).gameObject);
+
+            Player.RegisterPrefab("EndGameCharacter", () => Blank.Make<EndGameCharacter>("EndGameCharacter", null, e =>
+            {
+                Blank.Set(e, "CharacterText", Blank.Label("CharacterText", e.transform, ""));
+                Blank.Set(e, "FacebookButtonText", Blank.Label("Text", Blank.Button("Share", e.transform, e, "FBPost").transform, ""));
+                Label(Blank.Button("MainMenu", e.transform, e, "OnButtonClick"), "Main menu");
+                Blank.Set(e, "destroyOnClick", false);
+            }).gameObject);
+        }
+
+        /// <summary>The developer's debug panel, a button for each of its jobs (the stat buttons add 10), and the illustration screen.</summary>
+        static void RegisterBuild()
+        {
+            Player.RegisterPrefab("BuildPanel", () => Blank.Make<BuildScreen>("BuildPanel", null, b =>
+            {
+                Blank.Set(b, "destroyOnClick", false);
+                foreach (string method in new[] { "StartIllustration", "Endgame", "Save", "Load", "Close" })
+                    Label(Blank.Button(method, b.transform, b, method), method);
+                foreach (string method in new[] { "AddCigs", "AddBody", "AddMind", "AddCharisma", "AddInmateRep", "AddGuardRep" })
+                    Label(Blank.Button(method, b.transform, b, method, "10"), method + " +10");
+            }).gameObject);
+            Player.RegisterPrefab("IllustrationPanel", () => Blank.Make<ScreenBase>("IllustrationPanel", null, s =>
+                Blank.Object("Illustration", s.transform, typeof(Image))).gameObject);
+        }
+
+        // ---- the shell game and the roulette ----
+
+        static void RegisterMiniGames()
+        {
+            Player.RegisterPrefab("ThimblerigPanel", () => Blank.Make<ThimblerigScreen>("ThimblerigPanel", null, s =>
+            {
+                Blank.Set(s, "destroyOnClick", false);
+                Blank.Set(s, "isTakeAwayCashSoft", true);
+                Blank.Set(s, "headerText", Blank.Label("headerText", s.transform, ""));
+                GameObject start = Blank.Object("screenStart", s.transform);
+                Label(Blank.Button("Start", start.transform, s, "OnClickButtonStart"), "Play for 10 matches");
+                Blank.Set(s, "screenStart", start);
+                Button round = Blank.Button("roundButton", s.transform, s, "OnClickRoundButton");
+                Blank.Set(s, "roundButtonText", Blank.Label("roundButtonText", round.transform, ""));
+                round.gameObject.SetActive(false);
+                Blank.Set(s, "roundButton", round.gameObject);
+                GameObject[] rounds = new GameObject[3];
+                for (int i = 0; i < rounds.Length; i++)
+                {
+                    rounds[i] = Blank.Label("roundComplete" + i, s.transform, "Round " + (i + 1) + " won").gameObject;
+                    rounds[i].SetActive(false);
+                }
+                Blank.Set(s, "roundsComplete", rounds);
+                Blank.Set(s, "rotator", Cups(s));
+                Label(Blank.Button("Exit", s.transform, s, "CreateExitDialog"), "Exit");
+            }).gameObject);
+
+            Player.RegisterPrefab("BigRoulettePanel", () => Blank.Make<RouletteScreen>("BigRoulettePanel", null, s =>
+            {
+                Blank.Set(s, "destroyOnClick", false);
+                // Sectors of 45 degrees: cigarettes, matches, or nothing (135-180 and 270-360).
+                Blank.Set(s, "winningRange", new[] { new Vector3(0, 45, 10), new Vector3(90, 135, 5), new Vector3(180, 225, 20) });
+                Blank.Set(s, "winningRangeMatch", new[] { new Vector3(45, 90, 50), new Vector3(225, 270, 30) });
+                Blank.Set(s, "bttnStart", Label(Blank.Button("bttnStart", s.transform, s, "OnClickStart"), "Watch a video and spin"));
+                Button stop = Label(Blank.Button("bttnStop", s.transform, s, "OnClickStop"), "Stop");
+                stop.gameObject.SetActive(false);
+                Blank.Set(s, "bttnStop", stop);
+                Blank.Set(s, "rouletteRotator", Blank.Make<RouletteRotator>("Wheel", s.transform, w => Blank.Set(w, "screen", s)));
+                Label(Blank.Button("Return", s.transform, s, "OnClickButtonReturn"), "Back");
+                // The menu has no player: the screen's own bar holds the currencies it pays into.
+                Blank.Make<PlayerInfo>("TopPanel", s.transform, p =>
+                {
+                    p.CashPanel = Scenes.CashPanel(p.transform).AddComponent<CashDisplayPanelController>();
+                    p.CashSoftPanel = Scenes.CashPanel(p.transform, "CashSoftPanel").AddComponent<CashSoftDisplayPanelController>();
+                    Scenes.ConfigureCash(p.CashPanel, "PurchasePanel");
+                    Scenes.ConfigureCash(p.CashSoftPanel, "PurchaseMatchPanel");
+                });
+            }).gameObject);
+        }
+
+        /// <summary>Three cups in a row (x -200, 0, 200), the chip under the middle one, and the swap anchors between them.</summary>
+        static ThimblerigRotator Cups(ThimblerigScreen screen)
+        {
+            return Blank.Make<ThimblerigRotator>("rotator", screen.transform, r =>
+            {
+                float[] anchorX = { -100, 100, 0 };
+                Transform[] anchors = new Transform[anchorX.Length];
+                CupController[] cups = new CupController[3];
+                for (int i = 0; i < cups.Length; i++)
+                {
+                    anchors[i] = Blank.Object("Anchor" + i, r.transform).transform;
+                    anchors[i].localPosition = new Vector3(anchorX[i], 0, 0);
+                    cups[i] = Blank.Make<CupController>("Cup" + i, r.transform, c =>
+                    {
+                        Blank.Set(c, "rotator", r);
+                        Image image = c.gameObject.AddComponent<Image>();
+                        image.raycastTarget = false;
+                        Blank.Set(c, "image", image);
+                        GameObject chip = Blank.Label("chip", c.transform, "chip").gameObject;
+                        chip.SetActive(false);
+                        Blank.Set(c, "chip", chip);
+                    });
+                    cups[i].transform.localPosition = new Vector3(-200 + 200 * i, 0, 0);
+                }
+                Blank.Set(r, "Anchors", anchors);
+                Blank.Set(r, "cups", cups);
+                Blank.Set(r, "chip", cups[1].transform.Find("chip"));
+                Blank.Set(r, "screen", screen);
+            });
+        }
+
+        /// <summary>
+        /// The inventory's holder of a tool, the tool screen, the merchant and its item.
         /// </summary>
         static void RegisterInventory()
         {
@@ -157,18 +461,6 @@ namespace Host
                 Blank.Label("Title", m.transform, "Merchant");
                 Blank.Set(m, "itemPrefab", Player.GetPrefab("MerchantItem").GetComponent<MerchantItemBattleController>());
             }).gameObject);
-
-            foreach (string shop in new[] { "PurchaseMatchPanel", "BailiffPurchasesPanel" })
-            {
-                string name = shop;
-                Player.RegisterPrefab(name, () => Blank.Make<Hint>(name, null, h =>
-                {
-                    Blank.Set(h, "messageText", Blank.Label("messageText", h.transform, name + ": the shop is not here yet"));
-                    GameObject answers = Blank.Object("answerButtons", h.transform);
-                    answers.SetActive(false);
-                    Blank.Set(h, "answerButtons", answers);
-                }).gameObject);
-            }
         }
     }
 }

@@ -18,6 +18,7 @@ namespace Host
         {
             Player.RegisterScene(0, First, BuildMenu);
             Player.RegisterScene(2, "Game", BuildGame);
+            Player.RegisterScene(3, "CloudState", BuildCloudState);
             Prefabs.Register();
         }
 
@@ -30,9 +31,10 @@ namespace Host
             Blank.Set(menu, "startPanel", StartPanel(canvas).gameObject);
             Blank.Set(menu, "newGamePanel", NewGamePanel(canvas));
             Blank.Make<ScreenManager>("Screens", canvas);
+            Videos(canvas);
             Services();
-            Blank.Make<SocialHolder>("SocialHolder");
-            Blank.Make<CloudLoader>("CloudLoader");
+            Social();
+            Blank.Label("Text", Blank.Button("Social", canvas.Find("StartPanel"), canvas.Find("Screens").GetComponent<ScreenManager>(), "CreateScreen", "SocialPanel").transform, "Social");
             Blank.Make<VersionCheckerScript>("VersionCheckerScript", null,
                 v => Blank.Set(v, "url", Environment.GetEnvironmentVariable("GAME_VERSION_URL")));
         }
@@ -118,10 +120,12 @@ namespace Host
             if (UnityEngine.Object.FindObjectOfType<AudioManager>() == null)
                 Blank.Make<AudioManager>("AudioManager", null, a => a.clipList = Clips());
             Blank.Make<Localization>("Localization");
+            if (MobileAdvertisement.Instance == null)
+                Blank.Make<MobileAdvertisement>("MobileAdvertisement");
         }
 
         /// <summary>The hard-cash counter: its text counts to the value and a change shows "+N".</summary>
-        static GameObject CashPanel(Transform parent, string name = "CashPanel")
+        internal static GameObject CashPanel(Transform parent, string name = "CashPanel")
         {
             GameObject panel = Blank.Object(name, parent, typeof(UnityEngine.UI.Text), typeof(TextCounterDisplay), typeof(EffectCreator));
             Blank.Set(panel.GetComponent<TextCounterDisplay>(), "textCounter", panel.GetComponent<UnityEngine.UI.Text>());
@@ -154,6 +158,24 @@ namespace Host
             }
             foreach (string name in NamedSounds) clips.Add(AudioClip.Blank(name, 1f));
             return clips;
+        }
+
+        /// <summary>The cloud-state panel: UIHandler's input fields and a button per action, the social login panel.</summary>
+        static void BuildCloudState()
+        {
+            Transform canvas = Blank.Object("Canvas", null, typeof(Canvas)).transform;
+            Blank.Make<SocialHolder>("SocialHolder");
+            Blank.Make<SocialScreenN>("SocialScreenN", canvas, s =>
+            {
+                foreach (string provider in new[] { "Facebook", "Twitter", "Google" })
+                    Blank.Set(s, provider + "LoginButton", Blank.Button(provider + "LoginButton", s.transform, s, "SocialLogin", provider.ToLower()));
+                Blank.Button("LogoutButton", s.transform, s, "SocialLogout");
+            });
+            Blank.Make<UIHandler>("UIHandler", canvas, h =>
+            {
+                foreach (System.Reflection.MethodInfo m in typeof(UIHandler).GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly))
+                    if (m.GetParameters().Length == 0) Blank.Button(m.Name, h.transform, h, m.Name);
+            });
         }
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Raises onClick when its object is tapped.
+/// Raises onClick on a tap.
 /// </summary>
 public class OnClickTrigger : MonoBehaviour, IPointerClickHandler
 {

@@ -113,8 +113,10 @@ namespace Game.Tests
                 SetTime(1100);
                 run.Do("click Action3");
                 string table = run.Show("TimeTablePanel");
-                Assert.Contains("\"" + Localization.Instance.GetLocale("ACTION_GO_SLEEP") + "\"\n    night", table.Replace("\r", ""));
                 Assert.Equal(12, table.Split("TimeTableItem(Clone)").Length - 1);
+                run.Do("click TimeTablePanel/forwardArrow");
+                table = run.Show("TimeTablePanel");
+                Assert.Contains("\"" + Localization.Instance.GetLocale("ACTION_GO_SLEEP") + "\"\n    night", table.Replace("\r", ""));
 
                 run.Do("click TimeTablePanel");
                 SetTime(1790);

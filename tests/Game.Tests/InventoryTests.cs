@@ -195,8 +195,9 @@ namespace Game.Tests
         static void OpenMerchant(Run run)
         {
             GameTests.SetTime(760);
-            Assert.Equal("cart_icon", GameObject.Find("Action4/HealthIcon").GetComponent<Image>().sprite.name);
-            run.Do("click Action4");
+            BaseActionController merchant = PanelManager.Instance.ActionPanel.GetAction("merchant");
+            Assert.Equal("cart_icon", merchant.HealthIcon.GetComponent<Image>().sprite.name);
+            run.Do("click " + merchant.name);
         }
 
         [Fact]
