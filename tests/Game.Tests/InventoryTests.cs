@@ -50,13 +50,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATappedToolShowsItsStatAndApplyingItUsesItUpAndRaisesTheStat()
+        public void ATappedToolShowsItsStatAndApplyingItUsesItUpRaisesTheStatAndClosesTheStrip()
         {
             using (Run run = GameTests.InGame())
             {
                 PlayerInfo.Instance.energy = 50;
+                Inventory.Instance.AddTool("knife", 1);
                 Inventory.Instance.AddTool("tea", 1);
-                run.Do("click InventoryButton\nwait 1\nclick organizer/tea/toolAncher/Tool");
+                // A tool that only fights shows its damage, with nothing to apply.
+                run.Do("click InventoryButton\nwait 1\nclick organizer/knife/toolAncher/Tool");
+                Assert.Equal("+10", GameTests.Text("ToolScreen/damageText"));
+                Assert.False(Shown("ToolScreen/selectBttn"));
+                run.Do("click ToolScreen\nwait 1\nclick organizer/tea/toolAncher/Tool");
                 Assert.Equal(Localization.Instance.GetLocale("ITEM_TEA"), GameTests.Text("ToolScreen/text"));
                 Assert.Equal("+20", GameTests.Text("ToolScreen/damageText"));
                 Assert.Equal("energy_icon", GameObject.Find("ToolScreen/damageImage").GetComponent<Image>().sprite.name);
@@ -67,22 +72,6 @@ namespace Game.Tests
                 Assert.Equal("70", GameTests.Text("EnergyHealthPanel/EnergyText"));
                 Assert.False(Inventory.Instance.HasTool("tea"));
                 Assert.False(Shown("organizer/tea"));
-                Assert.False(Shown("ToolScreen"));
-                Assert.False(StoryAnimationBlocker.IsBlocked);
-                Assert.Empty(run.Errors);
-            }
-        }
-
-        [Fact]
-        public void AToolThatOnlyFightsShowsItsDamageWithoutApply()
-        {
-            using (Run run = GameTests.InGame())
-            {
-                Inventory.Instance.AddTool("knife", 1);
-                run.Do("click InventoryButton\nwait 1\nclick organizer/knife/toolAncher/Tool");
-                Assert.Equal("+10", GameTests.Text("ToolScreen/damageText"));
-                Assert.False(Shown("ToolScreen/selectBttn"));
-                run.Do("click ToolScreen\nclick PanelBlocker\nwait 1");
                 Assert.False(Shown("ToolScreen"));
                 Assert.False(StoryAnimationBlocker.IsBlocked);
                 Assert.Empty(run.Errors);
