@@ -81,6 +81,7 @@ namespace Host
             RegisterShop();
             RegisterBuild();
             RegisterMiniGames();
+            RegisterInventory();
         }
 
         /// <summary>
@@ -413,6 +414,45 @@ namespace Host
                 Blank.Set(r, "chip", cups[1].transform.Find("chip"));
                 Blank.Set(r, "screen", screen);
             });
+        }
+
+        /// <summary>
+        /// The inventory's holder of a tool, the tool screen, the merchant and its item.
+        /// </summary>
+        static void RegisterInventory()
+        {
+            Player.RegisterPrefab("ToolHolder", () => Blank.Make<ToolHolder>("ToolHolder", null, h =>
+            {
+                h.toolAncher = Blank.Object("toolAncher", h.transform).transform;
+                Blank.Object("Tool", h.toolAncher, typeof(Image), typeof(DefaultTool));
+                ToolCounter counter = h.gameObject.AddComponent<ToolCounter>();
+                GameObject number = Blank.Object("bg_text", h.transform);
+                Blank.Set(counter, "bg_text", number);
+                Blank.Set(counter, "textField", Blank.Label("textField", number.transform, "1"));
+                number.SetActive(false);
+            }).gameObject);
+
+            Player.RegisterPrefab("ToolScreen", () => Blank.Make<ToolScreen>("ToolScreen", null, t =>
+            {
+                Button apply = Label(Blank.Button("selectBttn", t.transform, t, "OnApplayTool"), "Apply");
+                apply.gameObject.SetActive(false);
+                Blank.Set(t, "selectBttn", apply);
+            }).gameObject);
+
+            Player.RegisterPrefab("MerchantItem", () => Blank.Make<MerchantItemBattleController>("MerchantItem", null, m =>
+            {
+                Button buy = Blank.Button("PurchaseButton", m.transform, m, "OnClickBuy");
+                Blank.Set(m, "PurchaseButtonText", Blank.Label("PurchaseButtonText", buy.transform, ""));
+                Blank.Set(m, "PurchaseButtonImage", Blank.Object("PurchaseButtonImage", buy.transform, typeof(Image)));
+                GameObject anchor = Blank.Object("DamageAnchor", m.transform);
+                Blank.Set(m, "DamageAnchor", anchor.transform);
+                Blank.Set(m, "damageText", Blank.Label("damageText", anchor.transform, ""));
+            }).gameObject);
+            Player.RegisterPrefab("MerchantPanel", () => Blank.Make<MerchantBattleScreen>("MerchantPanel", null, m =>
+            {
+                Blank.Label("Title", m.transform, "Merchant");
+                Blank.Set(m, "itemPrefab", Player.GetPrefab("MerchantItem").GetComponent<MerchantItemBattleController>());
+            }).gameObject);
         }
     }
 }
