@@ -34,6 +34,23 @@ public class ScreenManager : MonoBehaviour
         return screen;
     }
 
+    /// <summary>
+    /// Opens the tutorial screenName unless its SHOW_ flag says it was shown. A blocking tutorial
+    /// opens as CreateScreen opens a screen; with isNotBlock it opens over the screens and leaves
+    /// current as it is.
+    /// </summary>
+    public static GameObject CreateTutorial(string screenName, bool isNotBlock, bool closeCurrent)
+    {
+        if (Instance == null || SaveLoadXML.GetGameData().HasKey("SHOW_" + screenName.ToUpper()))
+            return null;
+        if (!isNotBlock)
+            return Instance.CreateScreen(screenName, closeCurrent);
+
+        GameObject screen = Instantiate(Resources.Load<GameObject>(screenName), Instance.transform, false);
+        screen.name = screenName;
+        return screen;
+    }
+
     public static bool HasScreen(string screenName)
     {
         return Instance != null && Instance.transform.Find(screenName) != null;
