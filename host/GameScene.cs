@@ -80,6 +80,7 @@ namespace Host
             Services();
             Social();
             Blank.Make<FacebookLoginController>("FacebookLogin", top, f => Blank.OnClick(f.gameObject.AddComponent<Button>(), f, "OnButtonClick"));
+            Tutorials(panels);
         }
 
         /// <summary>The currency bar (TopPanel: cigarettes and matches, each "+" opening its shop) and the player who holds them.</summary>
@@ -398,6 +399,42 @@ namespace Host
             Blank.Set(indicator, "CraftingIndicator", badge);
             Blank.Set(indicator, "CraftingNumber", Blank.Label("Number", badge.transform, ""));
             return indicator;
+        }
+    
+        // ---- the tutorials ----
+
+        /// <summary>
+        /// Where the first run's tutorials open: the fight offer (its first answer), outcomes of
+        /// the day's actions, the event panel's closing (the story action, once a story is on),
+        /// and a tap on the crafting button's badge.
+        /// </summary>
+        static void Tutorials(PanelManager panels)
+        {
+            GameObject.Find("EventManager/Random_Events/character0/fight_offer").AddComponent<GeneralEventTutorialOpener>().screenName = "TutorialScreenChance";
+            string[] outcomes =
+            {
+                "EventManager/Actions/arm_wrestle/arm_wrestle", "TutorialScreenStateUp",
+                "EventManager/Actions/work_laundry/work_laundry", "TutorialScreenEnergy",
+                "StoryManager/storyActions/find_spoon/find_spoon", "TutorialScreenCraft",
+                "EventManager/Actions/rest/rest", "TutorialScreenTime",
+                "EventManager/Actions/bribe_guard/bribe_guard", "TutorialScreenSkip",
+                "EventManager/Actions/skip/skip", "TutorialScreenTimeHelp",
+            };
+            for (int i = 0; i < outcomes.Length; i += 2)
+                Blank.Set(GameObject.Find(outcomes[i]).AddComponent<OutcomeTutorialScreenOpener>(), "screenName", outcomes[i + 1]);
+            // The crafting help, which the crafting tutorial shows when it closes.
+            HelpMGController help = panels.CraftingPanel.gameObject.AddComponent<HelpMGController>();
+            GameObject helpPanel = Blank.Label("helpPanel", panels.CraftingPanel.transform, "Pick a recipe; with all its parts, craft it.").gameObject;
+            helpPanel.AddComponent<OnClickTrigger>();
+            helpPanel.SetActive(false);
+            Blank.Set(help, "helpPanel", helpPanel);
+            Blank.Set(help, "helpBttn", Blank.Button("helpBttn", panels.CraftingPanel.transform, help, "Show"));
+            Blank.Set(help, "text", helpPanel.GetComponent<Text>());
+            OnDisableTutorialScreenOpener story = panels.EventPanel.gameObject.AddComponent<OnDisableTutorialScreenOpener>();
+            Blank.Set(story, "screenName", "TutorialScreenStory");
+            Blank.Set(story, "isNotBlock", true);
+            GameObject badge = panels.CraftingButton.transform.Find("Indicator").gameObject;
+            Blank.Set(badge.AddComponent<OnClickTutorialOpener>(), "screenName", "TutorialCraftScreen");
         }
     }
 }

@@ -61,6 +61,7 @@ namespace Host
                 Blank.Set(t, "timeItem", Player.GetPrefab("TimeTableItem").GetComponent<Text>());
                 Blank.Set(t, "forwardArrow", Blank.Button("forwardArrow", t.transform, t, "ChangePage", "1").gameObject);
                 Blank.Set(t, "backArrow", Blank.Button("backArrow", t.transform, t, "ChangePage", "-1").gameObject);
+                OpensTutorial(t, "TutorialScreenTalkInmates");
             }).gameObject);
             // A row of the timetable: the action's text, then the marks of the morning, day, evening and night.
             Player.RegisterPrefab("TimeTableItem", () =>
@@ -82,6 +83,7 @@ namespace Host
             RegisterBuild();
             RegisterMiniGames();
             RegisterInventory();
+            RegisterTutorials();
         }
 
         /// <summary>
@@ -452,7 +454,49 @@ namespace Host
             {
                 Blank.Label("Title", m.transform, "Merchant");
                 Blank.Set(m, "itemPrefab", Player.GetPrefab("MerchantItem").GetComponent<MerchantItemBattleController>());
+                OpensTutorial(m, "TutorialScreenTools");
             }).gameObject);
+        }
+    
+        // ---- the tutorials ----
+
+        /// <summary>
+        /// The tutorial overlays: each lifts its element into anchorClickObject and waits for a tap
+        /// on it (a tap on the overlay does nothing, but for the energy tutorial's two steps); the
+        /// plain time help closes on a tap; the crafting tutorial's button lies over the crafting
+        /// button. The merchant and the timetable open a tutorial when they close.
+        /// </summary>
+        static void RegisterTutorials()
+        {
+            foreach (string name in new[] { "Chance", "Craft", "Skip", "Stat", "StateUp", "Story", "Time", "Tools", "BattleSelectTool" })
+                Player.RegisterPrefab("TutorialScreen" + name, () => Tutorial("TutorialScreen" + name, null));
+            Player.RegisterPrefab("TutorialScreenEnergy", () => Tutorial("TutorialScreenEnergy", t =>
+                Blank.Set(t, "text", Blank.Label("text", t.transform, "Every action costs energy: keep an eye on it."))));
+            Player.RegisterPrefab("TutorialScreenTalkInmates", () => Tutorial("TutorialScreenTalkInmates", t =>
+                Blank.Set(t, "textBubble", Blank.Label("textBubble", t.transform, ""))));
+            Player.RegisterPrefab("TutorialScreenTimeHelp", () => Blank.Make<TutorialScreenTimeHelp>("TutorialScreenTimeHelp", null, t =>
+                Blank.Label("Title", t.transform, "Each action takes time; the day ends with the night.")).gameObject);
+            Player.RegisterPrefab("TutorialCraftScreen", () => Blank.Make<TutorialCraftScreen>("TutorialCraftScreen", null, t =>
+            {
+                Blank.Set(t, "bttn", Label(Blank.Button("bttn", t.transform, t, "OnClick"), "Craft"));
+                Blank.Set(t, "destroyOnClick", false);
+            }).gameObject);
+        }
+
+        static GameObject Tutorial(string name, System.Action<TutorialScreenClickObject> setup)
+        {
+            System.Type type = typeof(TutorialScreen).Assembly.GetType(name);
+            TutorialScreenClickObject t = (TutorialScreenClickObject)Blank.Object(name, null, type).GetComponent(type);
+            Blank.Set(t, "destroyOnClick", false);
+            setup?.Invoke(t);
+            Blank.Fill(t, 0);
+            return t.gameObject;
+        }
+
+        /// <summary>The prefab opens the tutorial when it closes.</summary>
+        static void OpensTutorial(Component prefab, string tutorial)
+        {
+            Blank.Set(prefab.gameObject.AddComponent<OnDisableTutorialScreenOpener>(), "screenName", tutorial);
         }
     }
 }

@@ -155,7 +155,7 @@ namespace Game.Tests
                 Assert.StartsWith(Localization.Instance.GetLocale("OUTCOME_LIBRARY") + "\n\n" + Localization.Instance.GetLocale("BOOK_DAYS_LEFT") + " 3", Text("EventPanel/descriptionText"));
                 run.Do("click Answer0\nwait 1");
                 Assert.True(StoryManager.Instance.VerifyStory("find_spoon"));
-                Assert.Equal(" " + Localization.Instance.GetLocale("ACTION_FIND_SPOON"), Text("ActionButtons/StoryAction/ActionText"));
+                Assert.Equal(" " + Localization.Instance.GetLocale("ACTION_FIND_SPOON"), Text("StoryAction/ActionText"));
 
                 run.Do("click StoryAction");
                 Assert.Contains(Localization.Instance.GetLocale("ITEM_SPOON"), Text("EventPanel/descriptionText"));
