@@ -1,0 +1,151 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TutorialTests
+    {
+        static bool Shown(string path) { return GameObject.Find(path) != null; }
+
+        static string Parent(string path) { return GameObject.Find(path).transform.parent.name; }
+
+        static bool Flag(string name) { return SaveLoadXML.GetGameData().HasKey("SHOW_" + name.ToUpper()); }
+
+        [Fact]
+        public void TheFightOfferLiftsItsFirstAnswerOnceAndPutsItBack()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                GeneralEvent fight = GameObject.Find("fight_offer").GetComponent<GeneralEvent>();
+                fight.Launch();
+                run.Do("wait 0.1");
+                Assert.Equal("anchorClickObject", Parent("Answer0"));
+                Assert.True(PlayerInfo.Instance.isTutorial);
+                Assert.True(Flag("TutorialScreenChance"));
+
+                run.Do("click Canvas/TutorialScreenChance\nclick Answer0");
+                Assert.Equal("EventActionPanel", Parent("Answer0"));
+                Assert.Equal(0, GameObject.Find("Answer0").transform.GetSiblingIndex());
+                Assert.False(PlayerInfo.Instance.isTutorial);
+                run.Do("wait 0.1");
+                Assert.False(Shown("TutorialScreenChance"));
+
+                fight.Launch();
+                run.Do("wait 0.1");
+                Assert.False(Shown("TutorialScreenChance"));
+                Assert.Equal("EventActionPanel", Parent("Answer0"));
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
+        public void AnOutcomeOpensTheStateTutorialWhichChainsToTheStatPanel()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                PlayerInfo.Instance.body = 20;
+                Transform talk = GameObject.Find("Action0").transform;
+                run.Do("click Action2\nwait 0.1");
+                Assert.Equal("anchorClickObject", talk.parent.name);
+                run.Do("click Answer0\nwait 1\nclick Canvas/TutorialScreenStateUp\nclick Action0\nwait 0.1");
+                Assert.Equal("ActionButtons", talk.parent.name);
+                Assert.Equal(0, talk.GetSiblingIndex());
+                Assert.False(Shown("TutorialScreenStateUp"));
+                Assert.Equal("anchorClickObject", Parent("StatPanel"));
+
+                run.Do("click StatPanel\nwait 0.1");
+                Assert.Equal("ActionPanel", Parent("StatPanel"));
+                Assert.Equal(0, GameObject.Find("StatPanel").transform.GetSiblingIndex());
+                Assert.False(Shown("TutorialScreenStat"));
+                Assert.False(PlayerInfo.Instance.isTutorial);
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheEnergyTutorialChangesItsTextOnTheFirstTapAndClosesOnTheSecond()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                GameTests.SetTime(800);
+                run.Do("click Action0\nwait 0.1");
+                Assert.Equal("anchorClickObject", Parent("EnergyHealthPanel"));
+                run.Do("click TutorialScreenEnergy");
+                Assert.Equal(Localization.Instance.GetLocale("TUTORIAL_SCREEN_2a"), GameTests.Text("TutorialScreenEnergy/text"));
+                Assert.Equal("anchorClickObject", Parent("EnergyHealthPanel"));
+
+                run.Do("click TutorialScreenEnergy\nwait 0.1");
+                Assert.False(Shown("TutorialScreenEnergy"));
+                Assert.Equal("ActionPanel", Parent("EnergyHealthPanel"));
+                Assert.Equal(1, GameObject.Find("EnergyHealthPanel").transform.GetSiblingIndex());
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        /// <summary>
+        /// Closing the timetable opens the action tutorial: by day it points at rest and may come
+        /// again; in the morning at talking, and then it is done.
+        /// </summary>
+        [Fact]
+        public void TheActionTutorialPicksTheActionOfTheTimeOfDay()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                GameTests.SetTime(800);
+                run.Do("click TimePanel\nclick TimeTablePanel\nwait 0.1");
+                Assert.Equal(Localization.Instance.GetLocale("TUTORIAL_SCREEN_ACTION_LOW_ENERGY"), GameTests.Text("TutorialScreenTalkInmates/textBubble"));
+                Assert.Equal(Localization.Instance.GetLocale("ACTION_REST"), GameTests.Text("anchorClickObject/Action2/ActionText").Trim());
+                Assert.False(Flag("TutorialScreenTalkInmates"));
+                // Resting opens the clock's tutorial.
+                run.Do("click Action2\nwait 0.1");
+                Assert.Equal("anchorClickObject", Parent("TimePanel"));
+
+                run.Do("click Answer0\nwait 2");
+                GameTests.SetTime(400);
+                run.Do("click TimePanel\nclick TimeTablePanel\nwait 0.1");
+                Assert.Equal("ActionPanel", Parent("TimePanel"));
+                Assert.Equal(Localization.Instance.GetLocale("TUTORIAL_SCREEN_ACTION"), GameTests.Text("TutorialScreenTalkInmates/textBubble"));
+                Assert.True(Flag("TutorialScreenTalkInmates"));
+                run.Do("click Action0\nclick Answer0\nwait 2\nclick TimePanel\nclick TimeTablePanel\nwait 0.1");
+                Assert.False(Shown("TutorialScreenTalkInmates"));
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheCraftingBadgeOpensTheCraftingTutorialWhichOpensTheRecipesAndTheirHint()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                Inventory.Instance.AddTool("spoon", 1);
+                Inventory.Instance.AddTool("rope", 1);
+                run.Do("wait 2.1\nclick CraftingButton/Indicator\nwait 0.1");
+                Assert.Equal(GameObject.Find("CraftingButton").transform.position, GameObject.Find("TutorialCraftScreen/bttn").transform.position);
+                Assert.False(Shown("CraftingPanel"));
+
+                run.Do("click TutorialCraftScreen/bttn\nwait 0.1");
+                Assert.False(Shown("TutorialCraftScreen"));
+                Assert.True(Shown("CraftingPanel"));
+                Assert.Equal(Localization.Instance.GetLocale(706), GameTests.Text("HintPanel/messageText"));
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheCraftTutorialEndsWithTheCraftingHelp()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                StoryManager.Instance.SetActiveStory("find_spoon");
+                PanelManager.Instance.RefreshCurrentPanel();
+                run.Do("click StoryAction\nwait 0.1");
+                Assert.Equal("anchorClickObject", Parent("CraftingButton"));
+                run.Do("click CraftingButton\nwait 1");
+                Assert.Equal("PanelManager", Parent("CraftingButton"));
+                Assert.True(Shown("CraftingPanel/helpPanel"));
+                Assert.Empty(run.Errors);
+            }
+        }
+    }
+}
