@@ -10,6 +10,15 @@ namespace Game.Tests
 
         static string Parent(string path) { return GameObject.Find(path).transform.parent.name; }
 
+        static void Lifted(string element) { Assert.Equal("anchorClickObject", Parent(element)); }
+
+        /// <summary>The element is back under its parent, at its place among its siblings.</summary>
+        static void Back(string element, string parent, int index)
+        {
+            Assert.Equal(parent, Parent(element));
+            Assert.Equal(index, GameObject.Find(element).transform.GetSiblingIndex());
+        }
+
         static bool Flag(string name) { return SaveLoadXML.GetGameData().HasKey("SHOW_" + name.ToUpper()); }
 
         [Fact]
@@ -20,13 +29,12 @@ namespace Game.Tests
                 GeneralEvent fight = GameObject.Find("fight_offer").GetComponent<GeneralEvent>();
                 fight.Launch();
                 run.Do("wait 0.1");
-                Assert.Equal("anchorClickObject", Parent("Answer0"));
+                Lifted("Answer0");
                 Assert.True(PlayerInfo.Instance.isTutorial);
                 Assert.True(Flag("TutorialScreenChance"));
 
                 run.Do("click Canvas/TutorialScreenChance\nclick Answer0");
-                Assert.Equal("EventActionPanel", Parent("Answer0"));
-                Assert.Equal(0, GameObject.Find("Answer0").transform.GetSiblingIndex());
+                Back("Answer0", "EventActionPanel", 0);
                 Assert.False(PlayerInfo.Instance.isTutorial);
                 run.Do("wait 0.1");
                 Assert.False(Shown("TutorialScreenChance"));
@@ -52,33 +60,12 @@ namespace Game.Tests
                 Assert.Equal("ActionButtons", talk.parent.name);
                 Assert.Equal(0, talk.GetSiblingIndex());
                 Assert.False(Shown("TutorialScreenStateUp"));
-                Assert.Equal("anchorClickObject", Parent("StatPanel"));
+                Lifted("StatPanel");
 
                 run.Do("click StatPanel\nwait 0.1");
-                Assert.Equal("ActionPanel", Parent("StatPanel"));
-                Assert.Equal(0, GameObject.Find("StatPanel").transform.GetSiblingIndex());
+                Back("StatPanel", "ActionPanel", 0);
                 Assert.False(Shown("TutorialScreenStat"));
                 Assert.False(PlayerInfo.Instance.isTutorial);
-                Assert.Empty(run.Errors);
-            }
-        }
-
-        [Fact]
-        public void TheEnergyTutorialChangesItsTextOnTheFirstTapAndClosesOnTheSecond()
-        {
-            using (Run run = GameTests.InGame())
-            {
-                GameTests.SetTime(800);
-                run.Do("click Action0\nwait 0.1");
-                Assert.Equal("anchorClickObject", Parent("EnergyHealthPanel"));
-                run.Do("click TutorialScreenEnergy");
-                Assert.Equal(Localization.Instance.GetLocale("TUTORIAL_SCREEN_2a"), GameTests.Text("TutorialScreenEnergy/text"));
-                Assert.Equal("anchorClickObject", Parent("EnergyHealthPanel"));
-
-                run.Do("click TutorialScreenEnergy\nwait 0.1");
-                Assert.False(Shown("TutorialScreenEnergy"));
-                Assert.Equal("ActionPanel", Parent("EnergyHealthPanel"));
-                Assert.Equal(1, GameObject.Find("EnergyHealthPanel").transform.GetSiblingIndex());
                 Assert.Empty(run.Errors);
             }
         }
@@ -99,7 +86,7 @@ namespace Game.Tests
                 Assert.False(Flag("TutorialScreenTalkInmates"));
                 // Resting opens the clock's tutorial.
                 run.Do("click Action2\nwait 0.1");
-                Assert.Equal("anchorClickObject", Parent("TimePanel"));
+                Lifted("TimePanel");
 
                 run.Do("click Answer0\nwait 2");
                 GameTests.SetTime(400);
@@ -118,8 +105,8 @@ namespace Game.Tests
         {
             using (Run run = GameTests.InGame())
             {
-                Inventory.Instance.AddTool("spoon", 1);
-                Inventory.Instance.AddTool("rope", 1);
+                // With the parts of a recipe, the badge shows.
+                foreach (string part in new[] { "spoon", "rope" }) Inventory.Instance.AddTool(part, 1);
                 run.Do("wait 2.1\nclick CraftingButton/Indicator\nwait 0.1");
                 Assert.Equal(GameObject.Find("CraftingButton").transform.position, GameObject.Find("TutorialCraftScreen/bttn").transform.position);
                 Assert.False(Shown("CraftingPanel"));
@@ -140,10 +127,26 @@ namespace Game.Tests
                 StoryManager.Instance.SetActiveStory("find_spoon");
                 PanelManager.Instance.RefreshCurrentPanel();
                 run.Do("click StoryAction\nwait 0.1");
-                Assert.Equal("anchorClickObject", Parent("CraftingButton"));
+                Lifted("CraftingButton");
                 run.Do("click CraftingButton\nwait 1");
                 Assert.Equal("PanelManager", Parent("CraftingButton"));
                 Assert.True(Shown("CraftingPanel/helpPanel"));
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheEnergyTutorialChangesItsTextOnTheFirstTapAndClosesOnTheSecond()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                GameTests.SetTime(800);
+                run.Do("click Action0\nwait 0.1\nclick TutorialScreenEnergy");
+                Assert.Equal(Localization.Instance.GetLocale("TUTORIAL_SCREEN_2a"), GameTests.Text("TutorialScreenEnergy/text"));
+                Lifted("EnergyHealthPanel");
+                run.Do("click TutorialScreenEnergy\nwait 0.1");
+                Assert.False(Shown("TutorialScreenEnergy"));
+                Back("EnergyHealthPanel", "ActionPanel", 1);
                 Assert.Empty(run.Errors);
             }
         }
