@@ -400,7 +400,7 @@ namespace Host
             Blank.Set(indicator, "CraftingNumber", Blank.Label("Number", badge.transform, ""));
             return indicator;
         }
-    
+
         // ---- the tutorials ----
 
         /// <summary>

@@ -457,7 +457,7 @@ namespace Host
                 OpensTutorial(m, "TutorialScreenTools");
             }).gameObject);
         }
-    
+
         // ---- the tutorials ----
 
         /// <summary>
