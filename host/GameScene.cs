@@ -80,6 +80,15 @@ namespace Host
             Services();
             Social();
             Blank.Make<FacebookLoginController>("FacebookLogin", top, f => Blank.OnClick(f.gameObject.AddComponent<Button>(), f, "OnButtonClick"));
+            Fight();
+        }
+
+        /// <summary>The evening's fight in the yard: its outcome opens the battle.</summary>
+        static void Fight()
+        {
+            Action fight = Act(GameObject.Find("EventManager/Actions").transform, "fight", 30);
+            Blank.Set(Out(fight, "fight").gameObject.AddComponent<OutcomeScreenOpener>(), "screenName", "BattlePanel");
+            GameObject.Find("EventManager/" + Evening).GetComponent<ActionListController>().actions.Add(fight);
         }
 
         /// <summary>The currency bar (TopPanel: cigarettes and matches, each "+" opening its shop) and the player who holds them.</summary>

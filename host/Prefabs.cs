@@ -82,6 +82,7 @@ namespace Host
             RegisterBuild();
             RegisterMiniGames();
             RegisterInventory();
+            RegisterBattle();
         }
 
         /// <summary>
@@ -453,6 +454,127 @@ namespace Host
                 Blank.Label("Title", m.transform, "Merchant");
                 Blank.Set(m, "itemPrefab", Player.GetPrefab("MerchantItem").GetComponent<MerchantItemBattleController>());
             }).gameObject);
+        }
+            // ---- the battle ----
+
+        /// <summary>
+        /// The battle: two enemies (a roll under 80 meets the punk, else the brute) and their level
+        /// table, the fighters' bars and poses, the attack toggles and the guard toggles (two to pick),
+        /// the feed, the win and loss outcomes (a fight costs 10 energy), the buttons and the help pop-up;
+        /// its help screen and the screen that equips a tool for the fight.
+        /// </summary>
+        static void RegisterBattle()
+        {
+            Player.RegisterPrefab("BattlePanel", () => Blank.Make<BattleScreen>("BattlePanel", null, s =>
+            {
+                Transform t = s.transform;
+                Blank.Set(s, "destroyOnClick", false);
+                Battle b = s.gameObject.AddComponent<Battle>();
+                Blank.Set(b, "Enemys", new[] { Enemy("ENEMY_PUNK", 80, 8, 30, 0), Enemy("ENEMY_BRUTE", 120, 15, 60, 1) });
+                s.gameObject.AddComponent<BattleGroupController>().levelEnemys = new[] { Level(0, 20, 5, 10, new Vector2(5, 10)), Level(1, 50, 10, 20, new Vector2(10, 20)) };
+                levelCharacter[] characters = new levelCharacter[6];
+                for (int i = 0; i < characters.Length; i++)
+                    characters[i] = new levelCharacter { attackImages = Poses("char" + i, "attack"), blockImages = Poses("char" + i, "block"), damageImages = Poses("char" + i, "damage"), idleImage = Pose("char" + i, "idle"), victory = Pose("char" + i, "victory"), defeat = Pose("char" + i, "defeat") };
+                s.gameObject.AddComponent<BattleCharacterController>().levelCharacters = characters;
+                foreach (string bar in new[] { "BodyTextChar", "HealthTextChar", "ShieldTextChar", "BodyTextEnemy", "HealthTextEnemy", "ShieldTextEnemy" })
+                    Blank.Set(b, bar, Blank.Make<FillAmountCounterDisplay>(bar, t, f => Blank.Set(f, "fullCounterValue", 100)));
+                foreach (string slot in new[] { "SelectToolShild", "SelectToolWeapon", "SelectToolAnabolic" })
+                    Blank.Set(b, slot, Hidden(slot, t, typeof(Image)).GetComponent<Image>());
+                foreach (string text in new[] { "VictoryText", "ResultText" })
+                    Blank.Set(b, text, Hidden(text, t, typeof(Text)).GetComponent<Text>());
+                GameObject select = Blank.Object("SelectPanel", t);
+                Blank.Set(b, "SelectPanel", select);
+                ToggleGroup attack = Blank.Object("groupAttack", select.transform, typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+                ToggleCustomGroup guard = Blank.Object("groupShield", select.transform, typeof(ToggleCustomGroup)).GetComponent<ToggleCustomGroup>();
+                Blank.Set(guard, "maxSelect", 2);
+                foreach (string zone in new[] { "Head", "Torso", "Groin", "Legs" })
+                {
+                    Blank.Object(zone, attack.transform, typeof(Toggle)).GetComponent<Toggle>().group = attack;
+                    Toggle g = Blank.Object(zone, guard.transform, typeof(Toggle)).GetComponent<Toggle>();
+                    g.onValueChanged.AddPersistentListener(guard, "OnSelect", g);
+                }
+                Blank.Set(b, "groupAttack", attack);
+                Blank.Set(b, "groupShield", guard);
+                Blank.Set(b, "bttnAtack", Label(Blank.Button("bttnAtack", t, b, "OnAttack"), "Attack"));
+                Button next = Label(Blank.Button("bttnContinue", t, b, "OnContinue"), "");
+                next.gameObject.SetActive(false);
+                Blank.Set(b, "bttnContinue", next);
+                Label(Blank.Button("Exit", t, b, "CreateExiteMainMenuDialog"), "Exit");
+                Blank.Set(b, "outcomeVictory", Blank.Make<Outcome>("outcomeVictory", t, o => o.statChange.Add(new Parameter("energy", "", -10))));
+                Blank.Set(b, "outcomeDefeat", Blank.Make<Outcome>("outcomeDefeat", t, o => o.statChange.Add(new Parameter("energy", "", -10))));
+                foreach (string side in new[] { "battleCharacterController", "battleEnemyController" })
+                {
+                    BattleController fighter = Blank.Make<BattleController>(side, t, c =>
+                    {
+                        foreach (string kind in new[] { "attackImages", "blockImages", "damageImages" })
+                            Blank.Set(c, kind, new BattleBodyController[4]);
+                    });
+                    foreach (Transform pose in fighter.transform)
+                        pose.gameObject.SetActive(pose.name == "idleImage");
+                    Blank.Set(b, side, fighter);
+                }
+                Blank.Fill(b, 0);
+
+                HelpMGController help = s.gameObject.AddComponent<HelpMGController>();
+                GameObject helpPanel = Blank.Label("helpPanel", t, "Pick where to hit and two zones to guard, then attack.").gameObject;
+                helpPanel.AddComponent<OnClickTrigger>();
+                helpPanel.SetActive(false);
+                Blank.Set(help, "helpPanel", helpPanel);
+                Blank.Set(help, "helpBttn", Label(Blank.Button("helpBttn", t, help, "Show"), "?"));
+                Blank.Set(help, "text", helpPanel.GetComponent<Text>());
+                Blank.Set(help, "stateName", "BATTLE");
+                Blank.Set(help, "isStartShow", false);
+            }).gameObject);
+
+            Player.RegisterPrefab("BattleHelpPanel", () => Blank.Make<BattleHelpScreen>("BattleHelpPanel", null, h =>
+            {
+                Blank.Set(h, "Heads", new[] { Head("ENEMY_PUNK"), Head("ENEMY_BRUTE") });
+                Label(Blank.Button("OkButton", h.transform, h, "OnClickButton"), "Fight");
+            }).gameObject);
+
+            Player.RegisterPrefab("BattleSelectToolPanel", () => Blank.Make<BattleSelectToolScreen>("BattleSelectToolPanel", null, t =>
+            {
+                Blank.Set(t, "selectBttn", Label(Blank.Button("selectBttn", t.transform, t, "OnSelectTool"), "Equip"));
+                Blank.Set(t, "unSelectBttn", Label(Blank.Button("unSelectBttn", t.transform, t, "OnUnSelectTool"), "Take off"));
+            }).gameObject);
+        }
+
+        static BattleEnemy Enemy(string key, int percent, float body, float health, int level)
+        {
+            return new BattleEnemy { nameKey = key, descriptionKey = key + "_DESC", percent = percent, body = body, health = health, Level = level, head = Head(key) };
+        }
+
+        /// <summary>A level of enemies: matches and inmate respect for a win, health and respect lost, the cigarettes a search finds.</summary>
+        static levelEnemy Level(int level, float matches, float respect, float hurt, Vector2 cigarettes)
+        {
+            string who = "level" + level;
+            return new levelEnemy
+            {
+                name = who, victoryCig = cigarettes,
+                parameterVictory = new[] { new Parameter("cash_soft", "", matches), new Parameter("inmate_rep", "", respect) },
+                parameterDefeat = new[] { new Parameter("health", "", -hurt), new Parameter("inmate_rep", "", -respect) },
+                attackImages = Poses(who, "attack"), blockImages = Poses(who, "block"), damageImages = Poses(who, "damage"),
+                idleImage = Pose(who, "idle"), victory = Pose(who, "victory"), defeat = Pose(who, "defeat")
+            };
+        }
+
+        static Sprite Head(string key) { return Resources.Load<Sprite>("Battle/Heads/" + key.Substring(6).ToLower()); }
+
+        static Sprite Pose(string who, string pose) { return Resources.Load<Sprite>("Battle/" + who + "/" + pose); }
+
+        /// <summary>A pose for each zone: head, torso, groin, legs.</summary>
+        static Sprite[] Poses(string who, string kind)
+        {
+            Sprite[] poses = new Sprite[4];
+            for (int i = 0; i < poses.Length; i++) poses[i] = Pose(who, kind + i);
+            return poses;
+        }
+
+        static GameObject Hidden(string name, Transform parent, System.Type type)
+        {
+            GameObject go = Blank.Object(name, parent, type);
+            go.SetActive(false);
+            return go;
         }
     }
 }

@@ -143,6 +143,11 @@ public class Battle : MonoBehaviour {
     private BattleController battleEnemyController;
 
     [SerializeField]
+    private Outcome outcomeVictory;
+    [SerializeField]
+    private Outcome outcomeDefeat;
+
+    [SerializeField]
     private AudioSource soundFinish;
     [SerializeField]
     private Animator victoryAnimator;
@@ -175,6 +180,8 @@ public class Battle : MonoBehaviour {
     {
         battleGroupController = this.GetComponent<BattleGroupController>();
         battleCharacterTextureController = this.GetComponent<BattleCharacterController>();
+        battleGroupController.OutcomVictory = outcomeVictory;
+        battleGroupController.OutcomDefeat = outcomeDefeat;
 
         // Index 0 counts as unset along with -1, so Enemys[0] is only ever reached through the
         // random roll, not as a chosen opponent.
@@ -459,9 +466,9 @@ public class Battle : MonoBehaviour {
     {
         isFirstOnComplete = true;
         bttnAtack.gameObject.SetActive(false);
-        // The bars drain only for the smaller of the two losses, so the side that lost more stops
-        // early; health is already final and only the displayed number lags.
-        float maxOffset = (chHealt - PlayerInfo.Instance.health) > (enHealt - enemyHealth) ? (enHealt - enemyHealth) : (chHealt - PlayerInfo.Instance.health);
+        // The bars drain for the bigger of the two losses, each down to its final health, so a bar
+        // that reaches zero ends the battle; health is already final and only the displayed number lags.
+        float maxOffset = (chHealt - PlayerInfo.Instance.health) < (enHealt - enemyHealth) ? (enHealt - enemyHealth) : (chHealt - PlayerInfo.Instance.health);
         while (maxOffset > 0)
         {
             // speedAnim is health points per second: at 10, a 30-point drop takes about three
@@ -573,6 +580,7 @@ public class Battle : MonoBehaviour {
             );
         }
 
+        (IsVictory ? outcomeVictory : outcomeDefeat).ChangeStat ();
         SaveLoadXML.SetValue ("BATTLE_VICTORY", IsVictory);
         // Below 80 health the player is sent to the infirmary unless IsNotInfirmary is set
         // elsewhere.

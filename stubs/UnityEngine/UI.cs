@@ -23,6 +23,7 @@ namespace UnityEngine.Events
         public Object target;
         public string methodName;
         public string argument;
+        public Object objectArgument;
     }
 
     [Serializable]
@@ -36,12 +37,19 @@ namespace UnityEngine.Events
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
+        /// <summary>Adds a call whose argument is an object, as the inspector stores one.</summary>
+        public void AddPersistentListener(Object target, string methodName, Object argument)
+        {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, objectArgument = argument });
+        }
+
         protected void InvokePersistent()
         {
             foreach (PersistentCall call in persistentCalls.ToArray())
             {
                 GameObject go = call.target as GameObject ?? (call.target as Component)?.gameObject;
-                if (go) Commands.Send(go, call.methodName, call.argument, call.target as Component);
+                if (go && call.objectArgument) call.target.GetType().GetMethod(call.methodName).Invoke(call.target, new object[] { call.objectArgument });
+                else if (go) Commands.Send(go, call.methodName, call.argument, call.target as Component);
             }
         }
     }
