@@ -209,5 +209,74 @@ namespace Game.Tests
                 Assert.Empty(run.Errors);
             }
         }
+            static bool Phrase(string line, string prefix) { return Enumerable.Range(1, 4).Any(i => line == Locale(prefix + i)); }
+
+        [Fact]
+        public void DamageFollowsBodyWeaponShieldAndGuard()
+        {
+            using (Run run = GameTests.InGame(seed: 3))
+            {
+                Inventory.Instance.AddTool("knife", 1);
+                Inventory.Instance.AddTool("tray", 1);
+                Battle battle = Open(run, body: 0);
+                Assert.Equal(Locale("ENEMY_BRUTE"), GameTests.Text("BattlePanel/EnemyNameText"));
+                Arm(run, "knife", "tray");
+                System.Collections.Generic.HashSet<string> seen = new System.Collections.Generic.HashSet<string>();
+                while (true)
+                {
+                    float enemy = EnemyHealth(battle), health = PlayerInfo.Instance.health;
+                    run.Do("click bttnAtack\nwait 12");
+                    if (battle.IsComplete) break;
+                    string[] feed = GameTests.Text("BattlePanel/FeedbeackText").Split('\n');
+                    bool enemyGuards = Phrase(feed[1], "BATTLE_ENEMY_BLOCK_"), playerGuards = Phrase(feed[3], "BATTLE_CHARACTER_BLOCK_");
+                    // Body 0 and the knife's 10, halved against a guard; the brute's 15, halved (rounded up) and less the tray's 5.
+                    Assert.Equal(enemy - (enemyGuards ? 5 : 10), EnemyHealth(battle));
+                    Assert.Equal(health - (playerGuards ? 8 - 5 : 15), PlayerInfo.Instance.health);
+                    seen.Add("enemy " + enemyGuards);
+                    seen.Add("player " + playerGuards);
+                }
+                Assert.Equal(4, seen.Count);
+            }
+        }
+
+        [Fact]
+        public void TheEnemyIsTheFirstWhosePercentIsAboveTheRoll()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                System.Collections.Generic.HashSet<string> met = new System.Collections.Generic.HashSet<string>();
+                for (int seed = 0; seed < 8; seed++)
+                {
+                    Random.InitState(seed);
+                    string expected = Locale(Random.Range(0, 120) < 80 ? "ENEMY_PUNK" : "ENEMY_BRUTE");
+                    Random.InitState(seed);
+                    GameObject panel = ScreenManager.Instance.CreateScreen("BattlePanel");
+                    Player.Frame();
+                    Assert.Equal(expected, GameTests.Text("BattlePanel/EnemyNameText"));
+                    met.Add(expected);
+                    Object.DestroyImmediate(GameObject.Find("BattleHelpPanel"));
+                    Object.DestroyImmediate(panel);
+                }
+                Assert.Equal(2, met.Count);
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
+        public void ARoundWhereOneSideLosesNothingStillEndsTheBattle()
+        {
+            using (Run run = GameTests.InGame(seed: 1))
+            {
+                // One blow takes all the enemy's health; his, guarded and on the tray, takes nothing.
+                Inventory.Instance.AddTool("tray", 1);
+                Battle battle = Open(run, body: 200);
+                Arm(run, "tray");
+                run.Do("click bttnAtack\nwait 12");
+                Assert.True(PlayerInfo.Instance.health >= 100);
+                Assert.True(battle.IsComplete);
+                Assert.True(battle.IsVictory);
+                Assert.Equal("0", GameTests.Text("HealthTextEnemy/textCounter"));
+            }
+        }
     }
 }
