@@ -1,8 +1,8 @@
 // Stand-in for Unity's UI (UnityEngine.UI), events (UnityEngine.Events) and pointer interfaces
 // (UnityEngine.EventSystems). Nothing is drawn: a Text holds its string, an Image its sprite; a
 // Button invokes onClick when tapped, a Toggle flips within its group. UnityEvent keeps runtime
-// listeners and persistent calls (target and method, as a scene file stores them), which
-// Instantiate copies onto the clones.
+// listeners and persistent calls (target, method and a text or object argument, as a scene file
+// stores them), which Instantiate copies onto the clones.
 using System;
 using System.Collections.Generic;
 using System.Linq;
