@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -221,8 +222,8 @@ namespace Game.Tests
                 Battle battle = Open(run, body: 0);
                 Assert.Equal(Locale("ENEMY_BRUTE"), GameTests.Text("BattlePanel/EnemyNameText"));
                 Arm(run, "knife", "tray");
-                System.Collections.Generic.HashSet<string> seen = new System.Collections.Generic.HashSet<string>();
-                while (true)
+                HashSet<string> seen = new HashSet<string>();
+                for (int round = 0; round < 30; round++)
                 {
                     float enemy = EnemyHealth(battle), health = PlayerInfo.Instance.health;
                     run.Do("click bttnAtack\nwait 12");
@@ -244,7 +245,7 @@ namespace Game.Tests
         {
             using (Run run = GameTests.InGame())
             {
-                System.Collections.Generic.HashSet<string> met = new System.Collections.Generic.HashSet<string>();
+                HashSet<string> met = new HashSet<string>();
                 for (int seed = 0; seed < 8; seed++)
                 {
                     Random.InitState(seed);
