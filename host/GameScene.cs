@@ -81,6 +81,15 @@ namespace Host
             Social();
             Blank.Make<FacebookLoginController>("FacebookLogin", top, f => Blank.OnClick(f.gameObject.AddComponent<Button>(), f, "OnButtonClick"));
             Tutorials(panels);
+            Fight();
+        }
+
+        /// <summary>The evening's fight in the yard: its outcome opens the battle.</summary>
+        static void Fight()
+        {
+            Action fight = Act(GameObject.Find("EventManager/Actions").transform, "fight", 30);
+            Blank.Set(Out(fight, "fight").gameObject.AddComponent<OutcomeScreenOpener>(), "screenName", "BattlePanel");
+            GameObject.Find("EventManager/" + Evening).GetComponent<ActionListController>().actions.Add(fight);
         }
 
         /// <summary>The currency bar (TopPanel: cigarettes and matches, each "+" opening its shop) and the player who holds them.</summary>
