@@ -575,6 +575,7 @@ namespace Host
             {
                 Blank.Set(h, "Heads", new[] { Head("ENEMY_PUNK"), Head("ENEMY_BRUTE") });
                 Label(Blank.Button("OkButton", h.transform, h, "OnClickButton"), "Fight");
+                OpensTutorial(h, "TutorialScreenBattleSelectTool");
             }).gameObject);
 
             Player.RegisterPrefab("BattleSelectToolPanel", () => Blank.Make<BattleSelectToolScreen>("BattleSelectToolPanel", null, t =>

@@ -150,5 +150,28 @@ namespace Game.Tests
                 Assert.Empty(run.Errors);
             }
         }
+
+        [Fact]
+        public void TheBattleTutorialLiftsACopyOfTheSandWhoseTapEquipsTheRealOne()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                Inventory.Instance.AddTool("sand", 1);
+                GameTests.SetTime(1100);
+                run.Do("click Action5\nclick BattleHelpPanel/OkButton\nwait 1");
+                Assert.Equal("organizer", Parent("sand"));
+                Assert.Equal("anchorClickObject", Parent("sand(Clone)"));
+                Assert.True(PlayerInfo.Instance.isTutorial);
+
+                run.Do("click sand(Clone)/toolAncher\nwait 0.1");
+                Assert.False(Shown("TutorialScreenBattleSelectTool"));
+                Assert.True(Shown("BattleSelectToolPanel/selectBttn"));
+                Assert.False(PlayerInfo.Instance.isTutorial);
+                Assert.True(Flag("TutorialScreenBattleSelectTool"));
+                run.Do("click BattleSelectToolPanel/selectBttn");
+                Assert.True(Shown("BattlePanel/SelectToolWeapon"));
+                Assert.Empty(run.Errors);
+            }
+        }
     }
 }
