@@ -465,7 +465,7 @@ namespace Host
         /// The tutorial overlays: each lifts its element into anchorClickObject and waits for a tap
         /// on it (a tap on the overlay does nothing, but for the energy tutorial's two steps); the
         /// plain time help closes on a tap; the crafting tutorial's button lies over the crafting
-        /// button. The merchant and the timetable open a tutorial when they close.
+        /// button. The merchant, the timetable and the battle's help open a tutorial when they close.
         /// </summary>
         static void RegisterTutorials()
         {
