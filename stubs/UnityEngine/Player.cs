@@ -240,6 +240,8 @@ namespace UnityEngine.StandIn
         public static void Frame()
         {
             if (pendingScene != null) LoadScene(pendingScene);
+            // What a command did between frames belongs to the frame before: its Destroy ends with it.
+            EndOfFrame();
             Time.frameCount++;
             Time.deltaTime = FrameStep * Time.timeScale;
             Time.time += Time.deltaTime;

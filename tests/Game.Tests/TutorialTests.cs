@@ -61,6 +61,7 @@ namespace Game.Tests
                 Assert.Equal(0, talk.GetSiblingIndex());
                 Assert.False(Shown("TutorialScreenStateUp"));
                 Lifted("StatPanel");
+                Assert.True(PlayerInfo.Instance.isTutorial);
 
                 run.Do("click StatPanel\nwait 0.1");
                 Back("StatPanel", "ActionPanel", 0);
