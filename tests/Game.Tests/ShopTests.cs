@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using BRILATIA.Iap;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -145,12 +144,11 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Lets the offer on the button run out: its end comes in a second, one more offer was asked for meanwhile.</summary>
+        /// <summary>Lets the offer on the button run out: its end has passed at the countdown's next tick, one more offer was asked for meanwhile.</summary>
         static void RunOut(Run run)
         {
-            SaveLoadXML.SetValue(StarterPackScreen.STARTER_PACK_SCREEN_TIME, DateTime.Now.AddSeconds(1));
+            SaveLoadXML.SetValue(StarterPackScreen.STARTER_PACK_SCREEN_TIME, DateTime.Now.AddSeconds(-1));
             run.Do("click Later\nsend StarterPackButton CreateStarterPackPanel");
-            Thread.Sleep(1100);
             run.Do("wait 2");
             Assert.Null(GameObject.Find("StarterPackPanel"));
             run.Do("wait 302");
