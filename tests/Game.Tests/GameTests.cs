@@ -9,9 +9,9 @@ namespace Game.Tests
     public class GameTests
     {
         /// <summary>A run in the game scene, entered as the menu enters it.</summary>
-        internal static Run InGame(int seed = 1)
+        internal static Run InGame(int seed = 1, bool offline = true)
         {
-            Run run = new Run(offline: true, seed: seed);
+            Run run = new Run(offline: offline, seed: seed);
             MainMenu.Instance.CharacterGeneration(0, false);
             Player.Frame();
             return run;

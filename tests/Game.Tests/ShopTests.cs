@@ -9,14 +9,6 @@ namespace Game.Tests
 {
     public class ShopTests
     {
-        static Run Game(bool offline = false)
-        {
-            Run run = new Run(offline: offline);
-            MainMenu.Instance.CharacterGeneration(0, false);
-            Player.Frame();
-            return run;
-        }
-
         static bool Product(string id, float value = 0)
         {
             return new purchased_product("purchased_product", id, value).Verify();
@@ -37,7 +29,7 @@ namespace Game.Tests
         [Fact]
         public void ThePlusOpensTheShopWhereBuyingIsNotPaid()
         {
-            using (Run run = Game())
+            using (Run run = InGame(offline: false))
             {
                 run.Do("click CashPanel");
                 Assert.Equal("PurchasePanel", ScreenManager.Instance.current.name);
@@ -63,7 +55,7 @@ namespace Game.Tests
         [Fact]
         public void OfflineTheShopShowsNotConnectedAndAsksNoStore()
         {
-            using (Run run = Game(offline: true))
+            using (Run run = InGame())
             {
                 run.Do("click CashPanel\nclick Buy0");
                 Assert.Equal(Localization.Instance.GetLocale("NOT_CONNECTED"), Text("HintPanel/messageText"));
@@ -75,7 +67,7 @@ namespace Game.Tests
         [Fact]
         public void CashCountsToItsValueStaysAtZeroOrAboveAndIsSaved()
         {
-            using (Run run = Game())
+            using (Run run = InGame(offline: false))
             {
                 run.Do("click Action1");
                 PlayerInfo.Instance.CashSoftPanel.AddCash(15f);
@@ -96,7 +88,7 @@ namespace Game.Tests
         [Fact]
         public void MatchesAreTradedForCigarettesOrTheShopOpens()
         {
-            using (Run run = Game())
+            using (Run run = InGame(offline: false))
             {
                 run.Do("click CashSoftPanel\nclick PurchaseMatchPanel/Buy0");
                 Assert.Equal(100, GameData.current.cash_soft);
@@ -117,7 +109,7 @@ namespace Game.Tests
         [Fact]
         public void TheStarterPackIsOfferedAndItsButtonCountsDownAfterLater()
         {
-            using (Run run = Game())
+            using (Run run = InGame(offline: false))
             {
                 float x = PanelManager.Instance.StarterPackButton.transform.localPosition.x;
                 run.Do("send StarterPackButton CreateStarterPackPanel");
@@ -157,7 +149,7 @@ namespace Game.Tests
         [Fact]
         public void WhenAnOfferRunsOutTheNextInTheChainComes()
         {
-            using (Run run = Game())
+            using (Run run = InGame(offline: false))
             {
                 run.Do("send StarterPackButton CreateStarterPackPanel");
                 RunOut(run);
@@ -171,7 +163,7 @@ namespace Game.Tests
         [Fact]
         public void APaidAnswerGrantsThePackAndHidesTheOffer()
         {
-            using (Run run = Game())
+            using (Run run = InGame(offline: false))
             {
                 run.Do("send StarterPackButton CreateStarterPackPanel");
                 Store.PayNext();
@@ -196,7 +188,7 @@ namespace Game.Tests
         [Fact]
         public void TheBailiffsGunIsEquippedForMatchesOrTheMatchesShopOpens()
         {
-            using (Run run = Game())
+            using (Run run = InGame(offline: false))
             {
                 run.Do("send Screens CreateScreen BailiffPurchasesPanel\nclick BailiffPurchasesPanel/Buy");
                 Assert.Equal("PurchaseMatchPanel", ScreenManager.Instance.current.name);

@@ -12,16 +12,11 @@ namespace Game.Tests
         /// <summary>An online run, in the game scene at night when asked; the stand-in's result is reset afterwards.</summary>
         static void Play(bool atNight, Action<Run> test)
         {
-            using (Run run = new Run())
+            using (Run run = atNight ? GameTests.InGame(offline: false) : new Run())
             {
                 try
                 {
-                    if (atNight)
-                    {
-                        MainMenu.Instance.CharacterGeneration(0, false);
-                        Player.Frame();
-                        GameTests.SetTime(1400);
-                    }
+                    if (atNight) GameTests.SetTime(1400);
                     test(run);
                     Assert.Empty(run.Errors);
                 }
