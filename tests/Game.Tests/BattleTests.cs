@@ -5,15 +5,12 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameTests;
 
 namespace Game.Tests
 {
     public class BattleTests
     {
-        static bool Shown(string path) { return GameObject.Find(path) != null; }
-
-        static string Locale(string key) { return Localization.Instance.GetLocale(key); }
-
         /// <summary>The evening's fight opened and its help screen closed, the player with that body and health.</summary>
         static Battle Open(Run run, float body = 20, float health = 100)
         {

@@ -4,6 +4,7 @@ using Sntp;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameTests;
 
 namespace Game.Tests
 {
@@ -17,14 +18,10 @@ namespace Game.Tests
             finally { Environment.SetEnvironmentVariable("GAME_NTP_SERVER", null); }
         }
 
-        static string Text(string path) { return GameTests.Text(path); }
-
         static DailyBonusFolderController Day(int day)
         {
             return GameObject.Find("DailyDayBonusPanel/Day" + day).GetComponent<DailyBonusFolderController>();
         }
-
-        static string Locale(string key) { return Localization.Instance.GetLocale(key); }
 
         static int SavedDay { get { return SaveLoadXML.GetGameData().GetValue<int>("DAILY_DAY_BONUS_CURRENT_DAY", -1); } }
 

@@ -19,6 +19,10 @@ namespace Game.Tests
 
         internal static string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
+        internal static bool Shown(string path) { return GameObject.Find(path) != null; }
+
+        internal static string Locale(string key) { return Localization.Instance.GetLocale(key); }
+
         /// <summary>Sets the clock as an outcome's time_set does, and lets a frame pass.</summary>
         internal static void SetTime(float minutes)
         {

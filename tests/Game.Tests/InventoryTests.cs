@@ -4,13 +4,12 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameTests;
 
 namespace Game.Tests
 {
     public class InventoryTests
     {
-        static bool Shown(string path) { return GameObject.Find(path) != null; }
-
         static Vector3 StripPosition() { return Inventory.Instance.transform.localPosition; }
 
         [Fact]

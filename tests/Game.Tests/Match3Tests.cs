@@ -20,8 +20,6 @@ namespace Game.Tests
             return run;
         }
 
-        static bool Active(string path) { return GameObject.Find(path) != null; }
-
         [Fact]
         public void MovesMirrorEnergyBothWays()
         {
@@ -30,9 +28,9 @@ namespace Game.Tests
                 Assert.Equal("7", Text("Match3/TargetPanel/Moves/labelMoves"));
                 Assert.Equal("0", Text("Match3/TargetPanel/Score/labelScore"));
                 Assert.Equal("1", Text("Targets/Target0/count"));
-                Assert.False(Active("Match3/TargetPanel/Time"));
+                Assert.False(Shown("Match3/TargetPanel/Time"));
                 Assert.False(PanelManager.Instance.CashPanel.Plus.activeSelf);
-                Assert.False(Active("TimePanel"));
+                Assert.False(Shown("TimePanel"));
 
                 run.Do("send Game Move 0,0");
                 Assert.Equal(6, PlayerInfo.Instance.energy);
@@ -48,7 +46,7 @@ namespace Game.Tests
             using (Run run = Open(energy: 1, cash: 250))
             {
                 run.Do("send Game Move 0,0");
-                Assert.True(Active("Match3/merchantEnergyPanel"));
+                Assert.True(Shown("Match3/merchantEnergyPanel"));
                 run.Do("send Game Move 2,0");
                 Assert.NotNull(FieldAssistant.main.GetSlot(2, 0).chip);
 
@@ -56,22 +54,22 @@ namespace Game.Tests
                 Assert.Equal(150, GameData.current.cash);
                 Assert.Equal(5, PlayerInfo.Instance.energy);
                 Assert.Equal("5", Text("Match3/TargetPanel/Moves/labelMoves"));
-                Assert.False(Active("Match3/merchantEnergyPanel"));
+                Assert.False(Shown("Match3/merchantEnergyPanel"));
 
                 for (int i = 0; i < 5; i++) run.Do("send Game Move 2," + (i % 3));
-                Assert.True(Active("Match3/merchantEnergyPanel"));
+                Assert.True(Shown("Match3/merchantEnergyPanel"));
                 GameData.current.cash = 99;
                 Camera camera = Object.FindObjectOfType<Camera>();
                 LayerMask shown = camera.cullingMask;
                 run.Do("click merchantEnergyPanel/Buy");
                 Assert.Equal("PurchasePanel", ScreenManager.Instance.current.name);
                 Assert.Equal(0, PlayerInfo.Instance.energy);
-                Assert.False(Active("Match3/merchantEnergyPanel"));
+                Assert.False(Shown("Match3/merchantEnergyPanel"));
                 Assert.NotEqual(shown.value, camera.cullingMask.value);
 
                 Object.Destroy(ScreenManager.Instance.current);
                 run.Do("wait 0.1");
-                Assert.True(Active("Match3/merchantEnergyPanel"));
+                Assert.True(Shown("Match3/merchantEnergyPanel"));
                 Assert.Equal(shown.value, camera.cullingMask.value);
                 Assert.Empty(run.Errors);
             }
@@ -82,13 +80,13 @@ namespace Game.Tests
         {
             using (Run run = Open(energy: 0))
             {
-                Assert.True(Active("Match3/merchantEnergyPanel"));
+                Assert.True(Shown("Match3/merchantEnergyPanel"));
                 run.Do("click merchantEnergyPanel/No\nwait 0.9");
-                Assert.True(Active("Screens/Match3"));
+                Assert.True(Shown("Screens/Match3"));
                 run.Do("wait 0.2");
-                Assert.False(Active("Screens/Match3"));
+                Assert.False(Shown("Screens/Match3"));
                 Assert.True(PanelManager.Instance.CashPanel.Plus.activeSelf);
-                Assert.True(Active("TimePanel"));
+                Assert.True(Shown("TimePanel"));
                 Assert.Equal(0, PlayerInfo.Instance.energy);
             }
         }
@@ -99,25 +97,25 @@ namespace Game.Tests
             using (Run run = Open(energy: 50, cash: 400))
             {
                 run.Do("click bombButton");
-                Assert.True(Active("Match3/merchantWhizzbangPanel"));
+                Assert.True(Shown("Match3/merchantWhizzbangPanel"));
                 run.Do("click merchantWhizzbangPanel/Buy");
                 Assert.Equal("3", Text("bombButton/counterText"));
                 Assert.Equal(100, GameData.current.cash);
-                Assert.False(Active("Match3/merchantWhizzbangPanel"));
+                Assert.False(Shown("Match3/merchantWhizzbangPanel"));
                 run.Do("click bombButton");
-                Assert.False(Active("Match3/merchantWhizzbangPanel"));
+                Assert.False(Shown("Match3/merchantWhizzbangPanel"));
 
                 run.Do("send Game Move 1,1\nsend Game Move 1,1\nwait 0.5");
-                Assert.True(Active("Match3/Game"));
-                Assert.False(Active("Match3/polsonFinish"));
+                Assert.True(Shown("Match3/Game"));
+                Assert.False(Shown("Match3/polsonFinish"));
                 run.Do("wait 0.2");
                 Assert.Equal("0", Text("Targets/Target0/count"));
-                Assert.True(Active("Match3/polsonFinish"));
+                Assert.True(Shown("Match3/polsonFinish"));
                 Assert.False(GameObject.Find("bombButton").GetComponent<UnityEngine.UI.Button>().interactable);
                 Assert.False(GameObject.Find("Match3/helpBttn").GetComponent<UnityEngine.UI.Button>().interactable);
                 Assert.Equal(48, PlayerInfo.Instance.energy);
                 run.Do("wait 1");
-                Assert.False(Active("Screens/Match3"));
+                Assert.False(Shown("Screens/Match3"));
                 Assert.Empty(run.Errors);
             }
         }
@@ -133,7 +131,7 @@ namespace Game.Tests
                 Assert.Equal(299, GameData.current.cash);
                 Object.Destroy(ScreenManager.Instance.current);
                 run.Do("wait 0.1");
-                Assert.True(Active("Match3/merchantWhizzbangPanel"));
+                Assert.True(Shown("Match3/merchantWhizzbangPanel"));
             }
         }
 
@@ -147,12 +145,12 @@ namespace Game.Tests
                 run.Do("send Game Move 0,0");
                 Assert.Equal(50, PlayerInfo.Instance.energy);
                 run.Do("click HintPanel/answerButtons/No");
-                Assert.True(Active("Screens/Match3"));
+                Assert.True(Shown("Screens/Match3"));
                 run.Do("send Game Move 0,0");
                 Assert.Equal(49, PlayerInfo.Instance.energy);
 
                 run.Do("click Match3/Exit\nclick HintPanel/answerButtons/Yes");
-                Assert.False(Active("Screens/Match3"));
+                Assert.False(Shown("Screens/Match3"));
                 Assert.True(PanelManager.Instance.CashPanel.Plus.activeSelf);
                 Assert.Empty(run.Errors);
             }
@@ -169,13 +167,13 @@ namespace Game.Tests
                 SetTime(800);
                 run.Do("click Action4");
                 Assert.Equal("2", Text("Match3/TargetPanel/Time/labelTime"));
-                Assert.False(Active("Match3/TargetPanel/Moves"));
+                Assert.False(Shown("Match3/TargetPanel/Moves"));
                 run.Do("wait 1.1");
                 Assert.Equal("1", Text("Match3/TargetPanel/Time/labelTime"));
                 run.Do("wait 1");
-                Assert.True(Active("Screens/Match3"));
+                Assert.True(Shown("Screens/Match3"));
                 run.Do("wait 1");
-                Assert.False(Active("Screens/Match3"));
+                Assert.False(Shown("Screens/Match3"));
                 Assert.Empty(run.Errors);
             }
         }

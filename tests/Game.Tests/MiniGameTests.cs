@@ -4,13 +4,12 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameTests;
 
 namespace Game.Tests
 {
     public class MiniGameTests
     {
-        static bool Shown(string path) { return GameObject.Find(path) != null; }
-
         /// <summary>The shell game opened from the evening's action, with the given matches.</summary>
         static ThimblerigScreen OpenShellGame(Run run, float matches)
         {

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameTests;
 
 namespace Game.Tests
 {
@@ -27,11 +28,7 @@ namespace Game.Tests
         /// <summary>What the sign-in stand-in makes of the next logins and posts: null (they succeed), "cancel" or "fail".</summary>
         static void Result(string result) { Environment.SetEnvironmentVariable("GAME_SOCIAL", result); }
 
-        static bool Shown(string path) { return GameObject.Find(path) != null; }
-
         static string EventText() { return GameTests.Text("EventPanel/descriptionText"); }
-
-        static string Locale(string key) { return Localization.Instance.GetLocale(key); }
 
         [Fact]
         public void MenuLoginGoesThroughThePromptAndOnlyASuccessSwapsTheButtons()

@@ -1,13 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameTests;
 
 namespace Game.Tests
 {
     public class TutorialTests
     {
-        static bool Shown(string path) { return GameObject.Find(path) != null; }
-
         static string Parent(string path) { return GameObject.Find(path).transform.parent.name; }
 
         static void Lifted(string element) { Assert.Equal("anchorClickObject", Parent(element)); }
