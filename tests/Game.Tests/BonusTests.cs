@@ -71,10 +71,8 @@ namespace Game.Tests
         [Fact]
         public void WithNoNetworkTimeOrAClockFarFromItTheBonusStaysShut()
         {
-            SntpResponder gone = new SntpResponder();
-            string address = gone.Address;
-            gone.Dispose();
-            using (Run run = InGame(address))
+            // Port 0: no server can listen there, so the query is refused.
+            using (Run run = InGame("127.0.0.1:0"))
             {
                 GameData.current.nextDailyBonusTime = DateTime.Today;
                 run.Do("wait 2\nclick DailyBonusButton");
