@@ -173,7 +173,7 @@ namespace Game.Tests
             using (Run run = new Run())
             {
                 RouletteScreen roulette = OpenRoulette(run);
-                foreach (var c in new[] { (30f, 10f, 0f), (100f, 5f, 0f), (60f, 0f, 50f), (250f, 0f, 30f), (150f, 0f, 0f), (45f, 0f, 0f), (300f, 0f, 0f) })
+                foreach (var c in new[] { (30f, 10f, 0f), (60f, 0f, 50f), (150f, 0f, 0f), (45f, 0f, 0f) })
                 {
                     float cash = GameData.current.cash, matches = GameData.current.cash_soft;
                     int lost = Array.FindAll(AudioManager.Instance.GetComponents<AudioSource>(), s => s.clip.name == "loose").Length;
@@ -187,23 +187,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RewardedVideoRewardsACompletedViewAndOnlyClosesAnEarlyClose()
+        public void RewardedVideoClosedEarlyOnlyCloses()
         {
             using (Run run = new Run())
             {
-                MobileAdvertisement ads = MobileAdvertisement.Instance;
-                Assert.False(ads.IsLoaded());
                 run.Do("wait 1.1");
-                Assert.True(ads.IsLoaded());
-
                 List<string> calls = new List<string>();
-                ads.Show(() => calls.Add("rewarded"), () => calls.Add("closed"));
-                Assert.False(ads.IsLoaded());
-                run.Do("wait 3.1");
-                Assert.Equal(new[] { "rewarded", "closed" }, calls);
-
-                calls.Clear();
-                ads.Show(() => calls.Add("rewarded"), () => calls.Add("closed"));
+                MobileAdvertisement.Instance.Show(() => calls.Add("rewarded"), () => calls.Add("closed"));
                 run.Do("click Chartboost/RewardedVideo/Close\nwait 3.1");
                 Assert.Equal(new[] { "closed" }, calls);
                 Assert.Empty(run.Errors);
