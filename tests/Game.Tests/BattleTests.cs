@@ -12,7 +12,7 @@ namespace Game.Tests
     public class BattleTests
     {
         /// <summary>The evening's fight opened and its help screen closed, the player with that body and health.</summary>
-        static Battle Open(Run run, float body = 20, float health = 100)
+        internal static Battle Open(Run run, float body = 20, float health = 100)
         {
             PlayerInfo.Instance.body = body;
             PlayerInfo.Instance.health = health;

@@ -157,8 +157,7 @@ namespace Game.Tests
             using (Run run = GameTests.InGame())
             {
                 Inventory.Instance.AddTool("sand", 1);
-                GameTests.SetTime(1100);
-                run.Do("click Action5\nclick BattleHelpPanel/OkButton\nwait 1");
+                BattleTests.Open(run);
                 Assert.Equal("organizer", Parent("sand"));
                 Assert.Equal("anchorClickObject", Parent("sand(Clone)"));
                 Assert.True(PlayerInfo.Instance.isTutorial);
