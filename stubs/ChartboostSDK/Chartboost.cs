@@ -27,9 +27,9 @@ namespace ChartboostSDK
 
     public class Chartboost : MonoBehaviour
     {
-        public const float LoadTime = 1f;
-        public const float VideoLength = 3f;
-        public const int Reward = 1;
+        const float LoadTime = 1f;
+        const float VideoLength = 3f;
+        const int Reward = 1;
 
         public static event Action<CBLocation> didCacheRewardedVideo;
         public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;

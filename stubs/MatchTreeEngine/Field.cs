@@ -186,12 +186,10 @@ namespace MatchTreeEngine
     public class ClipAnimation : MonoBehaviour, IAnimatable
     {
         public string current;
-        public bool loop;
 
         public void Play(string clip, bool loop = false, bool restart = false)
         {
             current = clip;
-            this.loop = loop;
         }
 
         public float Length(string clip) { return 0f; }

@@ -15,7 +15,7 @@ namespace MatchTreeEngine
 
     public enum Windows { window_start_game, window_finish_level, window_show_targets, window_buy_turns, view_target_panel }
 
-    public enum eDirectionChip { hLeft, hRight, vTop, vBottom }
+    public enum eDirectionChip { hLeft, hRight, vTop }
 
     /// <summary>A value with change events; onIncrease also follows a rise.</summary>
     public class Counter

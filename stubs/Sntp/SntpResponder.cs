@@ -24,10 +24,8 @@ namespace Sntp
             new Thread(Serve) { IsBackground = true, Name = "SNTP responder" }.Start();
         }
 
-        public int Port { get { return ((IPEndPoint)socket.LocalEndPoint).Port; } }
-
         /// <summary>The address a client is pointed at: "127.0.0.1:port".</summary>
-        public string Address { get { return "127.0.0.1:" + Port; } }
+        public string Address { get { return "127.0.0.1:" + ((IPEndPoint)socket.LocalEndPoint).Port; } }
 
         void Serve()
         {

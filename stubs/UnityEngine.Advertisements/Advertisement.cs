@@ -3,7 +3,7 @@
 // CloudLoaderScreen have the using and call nothing in it.
 namespace UnityEngine.Advertisements
 {
-    public static class Advertisement
+    internal static class Advertisement
     {
     }
 }
