@@ -12,7 +12,7 @@ namespace UnityEngine.StandIn
         /// <summary>A tap on the object: pointer down, up and click, each to the nearest handler upwards.</summary>
         public static bool Click(GameObject go)
         {
-            PointerEventData data = new PointerEventData(EventSystem.current) { pointerPress = go };
+            PointerEventData data = new PointerEventData(EventSystem.current);
             bool handled = Execute<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             handled |= Execute<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             handled |= Execute<IPointerClickHandler>(go, h => h.OnPointerClick(data));
@@ -23,10 +23,9 @@ namespace UnityEngine.StandIn
         public static bool Drag(GameObject go, Vector2 delta)
         {
             Vector2 start = go.transform.position;
-            PointerEventData data = new PointerEventData(EventSystem.current) { pointerPress = go, position = start };
+            PointerEventData data = new PointerEventData(EventSystem.current) { position = start };
             bool handled = Execute<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
             data.position = start + delta;
-            data.delta = delta;
             handled |= Execute<IDragHandler>(go, h => h.OnDrag(data));
             handled |= Execute<IEndDragHandler>(go, h => h.OnEndDrag(data));
             return handled;

@@ -172,27 +172,17 @@ namespace UnityEngine
 
         public void Stop() { isPlaying = false; }
 
+        // Nothing emits here: a burst is only taken.
         public struct Burst
         {
-            public float time;
-            public short minCount;
-            public short maxCount;
-
-            public Burst(float time, short minCount, short maxCount)
-            {
-                this.time = time;
-                this.minCount = minCount;
-                this.maxCount = maxCount;
-            }
+            public Burst(float time, short minCount, short maxCount) { }
         }
 
         // Unity's modules are structs that write through to their system; classes held by the system do the same here.
         public class EmissionModule
         {
             public bool enabled { get; set; }
-            public Burst[] Bursts { get; private set; } = new Burst[0];
-
-            public void SetBursts(Burst[] bursts) { Bursts = (Burst[])bursts.Clone(); }
+            public void SetBursts(Burst[] bursts) { }
         }
 
         public class MainModule

@@ -22,8 +22,6 @@ namespace UnityEngine
         internal virtual string NameGet() { return objectName; }
         internal virtual void NameSet(string value) { objectName = value; }
 
-        public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-
         static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 
         public static bool operator ==(Object a, Object b)
@@ -43,7 +41,7 @@ namespace UnityEngine
             return other is Object o && this == o;
         }
 
-        public override int GetHashCode() { return GetInstanceID(); }
+        public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
@@ -91,14 +89,6 @@ namespace UnityEngine
             foreach (Component c in Player.SceneComponents(typeof(T)))
                 return c as T;
             return null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> list = new List<T>();
-            foreach (Component c in Player.SceneComponents(typeof(T)))
-                list.Add(c as T);
-            return list.ToArray();
         }
     }
 
@@ -255,25 +245,6 @@ namespace UnityEngine
                 child.gameObject.CollectInChildren(type, includeInactive, list);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                if (!t.gameObject.activeInHierarchy && !isAsset) continue;
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null && !(c is Object o && !o)) return c;
-            }
-            return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            List<T> list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
-
         public static GameObject Find(string name) { return Player.Find(name); }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -295,22 +266,6 @@ namespace UnityEngine
                 received |= Messages.Send(t.gameObject, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        bool Broadcast(string methodName, object parameter)
-        {
-            bool received = Messages.Send(this, methodName, parameter);
-            foreach (Transform child in transform.children.ToArray())
-                received |= child.gameObject.Broadcast(methodName, parameter);
-            return received;
         }
     }
 
@@ -348,10 +303,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 
-        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-
-        public T[] GetComponentsInParent<T>() { return go.GetComponentsInParent<T>(); }
-
         public void SendMessage(string methodName) { go.SendMessage(methodName); }
 
         public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
@@ -363,11 +314,6 @@ namespace UnityEngine
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             go.SendMessageUpwards(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            go.BroadcastMessage(methodName, parameter, options);
         }
     }
 
@@ -422,9 +368,5 @@ namespace UnityEngine
         public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
         public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time); }
-
-        public void CancelInvoke() { Player.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { Player.CancelInvoke(this, methodName); }
     }
 }

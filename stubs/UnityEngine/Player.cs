@@ -20,7 +20,7 @@ namespace UnityEngine.StandIn
         static int deferDepth;
 
         /// <summary>Game time of one frame, in seconds.</summary>
-        public static float FrameStep = 1f / 30f;
+        const float FrameStep = 1f / 30f;
 
         internal static bool BuildingAsset { get; private set; }
 
@@ -243,7 +243,7 @@ namespace UnityEngine.StandIn
             // What a command did between frames belongs to the frame before: its Destroy ends with it.
             EndOfFrame();
             Time.frameCount++;
-            Time.deltaTime = FrameStep * Time.timeScale;
+            Time.deltaTime = FrameStep;
             Time.time += Time.deltaTime;
 
             List<MonoBehaviour> live = LiveBehaviours();

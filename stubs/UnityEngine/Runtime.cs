@@ -13,13 +13,11 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
             time = deltaTime = 0f;
-            timeScale = 1f;
             frameCount = 0;
         }
     }
