@@ -22,7 +22,6 @@ public static class VideoDecoderPlugin
     {
         public int Width, Height;
         public float Duration, Position;
-        public readonly IntPtr[] Textures = new IntPtr[4];
     }
 
     delegate void RenderEvent(int eventId);
@@ -97,13 +96,14 @@ public static class VideoDecoderPlugin
 
     public static float GetTimePosition(IntPtr context) { return Get(context).Position; }
 
-    public static void SetYTexture(IntPtr context, IntPtr texture) { Get(context).Textures[0] = texture; }
+    // Nothing is drawn to the textures: setting one only checks the context.
+    public static void SetYTexture(IntPtr context, IntPtr texture) { Get(context); }
 
-    public static void SetUTexture(IntPtr context, IntPtr texture) { Get(context).Textures[1] = texture; }
+    public static void SetUTexture(IntPtr context, IntPtr texture) { Get(context); }
 
-    public static void SetVTexture(IntPtr context, IntPtr texture) { Get(context).Textures[2] = texture; }
+    public static void SetVTexture(IntPtr context, IntPtr texture) { Get(context); }
 
-    public static void SetATexture(IntPtr context, IntPtr texture) { Get(context).Textures[3] = texture; }
+    public static void SetATexture(IntPtr context, IntPtr texture) { Get(context); }
 
     public static void DecodeFirstFrame(IntPtr context) { Get(context).Position = 0f; }
 
