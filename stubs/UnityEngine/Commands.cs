@@ -1,4 +1,4 @@
-// Stand-in for what the Unity player does on input: a tap goes through the EventSystem to the
+// Stand-in for what the Unity player does on input: a tap or a drag goes through the EventSystem to the
 // pointer handlers of the object under it (or its nearest parent that has one), and a UI event's
 // persistent call reaches its target's method with the argument the scene stored.
 using System;
