@@ -48,7 +48,7 @@ namespace UnityEngine.Events
             foreach (PersistentCall call in persistentCalls.ToArray())
             {
                 GameObject go = call.target as GameObject ?? (call.target as Component)?.gameObject;
-                if (go && call.objectArgument) call.target.GetType().GetMethod(call.methodName).Invoke(call.target, new object[] { call.objectArgument });
+                if (go && call.objectArgument) Messages.Call((Behaviour)call.target, call.methodName, call.objectArgument, true);
                 else if (go) Commands.Send(go, call.methodName, call.argument, call.target as Component);
             }
         }
