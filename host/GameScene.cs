@@ -50,7 +50,6 @@ namespace Host
 
             EventPanel eventPanel = Blank.Make<EventPanel>("EventPanel", canvas, e =>
             {
-                e.descriptionText = Blank.Label("descriptionText", e.transform, "");
                 EventActionPanel answers = Blank.Make<EventActionPanel>("EventActionPanel", e.transform, p =>
                 {
                     BaseActionController[] list = new BaseActionController[4];
@@ -309,7 +308,7 @@ namespace Host
         /// <summary>A story line: after the library, find a spoon; with a spoon, dig.</summary>
         static void Stories()
         {
-            StoryManager stories = Blank.Make<StoryManager>("StoryManager", null, s => s.storyActions = Blank.Object("storyActions", s.transform));
+            StoryManager stories = Blank.Make<StoryManager>("StoryManager");
             Transform parent = stories.storyActions.transform;
             Action find = Act(parent, "find_spoon", 30);
             find.gameObject.tag = "StoryAction";
@@ -366,7 +365,7 @@ namespace Host
             hidden.localPosition = new Vector3(0, -600, 0);
             GameObject blocker = Blank.Object("PanelBlocker", canvas, typeof(Button));
             blocker.SetActive(false);
-            Inventory inventory = Blank.Make<Inventory>("Inventory", canvas, i =>
+            Blank.Make<Inventory>("Inventory", canvas, i =>
             {
                 i.transform.localPosition = hidden.localPosition;
                 ScrollRect scroll = Blank.Object("ScrollView", i.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();

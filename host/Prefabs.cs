@@ -99,7 +99,6 @@ namespace Host
                 for (int i = 0; i < pages; i++) keys[i] = keyPrefix + (i + 1);
                 Blank.Set(s, "keyStrings", keys);
                 Blank.Set(s, "destroyOnClick", false);
-                Blank.Set(s, "textPanel", Blank.Label("textPanel", s.transform, ""));
                 GameObject boyd = Blank.Object("boyd", s.transform, typeof(Image));
                 boyd.SetActive(false);
                 Blank.Set(s, "boyd", boyd);
@@ -231,7 +230,6 @@ namespace Host
             Player.RegisterPrefab("WaitParcelPanel", () => Blank.Make<WaitParcelScreen>("WaitParcelPanel", null, w =>
             {
                 Blank.Set(w, "isTopPanelHide", true);
-                Blank.Set(w, "timerText", Blank.Label("timerText", w.transform, ""));
                 Label(Blank.Button("Close", w.transform, w, "OnButtonClick"), "OK");
             }).gameObject);
 
@@ -324,7 +322,6 @@ namespace Host
 
             Player.RegisterPrefab("EndGameCharacter", () => Blank.Make<EndGameCharacter>("EndGameCharacter", null, e =>
             {
-                Blank.Set(e, "CharacterText", Blank.Label("CharacterText", e.transform, ""));
                 Blank.Set(e, "FacebookButtonText", Blank.Label("Text", Blank.Button("Share", e.transform, e, "FBPost").transform, ""));
                 Label(Blank.Button("MainMenu", e.transform, e, "OnButtonClick"), "Main menu");
                 Blank.Set(e, "destroyOnClick", false);
@@ -354,7 +351,6 @@ namespace Host
             {
                 Blank.Set(s, "destroyOnClick", false);
                 Blank.Set(s, "isTakeAwayCashSoft", true);
-                Blank.Set(s, "headerText", Blank.Label("headerText", s.transform, ""));
                 GameObject start = Blank.Object("screenStart", s.transform);
                 Label(Blank.Button("Start", start.transform, s, "OnClickButtonStart"), "Play for 10 matches");
                 Blank.Set(s, "screenStart", start);
@@ -469,12 +465,10 @@ namespace Host
         /// </summary>
         static void RegisterTutorials()
         {
-            foreach (string name in new[] { "Chance", "Craft", "Skip", "Stat", "StateUp", "Story", "Time", "Tools", "BattleSelectTool" })
+            foreach (string name in new[] { "Chance", "Craft", "Skip", "Stat", "StateUp", "Story", "Time", "Tools", "BattleSelectTool", "TalkInmates" })
                 Player.RegisterPrefab("TutorialScreen" + name, () => Tutorial("TutorialScreen" + name, null));
             Player.RegisterPrefab("TutorialScreenEnergy", () => Tutorial("TutorialScreenEnergy", t =>
                 Blank.Set(t, "text", Blank.Label("text", t.transform, "Every action costs energy: keep an eye on it."))));
-            Player.RegisterPrefab("TutorialScreenTalkInmates", () => Tutorial("TutorialScreenTalkInmates", t =>
-                Blank.Set(t, "textBubble", Blank.Label("textBubble", t.transform, ""))));
             Player.RegisterPrefab("TutorialScreenTimeHelp", () => Blank.Make<TutorialScreenTimeHelp>("TutorialScreenTimeHelp", null, t =>
                 Blank.Label("Title", t.transform, "Each action takes time; the day ends with the night.")).gameObject);
             Player.RegisterPrefab("TutorialCraftScreen", () => Blank.Make<TutorialCraftScreen>("TutorialCraftScreen", null, t =>

@@ -89,7 +89,6 @@ namespace Host
         {
             return Blank.Make<CharacterTierController>("Tier" + slot, panel.transform, t =>
             {
-                Blank.Set(t, "DescriptionDisplay", Blank.Label("DescriptionDisplay", t.transform, ""));
                 Button select = Blank.Button("SelectTierButton", t.transform, panel, "CharacterGeneration", slot.ToString());
                 Blank.Set(t, "SelectTierButton", select);
                 Blank.Set(t, "SelectButtonText", Blank.Label("SelectButtonText", select.transform, ""));
