@@ -431,13 +431,7 @@ namespace Host
             for (int i = 0; i < outcomes.Length; i += 2)
                 Blank.Set(GameObject.Find(outcomes[i]).AddComponent<OutcomeTutorialScreenOpener>(), "screenName", outcomes[i + 1]);
             // The crafting help, which the crafting tutorial shows when it closes.
-            HelpMGController help = panels.CraftingPanel.gameObject.AddComponent<HelpMGController>();
-            GameObject helpPanel = Blank.Label("helpPanel", panels.CraftingPanel.transform, "Pick a recipe; with all its parts, craft it.").gameObject;
-            helpPanel.AddComponent<OnClickTrigger>();
-            helpPanel.SetActive(false);
-            Blank.Set(help, "helpPanel", helpPanel);
-            Blank.Set(help, "helpBttn", Blank.Button("helpBttn", panels.CraftingPanel.transform, help, "Show"));
-            Blank.Set(help, "text", helpPanel.GetComponent<Text>());
+            Prefabs.Help(panels.CraftingPanel, "Pick a recipe; with all its parts, craft it.", null);
             OnDisableTutorialScreenOpener story = panels.EventPanel.gameObject.AddComponent<OnDisableTutorialScreenOpener>();
             Blank.Set(story, "screenName", "TutorialScreenStory");
             Blank.Set(story, "isNotBlock", true);

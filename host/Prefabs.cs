@@ -125,6 +125,21 @@ namespace Host
             return button;
         }
 
+        /// <summary>The screen's help: its pop-up with the text (hidden, closed by a tap) and the "?" button, whose listener the script adds.</summary>
+        internal static HelpMGController Help(Component screen, string text, string stateName)
+        {
+            HelpMGController help = screen.gameObject.AddComponent<HelpMGController>();
+            GameObject helpPanel = Blank.Label("helpPanel", screen.transform, text).gameObject;
+            helpPanel.AddComponent<OnClickTrigger>();
+            helpPanel.SetActive(false);
+            Blank.Set(help, "helpPanel", helpPanel);
+            Blank.Set(help, "text", helpPanel.GetComponent<Text>());
+            Blank.Set(help, "stateName", stateName);
+            Blank.Fill(help, 0);
+            Label(Blank.Get<Button>(help, "helpBttn"), "?");
+            return help;
+        }
+
         /// <summary>
         /// The match-3 screen (Match3_mg on the engine stand-in) with its level: a 3x3 field with a
         /// two-hit block in the middle, one goal (the blocks) and 20 moves; the goals panel, the
@@ -158,15 +173,7 @@ namespace Host
                 Blank.Set(m, "bombButtonController", bombs);
                 Label(Blank.Button("Exit", m.transform, m, "CreateExitDialog"), "Exit");
 
-                HelpMGController help = m.gameObject.AddComponent<HelpMGController>();
-                GameObject helpPanel = Blank.Label("helpPanel", m.transform, "Match three chips in a row; break the stone twice.").gameObject;
-                helpPanel.AddComponent<OnClickTrigger>();
-                helpPanel.SetActive(false);
-                Blank.Set(help, "helpPanel", helpPanel);
-                Blank.Set(help, "helpBttn", Label(Blank.Button("helpBttn", m.transform, help, "Show"), "?"));
-                Blank.Set(help, "text", helpPanel.GetComponent<Text>());
-                Blank.Set(help, "stateName", "MATCH3");
-                Blank.Fill(help, 0);
+                Help(m, "Match three chips in a row; break the stone twice.", "MATCH3");
 
                 Blank.Make<TargetPanel>("TargetPanel", m.transform, t =>
                 {
@@ -554,15 +561,7 @@ namespace Host
                 }
                 Blank.Fill(b, 0);
 
-                HelpMGController help = s.gameObject.AddComponent<HelpMGController>();
-                GameObject helpPanel = Blank.Label("helpPanel", t, "Pick where to hit and two zones to guard, then attack.").gameObject;
-                helpPanel.AddComponent<OnClickTrigger>();
-                helpPanel.SetActive(false);
-                Blank.Set(help, "helpPanel", helpPanel);
-                Blank.Set(help, "helpBttn", Label(Blank.Button("helpBttn", t, help, "Show"), "?"));
-                Blank.Set(help, "text", helpPanel.GetComponent<Text>());
-                Blank.Set(help, "stateName", "BATTLE");
-                Blank.Set(help, "isStartShow", false);
+                Blank.Set(Help(s, "Pick where to hit and two zones to guard, then attack.", "BATTLE"), "isStartShow", false);
             }).gameObject);
 
             Player.RegisterPrefab("BattleHelpPanel", () => Blank.Make<BattleHelpScreen>("BattleHelpPanel", null, h =>
