@@ -236,9 +236,7 @@ namespace Host
             Blank.Set(due, "changeTextKey", "BOOK_DAYS_LEFT");
             Action rest = Act(all, "rest", 60, Req("energy+", 20));
             Out(rest, "rest", P("energy", 20), P("charisma", 1));
-            Action infirmary = Act(all, "infirmary", 0);
-            infirmary.type = "screen";
-            Blank.Set(infirmary.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "InfirmaryPanel");
+            Action infirmary = Opener(all, "infirmary", "InfirmaryPanel");
 
             Action bribe = Act(all, "bribe_guard", 30, Req("cash", 10));
             ChangeCashRequireAction price = bribe.gameObject.AddComponent<ChangeCashRequireAction>();
@@ -247,12 +245,8 @@ namespace Host
             Out(bribe, "bribe_guard", P("cash", -10), P("guard_rep", 5), P("trigger", 1, "friendly_guards_bonus"));
             Action skip = Act(all, "skip", 60);
             Out(skip, "skip");
-            Action timetable = Act(all, "timetable", 0);
-            timetable.type = "screen";
-            Blank.Set(timetable.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "TimeTablePanel");
-            Action match3 = Act(all, "match3", 0);
-            match3.type = "screen";
-            Blank.Set(match3.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "Match3");
+            Action timetable = Opener(all, "timetable", "TimeTablePanel");
+            Action match3 = Opener(all, "match3", "Match3");
 
             Action sleep = Act(all, "go_sleep", 0);
             Outcome slept = Out(sleep, "go_sleep", P("time_set", WorldTime.DayStart), P("energy", 50), P("health", 10), P("no_state", 0, "BOOK_DUE"));
@@ -263,7 +257,7 @@ namespace Host
             Transform slots = events.transform;
             events.GeneralEventList.Add(Slot(slots, Morning, 300, 720, talk, gym, wrestle).gameObject);
             events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary, match3).gameObject);
-            events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable, ShellGame(all)).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable, Opener(all, "shell_game", "ThimblerigPanel")).gameObject);
             events.GeneralEventList.Add(Slot(slots, Night, 1380, WorldTime.DayEnd, sleep, skip, Phone(events.transform)).gameObject);
 
             Action continueAction = Act(events.transform, "continue", 0);
@@ -275,12 +269,12 @@ namespace Host
             Stories();
         }
 
-        /// <summary>The shell game: an action that opens its screen.</summary>
-        static Action ShellGame(Transform parent)
+        /// <summary>An action that opens a screen.</summary>
+        static Action Opener(Transform parent, string name, string screen, string type = "screen")
         {
-            Action action = Act(parent, "shell_game", 0);
-            action.type = "screen";
-            Blank.Set(action.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "ThimblerigPanel");
+            Action action = Act(parent, name, 0);
+            action.type = type;
+            Blank.Set(action.gameObject.AddComponent<ActionScreenOpener>(), "screenName", screen);
             return action;
         }
 
@@ -392,9 +386,7 @@ namespace Host
             Blank.OnClick(panels.InventoryButton, Badge<IndicatorShowNewItems>(panels.InventoryButton), "ResetCounter");
             Badge<IndicatorShowNewTools>(panels.CraftingButton);
 
-            Action merchant = Act(GameObject.Find("EventManager/Actions").transform, "merchant", 0);
-            merchant.type = "merchant";
-            Blank.Set(merchant.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "MerchantPanel");
+            Action merchant = Opener(GameObject.Find("EventManager/Actions").transform, "merchant", "MerchantPanel", "merchant");
             GameObject.Find("EventManager/" + Daytime).GetComponent<ActionListController>().actions.Add(merchant);
         }
 
