@@ -124,9 +124,7 @@ namespace Host
 
         static Image Icon(string name, Transform parent)
         {
-            GameObject icon = Blank.Object(name, parent, typeof(Image));
-            icon.SetActive(false);
-            return icon.GetComponent<Image>();
+            return Prefabs.Hidden(name, parent, typeof(Image)).GetComponent<Image>();
         }
 
         /// <summary>An action button: its text and its cost icons, hidden until drawn.</summary>
@@ -357,8 +355,7 @@ namespace Host
             shown.localPosition = new Vector3(0, -300, 0);
             Transform hidden = Blank.Object("InventoryHidden", canvas).transform;
             hidden.localPosition = new Vector3(0, -600, 0);
-            GameObject blocker = Blank.Object("PanelBlocker", canvas, typeof(Button));
-            blocker.SetActive(false);
+            GameObject blocker = Prefabs.Hidden("PanelBlocker", canvas, typeof(Button));
             Blank.Make<Inventory>("Inventory", canvas, i =>
             {
                 i.transform.localPosition = hidden.localPosition;
@@ -393,8 +390,7 @@ namespace Host
         /// <summary>A badge on the button: hidden, with the number it counts.</summary>
         static T Badge<T>(Button button) where T : IndicatorShowNewTools
         {
-            GameObject badge = Blank.Object("Indicator", button.transform);
-            badge.SetActive(false);
+            GameObject badge = Prefabs.Hidden("Indicator", button.transform);
             T indicator = button.gameObject.AddComponent<T>();
             Blank.Set(indicator, "CraftingIndicator", badge);
             Blank.Set(indicator, "CraftingNumber", Blank.Label("Number", badge.transform, ""));

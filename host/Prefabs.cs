@@ -99,9 +99,7 @@ namespace Host
                 for (int i = 0; i < pages; i++) keys[i] = keyPrefix + (i + 1);
                 Blank.Set(s, "keyStrings", keys);
                 Blank.Set(s, "destroyOnClick", false);
-                GameObject boyd = Blank.Object("boyd", s.transform, typeof(Image));
-                boyd.SetActive(false);
-                Blank.Set(s, "boyd", boyd);
+                Blank.Set(s, "boyd", Hidden("boyd", s.transform, typeof(Image)));
             });
             if (!journal)
             {
@@ -609,9 +607,10 @@ namespace Host
             return poses;
         }
 
-        static GameObject Hidden(string name, Transform parent, System.Type type)
+        /// <summary>An object with those components, inactive.</summary>
+        internal static GameObject Hidden(string name, Transform parent, params System.Type[] components)
         {
-            GameObject go = Blank.Object(name, parent, type);
+            GameObject go = Blank.Object(name, parent, components);
             go.SetActive(false);
             return go;
         }
