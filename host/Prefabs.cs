@@ -73,8 +73,7 @@ namespace Host
             });
             Player.RegisterPrefab("ParameterChangeEffect", () => Blank.Object("ParameterChangeEffect", null, typeof(Text)));
 
-            // The settings class is not built yet: for now it is a screen with its title that closes on
-            // a tap.
+            // The scripts hold no settings screen: a screen with its title that closes on a tap.
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
             RegisterBonus();
             RegisterMatch3();

@@ -1,4 +1,4 @@
-// The host's commands: show, click, send, type, wait, scene, quit. Each command that acts runs one
+// The host's commands: show, click, send, type, drag, wait, scene, quit. Each command that acts runs one
 // frame after it, as a tap takes a frame in the player.
 using System;
 using System.Globalization;
