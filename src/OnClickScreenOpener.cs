@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 public class OnClickScreenOpener : MonoBehaviour, IPointerClickHandler
 {
     [SerializeField]
-    protected string screenName;
+    private string screenName;
 
     /// <summary>
     /// No screen opens from a tap while a tutorial is up.
