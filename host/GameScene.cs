@@ -50,7 +50,6 @@ namespace Host
 
             EventPanel eventPanel = Blank.Make<EventPanel>("EventPanel", canvas, e =>
             {
-                e.descriptionText = Blank.Label("descriptionText", e.transform, "");
                 EventActionPanel answers = Blank.Make<EventActionPanel>("EventActionPanel", e.transform, p =>
                 {
                     BaseActionController[] list = new BaseActionController[4];
@@ -125,9 +124,7 @@ namespace Host
 
         static Image Icon(string name, Transform parent)
         {
-            GameObject icon = Blank.Object(name, parent, typeof(Image));
-            icon.SetActive(false);
-            return icon.GetComponent<Image>();
+            return Prefabs.Hidden(name, parent, typeof(Image)).GetComponent<Image>();
         }
 
         /// <summary>An action button: its text and its cost icons, hidden until drawn.</summary>
@@ -237,9 +234,7 @@ namespace Host
             Blank.Set(due, "changeTextKey", "BOOK_DAYS_LEFT");
             Action rest = Act(all, "rest", 60, Req("energy+", 20));
             Out(rest, "rest", P("energy", 20), P("charisma", 1));
-            Action infirmary = Act(all, "infirmary", 0);
-            infirmary.type = "screen";
-            Blank.Set(infirmary.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "InfirmaryPanel");
+            Action infirmary = Opener(all, "infirmary", "InfirmaryPanel");
 
             Action bribe = Act(all, "bribe_guard", 30, Req("cash", 10));
             ChangeCashRequireAction price = bribe.gameObject.AddComponent<ChangeCashRequireAction>();
@@ -248,12 +243,8 @@ namespace Host
             Out(bribe, "bribe_guard", P("cash", -10), P("guard_rep", 5), P("trigger", 1, "friendly_guards_bonus"));
             Action skip = Act(all, "skip", 60);
             Out(skip, "skip");
-            Action timetable = Act(all, "timetable", 0);
-            timetable.type = "screen";
-            Blank.Set(timetable.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "TimeTablePanel");
-            Action match3 = Act(all, "match3", 0);
-            match3.type = "screen";
-            Blank.Set(match3.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "Match3");
+            Action timetable = Opener(all, "timetable", "TimeTablePanel");
+            Action match3 = Opener(all, "match3", "Match3");
 
             Action sleep = Act(all, "go_sleep", 0);
             Outcome slept = Out(sleep, "go_sleep", P("time_set", WorldTime.DayStart), P("energy", 50), P("health", 10), P("no_state", 0, "BOOK_DUE"));
@@ -264,7 +255,7 @@ namespace Host
             Transform slots = events.transform;
             events.GeneralEventList.Add(Slot(slots, Morning, 300, 720, talk, gym, wrestle).gameObject);
             events.GeneralEventList.Add(Slot(slots, Daytime, 720, 1080, laundry, library, rest, infirmary, match3).gameObject);
-            events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable, ShellGame(all)).gameObject);
+            events.GeneralEventList.Add(Slot(slots, Evening, 1080, 1380, talk, bribe, skip, timetable, Opener(all, "shell_game", "ThimblerigPanel")).gameObject);
             events.GeneralEventList.Add(Slot(slots, Night, 1380, WorldTime.DayEnd, sleep, skip, Phone(events.transform)).gameObject);
 
             Action continueAction = Act(events.transform, "continue", 0);
@@ -276,12 +267,12 @@ namespace Host
             Stories();
         }
 
-        /// <summary>The shell game: an action that opens its screen.</summary>
-        static Action ShellGame(Transform parent)
+        /// <summary>An action that opens a screen.</summary>
+        static Action Opener(Transform parent, string name, string screen, string type = "screen")
         {
-            Action action = Act(parent, "shell_game", 0);
-            action.type = "screen";
-            Blank.Set(action.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "ThimblerigPanel");
+            Action action = Act(parent, name, 0);
+            action.type = type;
+            Blank.Set(action.gameObject.AddComponent<ActionScreenOpener>(), "screenName", screen);
             return action;
         }
 
@@ -309,7 +300,7 @@ namespace Host
         /// <summary>A story line: after the library, find a spoon; with a spoon, dig.</summary>
         static void Stories()
         {
-            StoryManager stories = Blank.Make<StoryManager>("StoryManager", null, s => s.storyActions = Blank.Object("storyActions", s.transform));
+            StoryManager stories = Blank.Make<StoryManager>("StoryManager");
             Transform parent = stories.storyActions.transform;
             Action find = Act(parent, "find_spoon", 30);
             find.gameObject.tag = "StoryAction";
@@ -364,9 +355,8 @@ namespace Host
             shown.localPosition = new Vector3(0, -300, 0);
             Transform hidden = Blank.Object("InventoryHidden", canvas).transform;
             hidden.localPosition = new Vector3(0, -600, 0);
-            GameObject blocker = Blank.Object("PanelBlocker", canvas, typeof(Button));
-            blocker.SetActive(false);
-            Inventory inventory = Blank.Make<Inventory>("Inventory", canvas, i =>
+            GameObject blocker = Prefabs.Hidden("PanelBlocker", canvas, typeof(Button));
+            Blank.Make<Inventory>("Inventory", canvas, i =>
             {
                 i.transform.localPosition = hidden.localPosition;
                 ScrollRect scroll = Blank.Object("ScrollView", i.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
@@ -393,17 +383,14 @@ namespace Host
             Blank.OnClick(panels.InventoryButton, Badge<IndicatorShowNewItems>(panels.InventoryButton), "ResetCounter");
             Badge<IndicatorShowNewTools>(panels.CraftingButton);
 
-            Action merchant = Act(GameObject.Find("EventManager/Actions").transform, "merchant", 0);
-            merchant.type = "merchant";
-            Blank.Set(merchant.gameObject.AddComponent<ActionScreenOpener>(), "screenName", "MerchantPanel");
+            Action merchant = Opener(GameObject.Find("EventManager/Actions").transform, "merchant", "MerchantPanel", "merchant");
             GameObject.Find("EventManager/" + Daytime).GetComponent<ActionListController>().actions.Add(merchant);
         }
 
         /// <summary>A badge on the button: hidden, with the number it counts.</summary>
         static T Badge<T>(Button button) where T : IndicatorShowNewTools
         {
-            GameObject badge = Blank.Object("Indicator", button.transform);
-            badge.SetActive(false);
+            GameObject badge = Prefabs.Hidden("Indicator", button.transform);
             T indicator = button.gameObject.AddComponent<T>();
             Blank.Set(indicator, "CraftingIndicator", badge);
             Blank.Set(indicator, "CraftingNumber", Blank.Label("Number", badge.transform, ""));
@@ -432,13 +419,7 @@ namespace Host
             for (int i = 0; i < outcomes.Length; i += 2)
                 Blank.Set(GameObject.Find(outcomes[i]).AddComponent<OutcomeTutorialScreenOpener>(), "screenName", outcomes[i + 1]);
             // The crafting help, which the crafting tutorial shows when it closes.
-            HelpMGController help = panels.CraftingPanel.gameObject.AddComponent<HelpMGController>();
-            GameObject helpPanel = Blank.Label("helpPanel", panels.CraftingPanel.transform, "Pick a recipe; with all its parts, craft it.").gameObject;
-            helpPanel.AddComponent<OnClickTrigger>();
-            helpPanel.SetActive(false);
-            Blank.Set(help, "helpPanel", helpPanel);
-            Blank.Set(help, "helpBttn", Blank.Button("helpBttn", panels.CraftingPanel.transform, help, "Show"));
-            Blank.Set(help, "text", helpPanel.GetComponent<Text>());
+            Prefabs.Help(panels.CraftingPanel, "Pick a recipe; with all its parts, craft it.", null);
             OnDisableTutorialScreenOpener story = panels.EventPanel.gameObject.AddComponent<OnDisableTutorialScreenOpener>();
             Blank.Set(story, "screenName", "TutorialScreenStory");
             Blank.Set(story, "isNotBlock", true);
