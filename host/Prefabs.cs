@@ -73,8 +73,7 @@ namespace Host
             });
             Player.RegisterPrefab("ParameterChangeEffect", () => Blank.Object("ParameterChangeEffect", null, typeof(Text)));
 
-            // The settings class is not built yet: for now it is a screen with its title that closes on
-            // a tap.
+            // The scripts hold no settings screen: a screen with its title that closes on a tap.
             Player.RegisterPrefab("SettingsPanel", () => Titled("SettingsPanel", "Settings"));
             RegisterBonus();
             RegisterMatch3();
@@ -99,10 +98,7 @@ namespace Host
                 for (int i = 0; i < pages; i++) keys[i] = keyPrefix + (i + 1);
                 Blank.Set(s, "keyStrings", keys);
                 Blank.Set(s, "destroyOnClick", false);
-                Blank.Set(s, "textPanel", Blank.Label("textPanel", s.transform, ""));
-                GameObject boyd = Blank.Object("boyd", s.transform, typeof(Image));
-                boyd.SetActive(false);
-                Blank.Set(s, "boyd", boyd);
+                Blank.Set(s, "boyd", Hidden("boyd", s.transform, typeof(Image)));
             });
             if (!journal)
             {
@@ -124,6 +120,21 @@ namespace Host
         {
             Blank.Label("Text", button.transform, text);
             return button;
+        }
+
+        /// <summary>The screen's help: its pop-up with the text (hidden, closed by a tap) and the "?" button, whose listener the script adds.</summary>
+        internal static HelpMGController Help(Component screen, string text, string stateName)
+        {
+            HelpMGController help = screen.gameObject.AddComponent<HelpMGController>();
+            GameObject helpPanel = Blank.Label("helpPanel", screen.transform, text).gameObject;
+            helpPanel.AddComponent<OnClickTrigger>();
+            helpPanel.SetActive(false);
+            Blank.Set(help, "helpPanel", helpPanel);
+            Blank.Set(help, "text", helpPanel.GetComponent<Text>());
+            Blank.Set(help, "stateName", stateName);
+            Blank.Fill(help, 0);
+            Label(Blank.Get<Button>(help, "helpBttn"), "?");
+            return help;
         }
 
         /// <summary>
@@ -159,15 +170,7 @@ namespace Host
                 Blank.Set(m, "bombButtonController", bombs);
                 Label(Blank.Button("Exit", m.transform, m, "CreateExitDialog"), "Exit");
 
-                HelpMGController help = m.gameObject.AddComponent<HelpMGController>();
-                GameObject helpPanel = Blank.Label("helpPanel", m.transform, "Match three chips in a row; break the stone twice.").gameObject;
-                helpPanel.AddComponent<OnClickTrigger>();
-                helpPanel.SetActive(false);
-                Blank.Set(help, "helpPanel", helpPanel);
-                Blank.Set(help, "helpBttn", Label(Blank.Button("helpBttn", m.transform, help, "Show"), "?"));
-                Blank.Set(help, "text", helpPanel.GetComponent<Text>());
-                Blank.Set(help, "stateName", "MATCH3");
-                Blank.Fill(help, 0);
+                Help(m, "Match three chips in a row; break the stone twice.", "MATCH3");
 
                 Blank.Make<TargetPanel>("TargetPanel", m.transform, t =>
                 {
@@ -231,7 +234,6 @@ namespace Host
             Player.RegisterPrefab("WaitParcelPanel", () => Blank.Make<WaitParcelScreen>("WaitParcelPanel", null, w =>
             {
                 Blank.Set(w, "isTopPanelHide", true);
-                Blank.Set(w, "timerText", Blank.Label("timerText", w.transform, ""));
                 Label(Blank.Button("Close", w.transform, w, "OnButtonClick"), "OK");
             }).gameObject);
 
@@ -324,7 +326,6 @@ namespace Host
 
             Player.RegisterPrefab("EndGameCharacter", () => Blank.Make<EndGameCharacter>("EndGameCharacter", null, e =>
             {
-                Blank.Set(e, "CharacterText", Blank.Label("CharacterText", e.transform, ""));
                 Blank.Set(e, "FacebookButtonText", Blank.Label("Text", Blank.Button("Share", e.transform, e, "FBPost").transform, ""));
                 Label(Blank.Button("MainMenu", e.transform, e, "OnButtonClick"), "Main menu");
                 Blank.Set(e, "destroyOnClick", false);
@@ -354,7 +355,6 @@ namespace Host
             {
                 Blank.Set(s, "destroyOnClick", false);
                 Blank.Set(s, "isTakeAwayCashSoft", true);
-                Blank.Set(s, "headerText", Blank.Label("headerText", s.transform, ""));
                 GameObject start = Blank.Object("screenStart", s.transform);
                 Label(Blank.Button("Start", start.transform, s, "OnClickButtonStart"), "Play for 10 matches");
                 Blank.Set(s, "screenStart", start);
@@ -469,12 +469,10 @@ namespace Host
         /// </summary>
         static void RegisterTutorials()
         {
-            foreach (string name in new[] { "Chance", "Craft", "Skip", "Stat", "StateUp", "Story", "Time", "Tools", "BattleSelectTool" })
+            foreach (string name in new[] { "Chance", "Craft", "Skip", "Stat", "StateUp", "Story", "Time", "Tools", "BattleSelectTool", "TalkInmates" })
                 Player.RegisterPrefab("TutorialScreen" + name, () => Tutorial("TutorialScreen" + name, null));
             Player.RegisterPrefab("TutorialScreenEnergy", () => Tutorial("TutorialScreenEnergy", t =>
                 Blank.Set(t, "text", Blank.Label("text", t.transform, "Every action costs energy: keep an eye on it."))));
-            Player.RegisterPrefab("TutorialScreenTalkInmates", () => Tutorial("TutorialScreenTalkInmates", t =>
-                Blank.Set(t, "textBubble", Blank.Label("textBubble", t.transform, ""))));
             Player.RegisterPrefab("TutorialScreenTimeHelp", () => Blank.Make<TutorialScreenTimeHelp>("TutorialScreenTimeHelp", null, t =>
                 Blank.Label("Title", t.transform, "Each action takes time; the day ends with the night.")).gameObject);
             Player.RegisterPrefab("TutorialCraftScreen", () => Blank.Make<TutorialCraftScreen>("TutorialCraftScreen", null, t =>
@@ -560,15 +558,7 @@ namespace Host
                 }
                 Blank.Fill(b, 0);
 
-                HelpMGController help = s.gameObject.AddComponent<HelpMGController>();
-                GameObject helpPanel = Blank.Label("helpPanel", t, "Pick where to hit and two zones to guard, then attack.").gameObject;
-                helpPanel.AddComponent<OnClickTrigger>();
-                helpPanel.SetActive(false);
-                Blank.Set(help, "helpPanel", helpPanel);
-                Blank.Set(help, "helpBttn", Label(Blank.Button("helpBttn", t, help, "Show"), "?"));
-                Blank.Set(help, "text", helpPanel.GetComponent<Text>());
-                Blank.Set(help, "stateName", "BATTLE");
-                Blank.Set(help, "isStartShow", false);
+                Blank.Set(Help(s, "Pick where to hit and two zones to guard, then attack.", "BATTLE"), "isStartShow", false);
             }).gameObject);
 
             Player.RegisterPrefab("BattleHelpPanel", () => Blank.Make<BattleHelpScreen>("BattleHelpPanel", null, h =>
@@ -616,9 +606,10 @@ namespace Host
             return poses;
         }
 
-        static GameObject Hidden(string name, Transform parent, System.Type type)
+        /// <summary>An object with those components, inactive.</summary>
+        internal static GameObject Hidden(string name, Transform parent, params System.Type[] components)
         {
-            GameObject go = Blank.Object(name, parent, type);
+            GameObject go = Blank.Object(name, parent, components);
             go.SetActive(false);
             return go;
         }

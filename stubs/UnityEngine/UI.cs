@@ -48,7 +48,7 @@ namespace UnityEngine.Events
             foreach (PersistentCall call in persistentCalls.ToArray())
             {
                 GameObject go = call.target as GameObject ?? (call.target as Component)?.gameObject;
-                if (go && call.objectArgument) call.target.GetType().GetMethod(call.methodName).Invoke(call.target, new object[] { call.objectArgument });
+                if (go && call.objectArgument) Messages.Call((Behaviour)call.target, call.methodName, call.objectArgument, true);
                 else if (go) Commands.Send(go, call.methodName, call.argument, call.target as Component);
             }
         }
@@ -62,8 +62,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) { listeners.Add(call); }
 
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke()
         {
@@ -80,8 +78,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg0)
         {
@@ -108,8 +104,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public interface IEventSystemHandler { }
