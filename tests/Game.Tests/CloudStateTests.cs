@@ -189,5 +189,27 @@ namespace Game.Tests
                 Assert.DoesNotContain("off", run.Show("SocialScreenN"));
             }
         }
+
+        [Fact]
+        public void ConvertersRoundTripThroughTheJsonTypesTheLibraryExpects()
+        {
+            Dictionary<string, object> parsed = (Dictionary<string, object>)BRILATIA.State.MiniJSON.Json.Deserialize("{\"n\":3,\"f\":0.5,\"l\":[true,null,\"s\"]}");
+            Assert.Equal(3L, parsed["n"]);
+            Assert.Equal(0.5, parsed["f"]);
+            Assert.Equal(new List<object> { true, null, "s" }, parsed["l"]);
+            Assert.Null(BRILATIA.State.MiniJSON.Json.Deserialize("{broken"));
+
+            Assert.Equal(42L, LongConverter.Deserialize(LongConverter.Serialize(42)));
+            Assert.Null(LongConverter.Deserialize("1.5"));
+            Assert.Equal("say \"hi\"", StringConverter.Deserialize(StringConverter.Serialize("say \"hi\"")));
+            Assert.Equal("\"aGk=\"", Base64Converter.Serialize("hi"));
+            Assert.Equal("Привет", Base64Converter.Deserialize(Base64Converter.Serialize("Привет")));
+            Assert.Null(Base64Converter.Deserialize("\"not base64\""));
+            Dictionary<string, bool> set = new Dictionary<string, bool> { { "a", true }, { "b", false } };
+            Assert.Equal(set, SetConverter.Deserialize(SetConverter.Serialize(set)));
+            Dictionary<string, string> map = new Dictionary<string, string> { { "k", "v" }, { "n", null } };
+            Assert.Equal(map, MapConverter.Deserialize(MapConverter.Serialize(map)));
+            Assert.Equal(map, MapBase64Converter.Deserialize(MapBase64Converter.Serialize(map)));
+        }
     }
 }
