@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The tools the player holds, kept in the run's save, and the strip that shows them: one
-/// ToolHolder per kind of tool under the organizer, its ToolCounter counting the copies.
+/// The tools the player holds, kept in the run's save (on disk at each change), and the strip that
+/// shows them: one ToolHolder per kind of tool under the organizer, its ToolCounter counting the copies.
 /// </summary>
 public class Inventory : MonoBehaviour
 {
@@ -127,5 +127,6 @@ public class Inventory : MonoBehaviour
     private void Save()
     {
         SaveLoadXML.SetValue(SaveKey, tools.ToArray());
+        SaveLoadXML.FullSave();
     }
 }

@@ -92,15 +92,15 @@ public static class SaveLoadXML
     }
 
     /// <summary>
-    /// Writes the run, with the player's stats, and the game data.
+    /// Writes the run, with the player's stats, and the game data. Each caller, whatever it passes,
+    /// expects both on disk (a tutorial's flag with false), so the argument changes nothing.
     /// </summary>
-    public static void FullSave(bool withGameData = true)
+    public static void FullSave(bool flag = true)
     {
         if (PlayerInfo.Instance != null)
             PlayerInfo.Instance.SaveGame();
         Write(Store, SavePath);
-        if (withGameData)
-            SaveGameDataXML(null);
+        SaveGameDataXML(null);
     }
 
     public static void SaveGameDataXML(GameData data = null)

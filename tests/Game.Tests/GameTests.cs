@@ -17,6 +17,22 @@ namespace Game.Tests
             return run;
         }
 
+        /// <summary>Quits the run and enters the game again from a copy of its data folder that was never loaded, so all comes from disk.</summary>
+        internal static Run Restart(Run run)
+        {
+            run.Keep = true;
+            run.Dispose();
+            string copy = run.DataFolder + "-restart";
+            Directory.CreateDirectory(copy);
+            foreach (string file in Directory.GetFiles(run.DataFolder))
+                File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
+            Directory.Delete(run.DataFolder, true);
+            Run again = new Run(offline: true, dataFolder: copy);
+            MainMenu.Instance.CharacterGeneration(0, false);
+            Player.Frame();
+            return again;
+        }
+
         internal static string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
         internal static bool Shown(string path) { return GameObject.Find(path) != null; }
@@ -194,32 +210,20 @@ namespace Game.Tests
         [Fact]
         public void StatsAndTimeComeBackWhenTheRunContinues()
         {
-            string folder;
-            using (Run run = InGame())
+            using (Run first = InGame())
             {
-                run.Keep = true;
-                folder = run.DataFolder;
-                run.Do("click Action1\nclick Answer0\nwait 1");
-            }
-            // A new start reads the save from disk: the same files under a folder not loaded before.
-            string copy = folder + "-restart";
-            Directory.CreateDirectory(copy);
-            foreach (string file in Directory.GetFiles(folder))
-                File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
-            Directory.Delete(folder, true);
-            using (Run run = new Run(offline: true, dataFolder: copy))
-            {
-                Assert.True(SaveLoadXML.ExistsData());
-                MainMenu.Instance.CharacterGeneration(0, false);
-                Player.Frame();
-                Assert.Equal(3, PlayerInfo.Instance.body);
-                Assert.Equal(80, PlayerInfo.Instance.energy);
-                Assert.Equal("07:00", Text("TimePanel/displayTime"));
+                first.Do("click Action1\nclick Answer0\nwait 1");
+                using (Run run = Restart(first))
+                {
+                    Assert.Equal(3, PlayerInfo.Instance.body);
+                    Assert.Equal(80, PlayerInfo.Instance.energy);
+                    Assert.Equal("07:00", Text("TimePanel/displayTime"));
 
-                run.Do("scene 0");
-                MainMenu.Instance.CharacterGeneration(0, true);
-                Player.Frame();
-                Assert.Equal(0, PlayerInfo.Instance.body);
+                    run.Do("scene 0");
+                    MainMenu.Instance.CharacterGeneration(0, true);
+                    Player.Frame();
+                    Assert.Equal(0, PlayerInfo.Instance.body);
+                }
             }
         }
     }

@@ -105,9 +105,12 @@ namespace Game.Tests
                 Assert.Equal(1, Inventory.Instance.GetToolsCount());
 
                 PlayerInfo.Instance.EquipItem("knife", true, true);
-                run.Do("scene 2");
-                Assert.Equal(new[] { "spoon", "knife" }, new[] { Inventory.Instance.organizer.GetChild(0).name, Inventory.Instance.organizer.GetChild(1).name });
-                Assert.Equal(2, Inventory.Instance.GetToolsCount());
+                using (Run again = GameTests.Restart(run))
+                {
+                    Assert.Equal(new[] { "spoon", "knife" }, new[] { Inventory.Instance.organizer.GetChild(0).name, Inventory.Instance.organizer.GetChild(1).name });
+                    Assert.Equal(2, Inventory.Instance.GetToolsCount());
+                    Assert.Empty(again.Errors);
+                }
                 Assert.Empty(run.Errors);
             }
         }
@@ -189,7 +192,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMerchantSellsForMatchesAndOpensTheShopWhenThereAreTooFew()
+        public void TheMerchantSellsForMatchesAndOpensTheShopWhenThereAreTooFewAndTheSaleAndItsTutorialAreOnDisk()
         {
             using (Run run = GameTests.InGame())
             {
@@ -218,6 +221,17 @@ namespace Game.Tests
                 Assert.True(ScreenManager.HasScreen("BailiffPurchasesPanel"));
                 Assert.False(Inventory.Instance.HasTool("bailiff"));
                 Assert.Empty(run.Errors);
+
+                // Closing the merchant shows the Tools tutorial; it and the sale are on disk once the taps end.
+                run.Do("click BailiffPurchasesPanel\nclick MerchantPanel\nwait 1");
+                Assert.True(Shown("Canvas/TutorialScreenTools"));
+                using (Run again = GameTests.Restart(run))
+                {
+                    Assert.Equal(10, GameData.current.cash_soft);
+                    Assert.True(Shown("organizer/bandage"));
+                    Assert.True(SaveLoadXML.GetGameData().HasKey("SHOW_TUTORIALSCREENTOOLS"));
+                    Assert.Empty(again.Errors);
+                }
             }
         }
 
