@@ -79,9 +79,12 @@ public class Inventory : MonoBehaviour
         Save();
     }
 
+    /// <summary>
+    /// The strip's tools: one per holder, whatever its count of copies.
+    /// </summary>
     public int GetToolsCount()
     {
-        return tools.Count;
+        return holders.Count;
     }
 
     public int GetHolderCount()

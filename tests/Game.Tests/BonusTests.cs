@@ -35,6 +35,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EveryToolTheBonusAndTheParcelHandOutIsAnItemWithAName()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                object bonus = Activator.CreateInstance(typeof(DailyDayBonusScreen), true);
+                object parcel = Activator.CreateInstance(typeof(GetParcelScreen), true);
+                string[] ids = Host.Blank.Get<string[]>(bonus, "tools").Concat(Host.Blank.Get<string[]>(bonus, "weapons")).Concat(Host.Blank.Get<string[]>(parcel, "tools")).ToArray();
+                foreach (string id in ids)
+                {
+                    Item item = PlayerInfo.Instance.GetItem(id);
+                    Assert.NotNull(item);
+                    Assert.NotEqual(item.text_id, Locale(item.text_id));
+                }
+            }
+        }
+
+        [Fact]
         public void TheDailyBonusOpensOnNetworkTimeAndGivesTodaysReward()
         {
             using (SntpResponder sntp = new SntpResponder())
@@ -98,7 +115,7 @@ namespace Game.Tests
                 OpenWeek(run, 3, DateTime.Today);
                 Assert.NotNull(GameObject.Find("Day3/ok"));
                 Assert.Null(GameObject.Find("Day4/ok"));
-                Assert.Equal(Day(4).ToolName, Text("DailyDayBonusPanel/DailyBonusBottomRewardText"));
+                Assert.Equal(PlayerInfo.Instance.GetItemText(Day(4).ToolName), Text("DailyDayBonusPanel/DailyBonusBottomRewardText"));
                 run.Do("click GetDailyBonusButton\nclick GetDailyBonusButton\nwait 0.1");
                 Assert.Equal(4, SavedDay);
 

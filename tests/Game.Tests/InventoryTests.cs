@@ -18,7 +18,7 @@ namespace Game.Tests
             using (Run run = GameTests.InGame())
             {
                 Vector3 hidden = StripPosition();
-                foreach (string tool in new[] { "spoon", "rope", "knife", "bandage" })
+                foreach (string tool in new[] { "spoon", "spoon", "rope", "knife", "bandage" })
                     Inventory.Instance.AddTool(tool, 1);
                 run.Do("wait 2.1");
                 Assert.Equal("4", GameTests.Text("InventoryButton/Indicator/Number"));
@@ -87,7 +87,7 @@ namespace Game.Tests
                 PlayerInfo.Instance.EquipItem("rope", true, true);
                 Assert.True(Inventory.Instance.HasTools(new List<string> { "spoon", "rope" }));
                 Assert.Equal(2, Inventory.Instance.GetHolderCount());
-                Assert.Equal(3, Inventory.Instance.GetToolsCount());
+                Assert.Equal(2, Inventory.Instance.GetToolsCount());
                 Assert.Equal("2", GameTests.Text("organizer/spoon/bg_text/textField"));
                 Assert.Equal(1, Inventory.Instance.GetHolderPosition(Inventory.Instance.FindToolHolder("rope")));
                 Assert.Equal(2 * 152f, Inventory.Instance.organizer.sizeDelta.x);
