@@ -466,8 +466,8 @@ public class Battle : MonoBehaviour {
     {
         isFirstOnComplete = true;
         bttnAtack.gameObject.SetActive(false);
-        // The bars drain for the bigger of the two losses, each down to its final health, so a bar
-        // that reaches zero ends the battle; health is already final and only the displayed number lags.
+        // The bars drain for the bigger of the two losses, each down to its final health; health is
+        // already final and only the displayed number lags.
         float maxOffset = (chHealt - PlayerInfo.Instance.health) < (enHealt - enemyHealth) ? (enHealt - enemyHealth) : (chHealt - PlayerInfo.Instance.health);
         while (maxOffset > 0)
         {
@@ -500,6 +500,13 @@ public class Battle : MonoBehaviour {
             }
             yield return null;
         }
+        // A health at zero ends the battle also when no bar moved; each bar ends on its final value.
+        if (!IsComplete && (PlayerInfo.Instance.health == 0 || enemyHealth == 0)) {
+            IsVictory = enemyHealth == 0;
+            IsComplete = true;
+        }
+        HealthTextChar.SetTextValue(Mathf.CeilToInt(PlayerInfo.Instance.health));
+        HealthTextEnemy.SetTextValue(Mathf.CeilToInt(enemyHealth));
         OnComplete();
     }
 

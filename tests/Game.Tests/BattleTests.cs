@@ -107,9 +107,9 @@ namespace Game.Tests
                 string[] feed = GameTests.Text("BattlePanel/FeedbeackText").Split('\n');
                 Assert.Equal(4, feed.Length);
                 Assert.EndsWith(Locale("BATTLE_TARGET_HEAD"), feed[0]);
-                // The numbers drain to the new health (rounded up from the last step).
-                Assert.InRange(int.Parse(GameTests.Text("HealthTextEnemy/textCounter")), EnemyHealth(battle), EnemyHealth(battle) + 1);
-                Assert.InRange(int.Parse(GameTests.Text("HealthTextChar/textCounter")), PlayerInfo.Instance.health, PlayerInfo.Instance.health + 1);
+                // The numbers drain to the new health.
+                Assert.Equal(EnemyHealth(battle).ToString(), GameTests.Text("HealthTextEnemy/textCounter"));
+                Assert.Equal(PlayerInfo.Instance.health.ToString(), GameTests.Text("HealthTextChar/textCounter"));
                 Assert.True(EnemyHealth(battle) < 60 && PlayerInfo.Instance.health < 100);
 
                 FightToTheEnd(run, battle);
@@ -261,8 +261,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARoundWhereOneSideLosesNothingStillEndsTheBattle()
+        public void ARoundWhereOneSideOrNeitherSideLosesAnythingStillEndsTheBattle()
         {
+            using (Run run = GameTests.InGame(seed: 3))
+            {
+                // No body to hit with and no health to lose: neither bar moves, and the player loses.
+                Battle battle = Open(run, body: 0, health: 0);
+                Arm(run);
+                run.Do("click bttnAtack\nwait 12");
+                Assert.True(battle.IsComplete);
+                Assert.False(battle.IsVictory);
+            }
             using (Run run = GameTests.InGame(seed: 1))
             {
                 // One blow takes all the enemy's health; his, guarded and on the tray, takes nothing.
