@@ -31,8 +31,8 @@ public class ThimblerigScreen : MgBase
 
 	public void OnClickButtonStart()
 	{
-		// Guards against repeated taps. Only UnBlockStart clears it, and that is called on the ad
-		// and no-ad paths.
+		// Guards against repeated taps. Only UnBlockStart clears it, and that is called on the ad,
+		// no-ad and too-few-matches paths.
 		if(isBlockStart)
 			return;
 		isBlockStart = true;
@@ -46,6 +46,7 @@ public class ThimblerigScreen : MgBase
 				if(GameData.current.cash_soft < -startAddCashSoft)
 				{
 					ScreenManager.Instance.CreateScreen("PurchaseMatchPanel", false);
+					UnBlockStart();
 				}
 				else
 				{

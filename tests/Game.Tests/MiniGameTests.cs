@@ -68,7 +68,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShellGameWithoutMatchesOpensTheShopAWrongPickEndsItAndLeavingAsksFirst()
+        public void ShellGameWithoutMatchesOpensTheShopAndStartsOnceBoughtAWrongPickEndsItAndLeavingAsksFirst()
         {
             using (Run run = GameTests.InGame())
             {
@@ -77,8 +77,11 @@ namespace Game.Tests
                 Assert.True(Shown("Screens/PurchaseMatchPanel"));
                 Assert.Equal(9, GameData.current.cash_soft);
                 Assert.False(Shown("ThimblerigPanel/roundButton"));
+                run.Do("click PurchaseMatchPanel/Buy0\nclick PurchaseMatchPanel/Return\nclick ThimblerigPanel/screenStart/Start");
+                Assert.Equal(99, GameData.current.cash_soft);
+                Assert.True(Shown("ThimblerigPanel/roundButton"));
 
-                run.Do("click PurchaseMatchPanel/Return\nclick ThimblerigPanel/Exit\nclick HintPanel/answerButtons/No");
+                run.Do("click ThimblerigPanel/Exit\nclick HintPanel/answerButtons/No");
                 Assert.True(Shown("Screens/ThimblerigPanel"));
                 run.Do("click ThimblerigPanel/Exit\nclick HintPanel/answerButtons/Yes");
                 Assert.False(Shown("Screens/ThimblerigPanel"));
