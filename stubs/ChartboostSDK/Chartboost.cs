@@ -2,7 +2,7 @@
 // video. A cached ad loads after LoadTime; shown, it plays as the object "Chartboost/RewardedVideo"
 // for VideoLength, then completes and closes; a tap on its "Close" button closes it before the end
 // (no reward). The SDK's did... events are raised on the frames the host runs. With GAME_NO_ADS=1
-// (the host's --no-ads) no ad loads: each cache request fails.
+// (the host's --no-ads) or without internet no ad loads: each cache request fails.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -100,7 +100,7 @@ namespace ChartboostSDK
             if (video && Time.time >= videoEnd) Close(true);
             if (loadingUntil < 0f || Time.time < loadingUntil) return;
             loadingUntil = -1f;
-            if (Environment.GetEnvironmentVariable("GAME_NO_ADS") == "1")
+            if (Environment.GetEnvironmentVariable("GAME_NO_ADS") == "1" || Application.internetReachability == NetworkReachability.NotReachable)
             {
                 didFailToLoadRewardedVideo?.Invoke(CBLocation.Default, CBImpressionError.NoAdFound);
                 return;

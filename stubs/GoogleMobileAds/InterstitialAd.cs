@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api), its interstitial ads: no network.
-// LoadAd loads an ad at once, or none with GAME_NO_ADS=1 (the host's --no-ads); Show shows a loaded
-// ad, which the viewer closes, raising OnAdClosed. Each step is logged.
+// LoadAd loads an ad at once, or none with GAME_NO_ADS=1 (the host's --no-ads) or without internet;
+// Show shows a loaded ad, which the viewer closes, raising OnAdClosed. Each step is logged.
 using System;
 using UnityEngine;
 
@@ -25,7 +25,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            loaded = Environment.GetEnvironmentVariable("GAME_NO_ADS") != "1";
+            loaded = Environment.GetEnvironmentVariable("GAME_NO_ADS") != "1" && Application.internetReachability != NetworkReachability.NotReachable;
             Debug.Log("Interstitial " + adUnitId + (loaded ? ": loaded" : ": no ad to load"));
         }
 

@@ -147,11 +147,12 @@ namespace Game.Tests
         [Fact]
         public void RouletteWithoutAnAdHintsOnlineAndShowsNotConnectedOffline()
         {
-            Environment.SetEnvironmentVariable("GAME_NO_ADS", "1");
             try
             {
                 foreach (bool offline in new[] { false, true })
                 {
+                    // Online it takes --no-ads; offline no ad loads anyway.
+                    Environment.SetEnvironmentVariable("GAME_NO_ADS", offline ? null : "1");
                     using (Run run = new Run(offline))
                     {
                         OpenRoulette(run);
