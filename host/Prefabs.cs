@@ -164,7 +164,13 @@ namespace Host
                 Blank.Set(m, "polsonFinish", finish);
                 Blank.Set(m, "merchantEnergyPanel", Offer(m, "merchantEnergyPanel", "+5 moves for 100 cigarettes", "PurchaseMerchantEnergyPanel", "SkipMerchantEnergyPanel"));
                 Blank.Set(m, "merchantWhizzbangPanel", Offer(m, "merchantWhizzbangPanel", "3 bombs for 300 cigarettes", "PurchaseMerchantWhizzbangPanel", "HideMerchantWhizzbangPanel"));
-                Blank.Set(m, "energyIndicator", Blank.Make<FillAmountCounterDisplay>("energyIndicator", m.transform, e => Blank.Set(e, "fullCounterValue", 100)));
+                Blank.Set(m, "energyIndicator", Blank.Make<FillAmountCounterDisplay>("energyIndicator", m.transform, e =>
+                {
+                    // As the scene sets it: the bar fills from empty, so the start's second equal
+                    // value finds the fill still running and the later values are drawn.
+                    Blank.Set(e, "fullCounterValue", 100);
+                    Blank.Set(e, "firstStart", false);
+                }));
                 BombButtonController bombs = Blank.Button("bombButton", m.transform, m, "OpenMerchantWhizzbangPanel").gameObject.AddComponent<BombButtonController>();
                 Blank.Set(bombs, "counterText", Blank.Label("counterText", bombs.transform, ""));
                 Blank.Set(m, "bombButtonController", bombs);

@@ -35,6 +35,8 @@ namespace Game.Tests
                 run.Do("send Game Move 0,0");
                 Assert.Equal(6, PlayerInfo.Instance.energy);
                 Assert.Equal("6", Text("Match3/TargetPanel/Moves/labelMoves"));
+                run.Do("wait 1.1");
+                Assert.Equal("6", Text("Match3/energyIndicator/textCounter"));
                 Assert.Null(FieldAssistant.main.GetSlot(0, 0).chip);
                 Assert.Empty(run.Errors);
             }
