@@ -10,6 +10,9 @@ namespace Game.Tests
 {
     public class BonusTests
     {
+        /// <summary>The date, taken once as each test starts, so a run across midnight compares one day.</summary>
+        readonly DateTime today = DateTime.Today;
+
         /// <summary>The game scene with the time server setting pointed at ntpServer.</summary>
         static Run InGame(string ntpServer = null)
         {
@@ -57,7 +60,7 @@ namespace Game.Tests
             using (SntpResponder sntp = new SntpResponder())
             using (Run run = InGame(sntp.Address))
             {
-                GameData.current.nextDailyBonusTime = DateTime.Today;
+                GameData.current.nextDailyBonusTime = today;
                 run.Do("wait 2");
                 GameObject button = GameObject.Find("DailyBonusButton");
                 Assert.True(button.GetComponent<Image>().enabled);
@@ -74,7 +77,7 @@ namespace Game.Tests
                 Assert.NotNull(GameObject.Find("Day1/ok"));
                 Assert.Null(GameObject.Find("Day1/toolImage"));
                 Assert.Equal(1, SavedDay);
-                Assert.Equal(DateTime.Today.AddDays(1).AddMinutes(1), GameData.current.nextDailyBonusTime);
+                Assert.Equal(today.AddDays(1).AddMinutes(1), GameData.current.nextDailyBonusTime);
                 Assert.Contains(run.Logs, l => l.StartsWith("Local notification in "));
                 Assert.Equal(Locale("DAILY_DAY_BONUS6"), Text("DailyDayBonusPanel/DailyBonusBottomText"));
 
@@ -91,7 +94,7 @@ namespace Game.Tests
             // Port 0: no server can listen there, so the query is refused.
             using (Run run = InGame("127.0.0.1:0"))
             {
-                GameData.current.nextDailyBonusTime = DateTime.Today;
+                GameData.current.nextDailyBonusTime = today;
                 run.Do("wait 2\nclick DailyBonusButton");
                 Assert.Equal(Locale("NOT_CONNECTED"), Text("HintPanel/messageText"));
                 Assert.Null(GameObject.Find("DailyDayBonusPanel"));
@@ -100,7 +103,7 @@ namespace Game.Tests
             using (SntpResponder far = new SntpResponder(0, TimeSpan.FromHours(3)))
             using (Run run = InGame(far.Address))
             {
-                GameData.current.nextDailyBonusTime = DateTime.Today;
+                GameData.current.nextDailyBonusTime = today;
                 run.Do("wait 2\nclick DailyBonusButton");
                 Assert.Equal(Locale("CHECK_DATE_TIME"), Text("HintPanel/messageText"));
                 Assert.Null(GameObject.Find("DailyDayBonusPanel"));
@@ -112,18 +115,18 @@ namespace Game.Tests
         {
             using (Run run = InGame())
             {
-                OpenWeek(run, 3, DateTime.Today);
+                OpenWeek(run, 3, today);
                 Assert.NotNull(GameObject.Find("Day3/ok"));
                 Assert.Null(GameObject.Find("Day4/ok"));
                 Assert.Equal(PlayerInfo.Instance.GetItemText(Day(4).ToolName), Text("DailyDayBonusPanel/DailyBonusBottomRewardText"));
                 run.Do("click GetDailyBonusButton\nclick GetDailyBonusButton\nwait 0.1");
                 Assert.Equal(4, SavedDay);
 
-                OpenWeek(run, 4, DateTime.Today.AddDays(-1).AddMinutes(1));
+                OpenWeek(run, 4, today.AddDays(-1).AddMinutes(1));
                 Assert.Equal(0, SavedDay);
-                Assert.Equal(DateTime.Today, GameData.current.nextDailyBonusTime.Date);
+                Assert.Equal(today, GameData.current.nextDailyBonusTime.Date);
                 Assert.Null(GameObject.Find("Day1/ok"));
-                Assert.Contains("<nextDailyBonusTime>" + DateTime.Today.ToString("yyyy-MM-dd"), System.IO.File.ReadAllText(GameData.FilePath));
+                Assert.Contains("<nextDailyBonusTime>" + today.ToString("yyyy-MM-dd"), System.IO.File.ReadAllText(GameData.FilePath));
                 Assert.Empty(run.Errors);
             }
         }
@@ -133,7 +136,7 @@ namespace Game.Tests
         {
             using (Run run = InGame())
             {
-                OpenWeek(run, 6, DateTime.Today);
+                OpenWeek(run, 6, today);
                 Assert.Equal("bailiff", Day(7).ToolName);
                 Assert.Equal(Locale("DAILY_DAY_BONUS2"), Text("DailyDayBonusPanel/DailyBonusRewardText"));
                 run.Do("click GetDailyBonusButton\nwait 1");
@@ -144,7 +147,7 @@ namespace Game.Tests
                 Assert.Equal(7, SaveLoadXML.GetGameData().GetArrayValue("DAILY_DAY_BONUS_TOOLS", null).Count());
                 run.Do("click GetDailyBonusButton\nwait 0.1");
 
-                OpenWeek(run, 6, DateTime.Today);
+                OpenWeek(run, 6, today);
                 Assert.Equal(Locale("DAILY_DAY_BONUS2a"), Text("DailyDayBonusPanel/DailyBonusBottomRewardText"));
                 run.Do("click GetDailyBonusButton\nwait 1");
                 Assert.Equal(5, SaveLoadXML.GetValue<string[]>("INVENTORY").Count(t => t == "bullet"));
