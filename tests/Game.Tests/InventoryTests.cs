@@ -229,7 +229,7 @@ namespace Game.Tests
                 {
                     Assert.Equal(10, GameData.current.cash_soft);
                     Assert.True(Shown("organizer/bandage"));
-                    Assert.True(SaveLoadXML.GetGameData().HasKey("SHOW_TUTORIALSCREENTOOLS"));
+                    Assert.True(TutorialTests.Flag("TutorialScreenTools"));
                     Assert.Empty(again.Errors);
                 }
             }

@@ -18,7 +18,7 @@ namespace Game.Tests
             Assert.Equal(index, GameObject.Find(element).transform.GetSiblingIndex());
         }
 
-        static bool Flag(string name) { return SaveLoadXML.GetGameData().HasKey("SHOW_" + name.ToUpper()); }
+        internal static bool Flag(string name) { return SaveLoadXML.GetGameData().HasKey("SHOW_" + name.ToUpper()); }
 
         [Fact]
         public void TheFightOfferLiftsItsFirstAnswerOnceAndPutsItBack()
