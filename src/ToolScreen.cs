@@ -114,13 +114,13 @@ public class ToolScreen : ScreenBase
 
     /// <summary>
     /// Uses param, so it is reached only through the select button, which appears only for the stat
-    /// branches. The tool is removed and the stat applied before story checks and the panel
-    /// refresh, so those see the new values.
+    /// branches. The stat is applied, then the tool removed (whose save carries both), before story
+    /// checks and the panel refresh, so those see the new values.
     /// </summary>
     public virtual void OnApplayTool()
     {
-        Inventory.Instance.DestroyTool(tool.Name);
         param.ChangeStat();
+        Inventory.Instance.DestroyTool(tool.Name);
 
         // Detached to the canvas so the image outlives Destroy(gameObject) and finishes its 0.4 s
         // shrink and move.

@@ -73,6 +73,11 @@ namespace Game.Tests
                 Assert.False(Shown("organizer/tea"));
                 Assert.False(Shown("ToolScreen"));
                 Assert.False(StoryAnimationBlocker.IsBlocked);
+                using (Run again = GameTests.Restart(run))
+                {
+                    Assert.Equal(70, PlayerInfo.Instance.energy);
+                    Assert.False(Inventory.Instance.HasTool("tea"));
+                }
                 Assert.Empty(run.Errors);
             }
         }
