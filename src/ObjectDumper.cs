@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 
 /// <summary>
-/// A value as readable text for the log: strings quoted, maps as [ key: value ], lists as [ a, b ]; no braces,
-/// since callers pass the text to Debug.LogFormat as its format.
+/// A value as readable text for the log: strings quoted, maps as [ key: value ], lists as [ a, b ].
 /// </summary>
 public static class ObjectDumper
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -82,6 +83,13 @@ public class UIHandler : MonoBehaviour {
 				}
 			}
 		});
+	}
+
+	void OnDestroy() {
+		// Auth outlives the screen; its handler was added only once initialization completed.
+		if (BRILATIA.State.Common.Initialized) {
+			BRILATIA.State.Auth.Instance.StateChanged -= AuthStateChanged;
+		}
 	}
 
 	public void AuthStateChanged(object sender, System.EventArgs eventArgs) {
@@ -212,7 +220,7 @@ public class UIHandler : MonoBehaviour {
 						}
 					}
 				}
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 	}
 
@@ -232,7 +240,7 @@ public class UIHandler : MonoBehaviour {
 					Debug.Log ("UserId: " + task.Result);
 					FirebaseUserId.text = task.Result;
 				}
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 	}
 
@@ -276,12 +284,12 @@ public class UIHandler : MonoBehaviour {
 					// as an error.
 					if (task.Result != null) {
 						ProgressData.text = task.Result.Data;
-						Debug.LogFormat (task.Result.Timestamp.ToString() + ": " + ProgressName.text + " => " + ObjectDumper.Dump(task.Result.Data));
+						Debug.Log (task.Result.Timestamp.ToString() + ": " + ProgressName.text + " => " + ObjectDumper.Dump(task.Result.Data));
 					} else {
-						Debug.LogFormat ("No progress: " + ProgressName.text);
+						Debug.Log ("No progress: " + ProgressName.text);
 					}
 				}
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 	}
 
@@ -347,7 +355,7 @@ public class UIHandler : MonoBehaviour {
 					Debug.LogFormat ("Property:GetAsync successful");
 					if (task.Result != null) {
 						Dictionary<string, bool> myVal = task.Result.Value;
-						Debug.LogFormat (task.Result.Timestamp.ToString() + ": " + PropertyName.text + " => " + ObjectDumper.Dump(myVal));
+						Debug.Log (task.Result.Timestamp.ToString() + ": " + PropertyName.text + " => " + ObjectDumper.Dump(myVal));
 						// Key order follows the dictionary's enumeration, so the joined text may
 						// differ from the order typed.
 						string[] myKeys = new string[myVal.Keys.Count];
@@ -357,7 +365,7 @@ public class UIHandler : MonoBehaviour {
 						Debug.LogFormat ("No property");
 					}
 				}
-			});
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 	}
 

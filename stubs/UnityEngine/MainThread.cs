@@ -1,9 +1,12 @@
 // Stand-in for Unity's main thread as the scripts' tasks meet it: each script call runs as a task
 // on this scheduler, so a continuation the script adds (ContinueWith) comes back to the main thread
-// and runs in the next frame, in order, where it may touch the scene's objects.
+// and runs in the next frame, in order, where it may touch the scene's objects. During the call the
+// main thread's synchronization context posts to the same queue, as Unity's does, so
+// TaskScheduler.FromCurrentSynchronizationContext() works there too.
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine.StandIn
@@ -11,14 +14,26 @@ namespace UnityEngine.StandIn
     internal sealed class MainThread : TaskScheduler
     {
         static readonly MainThread scheduler = new MainThread();
+        static readonly Context context = new Context();
         readonly Queue<Task> queue = new Queue<Task>();
+
+        sealed class Context : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                Task.Factory.StartNew(() => callback(state), CancellationToken.None, TaskCreationOptions.None, scheduler);
+            }
+        }
 
         /// <summary>Runs a script's call at once, with this scheduler as the current one.</summary>
         internal static object Run(Func<object> call)
         {
             object result = null;
             Task task = new Task(() => result = call());
-            task.RunSynchronously(scheduler);
+            SynchronizationContext outer = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try { task.RunSynchronously(scheduler); }
+            finally { SynchronizationContext.SetSynchronizationContext(outer); }
             if (task.IsFaulted) ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
             return result;
         }

@@ -72,6 +72,9 @@ namespace Game.Tests
                 Assert.Equal("local-facebook", Field("SocialUserId"));
                 run.Do("type UIHandler/FirebaseUserId\nclick UIHandler/GetFirebaseUserId");
                 Assert.Equal(id, Field("FirebaseUserId"));
+                FirebaseDatabase.DefaultInstance.GetReference("user_map/facebook:earlier-facebook").UpdateChildrenAsync(new Dictionary<string, object> { { "user_id", id } });
+                run.Do("type UIHandler/SocialUserId\nclick UIHandler/GetSocialUserId");
+                Assert.NotEmpty(Field("SocialUserId"));
 
                 run.Do("click SocialScreenN/LogoutButton\nclick SocialScreenN/GoogleLoginButton");
                 string anonymous = SignIn(run, "SignInAnonymously");
@@ -131,6 +134,24 @@ namespace Game.Tests
                 Assert.False(Queue(recipient, "inflow").Exists);
                 Assert.False(Queue(recipient, "request").Exists);
                 Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
+        public void APropertyWithBracesIsShownAndOneItsConverterRejectsFailsBothReads()
+        {
+            using (Run run = Open())
+            {
+                string id = SignIn(run, "SignInAnonymously");
+                run.Do("type UIHandler/PropertyName bronze\nclick UIHandler/RegisterProperty\ntype UIHandler/PropertyValue {a}\nclick UIHandler/SetProperty" +
+                    "\ntype UIHandler/PropertyValue\nclick UIHandler/GetProperty");
+                Assert.Equal("{a}", Field("PropertyValue"));
+                Assert.Empty(run.Errors);
+
+                PropertyManager.Instance.Property("bronze").SetAsync<Dictionary<string, string>, MapConverter>(new Dictionary<string, string> { { "a", "x" } });
+                run.Do("click UIHandler/GetProperty");
+                Assert.StartsWith("Property:GetAsync encountered an error", Assert.Single(run.Errors));
+                Assert.Throws<AggregateException>(() => BRILATIA.State.Property.GetAsync<Dictionary<string, bool>, SetConverter>(id, "bronze").Wait(5000));
             }
         }
 

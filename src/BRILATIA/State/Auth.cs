@@ -204,10 +204,9 @@ namespace BRILATIA.State
                                         continue;
                                     }
                                     string socialProfileId = elms [1];
-                                    // Add throws if two records map to the same provider for one
-                                    // user, which would fault the continuation and leave the task
-                                    // unfinished.
-                                    socialUserIdMap.Add (socialProvider, socialProfileId);
+                                    // Two records of one provider for one user (a social account
+                                    // unlinked and another linked) leave the later key's profile.
+                                    socialUserIdMap[socialProvider] = socialProfileId;
                                 }
                             }
                             tcs.SetResult(socialUserIdMap);
@@ -244,9 +243,8 @@ namespace BRILATIA.State
                         } else if (task.IsFaulted) {
                             foreach (Exception exception in task.Exception.Flatten().InnerExceptions) {
                                 // Casting with 'as' yields null for exceptions that are not
-                                // FirebaseException, and reading ErrorCode then throws inside the
-                                // continuation.
-                                Debug.Log((exception as FirebaseException).ErrorCode);
+                                // FirebaseException, which have no ErrorCode to log.
+                                Debug.Log((exception as FirebaseException)?.ErrorCode);
                                 Debug.Log(exception.GetType().Name);
                                 Debug.Log(exception.Message);
                             }

@@ -258,7 +258,17 @@ namespace BRILATIA.State
                             {
                                 object[] deserializeParams = new object[] { serVal };
                                 System.Reflection.MethodInfo deserializeMethodInfo = typeof(ConvT).GetMethod("Deserialize");
-                                T val = (T)deserializeMethodInfo.Invoke(null, deserializeParams);
+                                T val;
+                                // A value ConvT rejects, or a ConvT with no Deserialize, fails the task.
+                                try
+                                {
+                                    val = (T)deserializeMethodInfo.Invoke(null, deserializeParams);
+                                }
+                                catch (Exception e)
+                                {
+                                    tcs.SetException(e);
+                                    return;
+                                }
 
                                 tcs.SetResult(new ValueSet<T>(val, (System.Int64)ts));
                             } else {
@@ -320,7 +330,17 @@ namespace BRILATIA.State
                             {
                                 object[] deserializeParams = new object[] { serVal };
                                 System.Reflection.MethodInfo deserializeMethodInfo = typeof(ConvT).GetMethod("Deserialize");
-                                T val = (T)deserializeMethodInfo.Invoke(null, deserializeParams);
+                                T val;
+                                // A value ConvT rejects, or a ConvT with no Deserialize, fails the task.
+                                try
+                                {
+                                    val = (T)deserializeMethodInfo.Invoke(null, deserializeParams);
+                                }
+                                catch (Exception e)
+                                {
+                                    tcs.SetException(e);
+                                    return;
+                                }
 
                                 tcs.SetResult(new ValueSet<T>(val, (System.Int64)ts));
                             } else {
