@@ -47,6 +47,21 @@ public class FillAmountCounterDisplay : MonoBehaviour {
         }
     }
 
+    void OnEnable()
+    {
+        // A fill cut off by hiding the object goes on from where it stopped.
+        if (currentLevel != requeredLevel)
+        {
+            playCoroutine = StartCoroutine(PlayCoroutine(false));
+        }
+    }
+
+    void OnDisable()
+    {
+        // Hiding the object stops its coroutine, so the next value or OnEnable starts a new one.
+        playCoroutine = null;
+    }
+
     private void Draw()
     {
         if (imageFill != null)

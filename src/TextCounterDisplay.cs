@@ -16,11 +16,17 @@ public class TextCounterDisplay : MonoBehaviour {
     private float requeredLevel = 0;
 
     private Coroutine playCoroutine;
+    private AudioSource source;
     
     public void DisplayDigitalValue(int counter)
     {
-        // Restarts from the currently shown level, so a new target takes over mid-count.
-        if (playCoroutine != null) StopCoroutine(playCoroutine);
+        // Restarts from the currently shown level, so a new target takes over mid-count; the cut
+        // count's sound ends with it.
+        if (playCoroutine != null)
+        {
+            StopCoroutine(playCoroutine);
+            if (source != null) Destroy(source);
+        }
         
         requeredLevel = counter;
         playCoroutine = StartCoroutine(PlayCoroutine());
@@ -38,7 +44,7 @@ public class TextCounterDisplay : MonoBehaviour {
         {
             yield return new WaitForSeconds(delay);
         }
-        AudioSource source = AudioManager.Instance.Play(30, true);
+        source = AudioManager.Instance.Play(30, true);
         // Speed is the gap per second with a floor of 20: a gap of 500 takes 1 second, a gap of 5
         // takes 0.25 seconds.
         fillSpeed = Mathf.Abs(requeredLevel - currentLevel);

@@ -43,5 +43,38 @@ namespace Game.Tests
                 Assert.Empty(run.Errors);
             }
         }
+
+        [Fact]
+        public void ANewCashValueEndsTheCutCountsSound()
+        {
+            using (Run run = GameTests.InGame())
+            {
+                AudioClip count = AudioManager.Instance.clipList[30];
+                PlayerInfo.Instance.CashPanel.AddCash(10);
+                Player.Run(0.2f);
+                PlayerInfo.Instance.CashPanel.AddCash(10);
+                Player.Run(0.1f);
+                Assert.Single(System.Array.FindAll(AudioManager.Instance.GetComponents<AudioSource>(), s => s.clip == count));
+            }
+        }
+
+        [Fact]
+        public void AFillCutByHidingTheBarEndsWhenShownAndLaterValuesFill()
+        {
+            using (Run run = new Run())
+            {
+                FillAmountCounterDisplay bar = null;
+                Player.Build(() => bar = Blank.Make<FillAmountCounterDisplay>("Bar", null, b => Blank.Set(b, "firstStart", false)));
+                bar.DisplayDigitalValue(6);
+                Player.Run(0.5f);
+                bar.gameObject.SetActive(false);
+                bar.gameObject.SetActive(true);
+                Player.Run(1f);
+                Assert.Equal("6", GameTests.Text("Bar/textCounter"));
+                bar.DisplayDigitalValue(2);
+                Player.Run(1.1f);
+                Assert.Equal("2", GameTests.Text("Bar/textCounter"));
+            }
+        }
     }
 }
