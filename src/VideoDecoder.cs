@@ -89,6 +89,7 @@ public class VideoDecoder : MonoBehaviour
         if (AndroidAsset != null && AndroidAsset.GetRawObject() != IntPtr.Zero){
             offset = AndroidAsset.Call<long>("getStartOffset");
             length = AndroidAsset.Call<long>("getLength");
+            AndroidAsset.Call("close");
             AndroidAsset.Dispose();
             AndroidAsset = null;
 
@@ -335,6 +336,7 @@ public class VideoDecoder : MonoBehaviour
             if (elapsedTime > Duration || finishPlaying)
             {
                 Restart();
+                finishPlaying = false;
             }
         }
 
@@ -437,6 +439,10 @@ public class VideoDecoder : MonoBehaviour
         IsPlaying = false;
         DestroyTextures();
         DestroyContext();
+        if (copyMeterial)
+        {
+            Destroy(workingMaterial);
+        }
         
         var videoDecodersManager = VideoDecodersManager.Instance;
         if (videoDecodersManager != null)

@@ -91,7 +91,7 @@ namespace Game.Tests
                 Assert.InRange(loop.Video.Position, 0.8f, 1f);
                 run.Do("wait 0.3");
                 Assert.Equal(1, once.Completed);
-                Assert.NotEqual(0, loop.Restarted);
+                Assert.Equal(1, loop.Restarted);
                 Assert.True(loop.Video.IsPlaying);
                 Assert.True(loop.Video.AudioSource.isPlaying);
                 Assert.InRange(loop.Video.Position, 0f, 0.3f);
