@@ -46,7 +46,7 @@ public class AnimatorFloatCounterDisplay : MonoBehaviour
 		if (currentLevel > requeredLevel)
 		{
 			currentLevel -= Time.deltaTime * resetSpeed;
-			currentLevel = currentLevel < 0 ? 0 : currentLevel;
+			currentLevel = currentLevel < requeredLevel ? requeredLevel : currentLevel;
 		}
         animator.SetFloat(parameterName, currentLevel);
     }
@@ -71,6 +71,7 @@ public class AnimatorFloatCounterDisplay : MonoBehaviour
         {
             SetCounter(counter);
             yield return null;
+            yield break;
         }
         yield return new WaitForSeconds(delay);
         SetCounter(counter);

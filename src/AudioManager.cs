@@ -57,7 +57,7 @@ public class AudioManager : MonoBehaviour
 			
 			// destroy source if needs
 			if (isDestroy)
-				GameObject.Destroy(result, result.clip.length);
+				GameObject.Destroy(result, result.clip.length + delay);
 		}
 		return result;
 	}

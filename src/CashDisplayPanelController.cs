@@ -41,7 +41,7 @@ public class CashDisplayPanelController : MonoBehaviour, IPointerClickHandler {
             // An inactive object cannot start coroutines, so the change is kept and replayed in
             // OnEnable.
             if (!gameObject.activeInHierarchy) {
-                _value = value;
+                _value += value;
             } else {
                 StartCoroutine (ShowCoroutine (value));
             }
