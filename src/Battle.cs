@@ -389,9 +389,8 @@ public class Battle : MonoBehaviour {
 
         bool IsDefendEnemyChar = activeShieldToggles.Exists (x => x.name == AttackEnemyString);
         // A guarded enemy hit is halved, rounded up, then reduced by shield block: body 9 with
-        // block 3 gives 5 - 3 = 2. A large block can make this negative, raising the player's
-        // health.
-        enemyBody = IsDefendEnemyChar ? Mathf.CeilToInt (enemyBody / 2) - charShild : enemyBody;
+        // block 3 gives 5 - 3 = 2. A larger block stops the hit, it never heals.
+        enemyBody = IsDefendEnemyChar ? Mathf.Max (0, Mathf.CeilToInt (enemyBody / 2) - charShild) : enemyBody;
         PlayerInfo.Instance.health -= enemyBody;
         PlayerInfo.Instance.health = PlayerInfo.Instance.health < 0 ? 0 : PlayerInfo.Instance.health;
 

@@ -94,13 +94,15 @@ public class BattleController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Play restarts from idle and HideAll stops any running sequence before a new one starts.
+    /// Play restarts from idle and HideAll stops any running sequence before a new one starts; an
+    /// earlier result is cleared.
     /// </summary>
     public void Play() {
         HideAll ();
         idleImage.SetActive (true);
 
         isPlayed = true;
+        isComplete = false;
 
         StartCoroutine (ShowAnimation ());
     }
@@ -130,6 +132,8 @@ public class BattleController : MonoBehaviour {
         }
 
         idleImage.SetActive (false);
+        victory.SetActive (false);
+        defeat.SetActive (false);
     }
 
     /// <summary>
@@ -179,9 +183,9 @@ public class BattleController : MonoBehaviour {
     IEnumerator ShowAnimation()
     {
         float speed = 1f;
-        // The buffer loops while isPlayed stays true, so the round's moves repeat until Stop or
-        // HideAll is called.
-        while (isPlayed)
+        // The buffer loops while isPlayed stays true and it holds moves, so the round's moves repeat
+        // until Stop or HideAll is called.
+        while (isPlayed && bufferMotion.Count > 0)
         {
             foreach (var motion in bufferMotion) {
                 yield return new WaitForSeconds (speed * 0.2f);

@@ -261,6 +261,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFighterPlaysWithNothingQueuedAndAfterTheEndLeavesTheOldPose()
+        {
+            using (Run run = GameTests.InGame(seed: 1))
+            {
+                Battle battle = Open(run, body: 200);
+                run.Do("send battleEnemyController Play");
+                Assert.True(Shown("battleEnemyController/idleImage"));
+                Arm(run);
+                FightToTheEnd(run, battle);
+                run.Do("wait 3\nsend battleCharacterController Play");
+                Assert.False(Shown("battleCharacterController/victory"));
+                run.Do("wait 3");
+                Assert.False(Shown("battleCharacterController/victory"));
+            }
+        }
+
+        [Fact]
+        public void AGuardedBlowNeverHeals()
+        {
+            using (Run run = GameTests.InGame(seed: 1))
+            {
+                Inventory.Instance.AddTool("tray", 1);
+                Open(run, body: 0);
+                Assert.Equal(Locale("ENEMY_PUNK"), GameTests.Text("BattlePanel/EnemyNameText"));
+                Arm(run, "tray");
+                for (int round = 0; round < 8; round++)
+                {
+                    float health = PlayerInfo.Instance.health;
+                    run.Do("click bttnAtack\nwait 12");
+                    Assert.True(PlayerInfo.Instance.health <= health);
+                }
+            }
+        }
+
+        [Fact]
         public void ARoundWhereOneSideOrNeitherSideLosesAnythingStillEndsTheBattle()
         {
             using (Run run = GameTests.InGame(seed: 3))
