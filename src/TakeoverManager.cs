@@ -489,8 +489,8 @@ public class TakeoverManager : MonoBehaviour {
     //send guards to a random location, this is active at the end of the results calculations
     private void SendGuards() {
         // The upper bound of the integer Random.Range is exclusive, so x falls between 0 and Count
-        // - 2 and the last location is never picked here.
-        int x = Mathf.FloorToInt(Random.Range(0, locationList.Count - 1));
+        // - 1 and any location can be picked.
+        int x = Mathf.FloorToInt(Random.Range(0, locationList.Count));
         locationList[x].control = "guards";
     }
 
@@ -504,7 +504,7 @@ public class TakeoverManager : MonoBehaviour {
                 List<Goon> tempGoons = new List<Goon>();
                 //first battle batting list is other gangs
                 for (int a = 0; a < GangList.Count; a++) {
-                    foreach (Goon t in g.goons) {
+                    foreach (Goon t in GangList[a].goons) {
                         if (t.location_id == lid && t.status != "wounded" && t.status != "seriously_wounded" && t.status != "in_solitary" && t.status != "dead") {
                             if (a != GangList.IndexOf(g)) {
                                 battingGoons.Add(t);
@@ -600,6 +600,7 @@ public class TakeoverManager : MonoBehaviour {
                     // Dead gang goons are dropped here, so they are neither counted nor saved.
                     if (g.goons[k].status == "dead") { //remove dead goons
                         g.goons.RemoveAt(k);
+                        k--;
                     } else { //track remaining goons, see who wins
                         if (g.goons[k].location_id == lid && g.goons[k].status != "wounded" && g.goons[k].status != "seriously_wounded" && g.goons[k].status != "in_solitary") {
                             switch(g.name) {
@@ -1057,11 +1058,10 @@ public class TakeoverManager : MonoBehaviour {
 
     private void CheckGoonsPurchase(Gang gang) {
         if (gang.cash >= (goonCost + gang.goons.Count * additionGoonCost)) {
-            // The goon is added before paying, so the price uses the new count. For example, with
-            // 3 goons, cost 10 and addition 5, the check is 10 + 15 = 25 but the charge is 10 + 20
-            // = 30.
-            gang.goons.Add(new Goon { str = 30, weapon_id = -1, weaponDmg = 0, location_id = -1, status = "" });
+            // The price is paid before the goon is added, so the charge is the price checked. For
+            // example, with 3 goons, cost 10 and addition 5, both are 10 + 15 = 25.
             gang.cash -= (goonCost + gang.goons.Count * additionGoonCost);
+            gang.goons.Add(new Goon { str = 30, weapon_id = -1, weaponDmg = 0, location_id = -1, status = "" });
         }
     }
 
