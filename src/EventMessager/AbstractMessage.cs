@@ -4,10 +4,10 @@ namespace EventMessager {
 /// </summary>
 public abstract class AbstractMessage {
     /// <summary>
-    /// Every new message starts with Processed already true; handlers see true until one of them
-    /// sets it to false.
+    /// Every new message starts with Processed false; handlers see false until one of them
+    /// sets it to true.
     /// </summary>
-    protected bool _processed = true;
+    protected bool _processed = false;
 
     protected AbstractMessage() { }
 
