@@ -214,8 +214,10 @@ namespace Game.Tests
                 P.charisma = 60;
                 K("stat_bonus", -10, "inmate_rep").ChangeStat();
                 Assert.Equal(-4, P.inmate_rep, 3);
+                K("stat_bonus", 10, "inmate_rep").ChangeStat();
+                Assert.Equal(12, P.inmate_rep, 3);
                 K("stat_bonus", 10, "guard_rep").ChangeStat();
-                Assert.Equal(7, P.guard_rep, 3);
+                Assert.Equal(16, P.guard_rep, 3);
                 K("mind", 2).ChangeStat();
                 K("charisma", 1).ChangeStat();
                 K("energy", -30).ChangeStat();
