@@ -49,10 +49,10 @@ public class LimitAction : MonoBehaviour
     /// <param name="statName">Stat name.</param>
     public bool VerifyRequireStat(string statName)
     {
-        // Fails only when statName also equals stat, so asking about any other stat returns true.
+        // Only requirements named statName are checked, whatever stat is.
         foreach (statReq req in GetComponent<Action>().requireStat)
         {
-            if (req.name == statName && req.name == stat && !PlayerInfo.Instance.CheckStat(req.name, req.value))
+            if (req.name == statName && !PlayerInfo.Instance.CheckStat(req.name, req.value))
             {
                 return false;
             }

@@ -116,6 +116,10 @@ namespace Game.Tests
                 run.Do("click Action0");
                 Assert.Null(GameObject.Find("EventPanel"));
                 Assert.Equal(5, PlayerInfo.Instance.energy);
+
+                LimitAction limit = Object.FindObjectOfType<LimitAction>();
+                limit.stat = "energy";
+                Assert.False(limit.VerifyRequireStat("body"));
             }
         }
 
