@@ -194,7 +194,7 @@ namespace MatchTreeEngine {
             });
         }
 
-        private string GetBalanceText(FieldTarget target) {
+        private string GetBalanceText(FieldTarget target, int id = 0) {
             switch (target) {
                 case FieldTarget.Block:
                     return SessionAssistant.main.blockCounter.ToString();
@@ -206,6 +206,8 @@ namespace MatchTreeEngine {
                     return SessionAssistant.main.targetChestCount.ToString();
                 case FieldTarget.SugarDrop:
                     return SessionAssistant.main.targetSugarCount.ToString();
+                case FieldTarget.Color:
+                    return SessionAssistant.main.GetTargetCounter(target, id).Value.ToString();
                 default:
                     return string.Empty;
             }
@@ -259,7 +261,7 @@ namespace MatchTreeEngine {
             }
             else if (windowID == Windows.window_buy_turns) {
                 text = this.progressTexts[target];
-                text += this.GetBalanceText(target);
+                text += this.GetBalanceText(target, id);
             }
             else if (windowID == Windows.view_target_panel) {
                 text = this.GetProgressText(target, id);
