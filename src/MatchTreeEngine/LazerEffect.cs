@@ -62,6 +62,7 @@ namespace MatchTreeEngine
             lazerHead.position = lazerTail.position = startPosition;
 
             GameObject[] electricityEffects = new GameObject[chips.Length];
+            bool headAimed = false;
 
             for (int i = 0; i < chips.Length; i++)
             {
@@ -82,9 +83,10 @@ namespace MatchTreeEngine
 
                 MoveLazer(renderer, lazerTail, tailOffset, true);
 
-                if (i == 0)
+                if (!headAimed)
                 {
                     // Turns the head to face the first target.
+                    headAimed = true;
                     lazerHead.Rotate(new Vector3(0, 0, -angle * Mathf.Rad2Deg));
                     MoveLazer(renderer, lazerHead, tailOffset, false);
                 }
