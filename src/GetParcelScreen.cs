@@ -33,7 +33,7 @@ public class GetParcelScreen : ScreenBase
         buttonText.text = Localization.Instance.GetLocale("DAILY_BONUS4");
 
         // random coins, matchs, tool
-        float cigs = UnityEngine.Random.Range(1, 2);
+        float cigs = UnityEngine.Random.Range(1, 3);
         float matches = UnityEngine.Random.Range(1, 4);
         var toolName = tools[UnityEngine.Random.Range(0, tools.Length)];
 

@@ -172,12 +172,12 @@ namespace Game.Tests
                 run.Do("click OpenButton");
                 Assert.Equal("open_action", GameObject.Find("GetParcelPanel/parcelAnimator").GetComponent<Animator>().State);
                 Assert.Equal(Locale("DAILY_BONUS5"), Text("GetParcelPanel/OpenButton/buttonText"));
-                float more = float.Parse(Text("GetParcelPanel/matchesText"));
+                float more = float.Parse(Text("GetParcelPanel/matchesText")), cigs = float.Parse(Text("GetParcelPanel/cigsText"));
                 int tools = SaveLoadXML.GetValue<string[]>("INVENTORY", new string[0]).Length;
 
                 run.Do("click OpenButton\nwait 1");
                 Assert.Null(GameObject.Find("GetParcelPanel"));
-                Assert.Equal(cash + 1, GameData.current.cash);
+                Assert.Equal(cash + cigs, GameData.current.cash);
                 Assert.Equal(matches + more, GameData.current.cash_soft);
                 Assert.Equal(tools + 1, SaveLoadXML.GetValue<string[]>("INVENTORY").Length);
                 Assert.InRange((PanelManager.Instance.ParcelButton.nextParcelTime - DateTime.Now).TotalMinutes, 59, 60);
