@@ -55,7 +55,7 @@ public class EndGameCharacter : CharacterScreen {
         if (SocialHolder.Instance.IsAuthenticated)
         {
             // Posts only when the logged-in provider is Facebook; other providers do nothing.
-            if ((object)SocialHolder.Instance.AuthenticatedProvider == (object)Provider.FACEBOOK)
+            if (SocialHolder.Instance.AuthenticatedProvider == Provider.FACEBOOK)
             {
                 string str = "_";
 

@@ -188,8 +188,8 @@ namespace BRILATIA.State
                         } else if (task.IsFaulted) {
                             tcs.SetException (task.Exception);
                         } else if (task.IsCompleted) {
-                            DataSnapshot s = (DataSnapshot)task.Result;
-                            Dictionary<string, object> childDictionary = s.GetValue(true) as Dictionary<string, object>; 
+                            DataSnapshot snapshot = task.Result;
+                            Dictionary<string, object> childDictionary = snapshot.GetValue(true) as Dictionary<string, object>; 
                             Dictionary<Provider, string> socialUserIdMap = new Dictionary<Provider, string>();
                             if (childDictionary!=null) {
                                 foreach (var key in childDictionary.Keys) {
@@ -250,9 +250,9 @@ namespace BRILATIA.State
                             }
                             tcs.SetException(task.Exception);
                         } else if (task.IsCompleted) {
-                            DataSnapshot s = (DataSnapshot)task.Result;
-                            if (s.HasChildren && s.HasChild (USER_ID_KEY)) {
-                                object firebaseUserIDObject = s.Child(USER_ID_KEY).GetValue (true);
+                            DataSnapshot snapshot = task.Result;
+                            if (snapshot.HasChildren && snapshot.HasChild (USER_ID_KEY)) {
+                                object firebaseUserIDObject = snapshot.Child(USER_ID_KEY).GetValue (true);
                                 string firebaseUserID = null;
                                 // A user_id stored as a non-string value is reported as null, the
                                 // same as a missing record.
