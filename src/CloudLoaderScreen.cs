@@ -60,7 +60,7 @@ public class CloudLoaderScreen : ScreenBase {
             {
                 GameStrings.LoadCharacterStrings();
                 PlayerInfo.Instance.LoadGame();
-                SceneManager.LoadScene(2);
+                SceneManager.LoadScene((int)SceneIndexes.GAMESCREEN);
             }
             else
             {

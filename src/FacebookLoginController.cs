@@ -57,7 +57,7 @@ public class FacebookLoginController : MonoBehaviour
 
         var targetProvider = Provider.fromString("facebook");
 
-        AudioManager.Instance.Play(1);
+        AudioManager.Instance.Play(AudioManager.AudioType.Click, true);
         InternetConnection.CheckInternetConnected(() =>
         {
             // This payload lets the login event handlers recognise logins started here.

@@ -65,7 +65,7 @@ public class SocialScreen : ScreenBase
 		Debug.Log("SocialScreen: SocialLogin: " + providerTypeStr);
 		BRILATIA.Social.Provider targetProvider = BRILATIA.Social.Provider.fromString(providerTypeStr);
 		_LockControlUI();
-		AudioManager.Instance.Play(1, true);
+		AudioManager.Instance.Play(AudioManager.AudioType.Click, true);
         // The buttons are locked before the connection check. If the device is offline, the second
         // callback unlocks them again; otherwise the login events unlock them.
         InternetConnection.CheckInternetConnected(() => SocialHolder.Instance.SocialLogin(targetProvider, "SocialScreen"), _UnlockControlUI);
