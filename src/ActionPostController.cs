@@ -60,9 +60,9 @@ public class ActionPostController : MonoBehaviour
     {
         if (SocialHolder.Instance.IsAuthenticated && SocialHolder.Instance.AuthenticatedProvider == Provider.FACEBOOK)
         {
-            string test = "_";
+            string placeholder = "_";
             Debug.Log("ActionPostController::_InternalSocialPost() url = " + url);
-            SocialProfile.UpdateStoryDialog(SocialHolder.Instance.AuthenticatedProvider, test, test, test, url, url, "ActionPostController");
+            SocialProfile.UpdateStoryDialog(SocialHolder.Instance.AuthenticatedProvider, placeholder, placeholder, placeholder, url, url, "ActionPostController");
         }
     }
 
@@ -71,9 +71,9 @@ public class ActionPostController : MonoBehaviour
     {
         // The file name joins the character, the result and a number from 1 to 7, for example
         // "boyd_victory_3"; a missing BATTLE_VICTORY key counts as defeat.
-        string File = ActionPostController.CurrentCharacterName + (!SaveLoadXML.GetValue<bool>("BATTLE_VICTORY", false) ? "_defeat_" : "_victory_") + Random.Range(1, 8).ToString();
+        string fileName = ActionPostController.CurrentCharacterName + (!SaveLoadXML.GetValue<bool>("BATTLE_VICTORY", false) ? "_defeat_" : "_victory_") + Random.Range(1, 8).ToString();
 
-        url = "http://games.example/" + GameData.current.lang + "/apps/convicted-jail-break/fb/" + File + "/jpg/";
+        url = "http://games.example/" + GameData.current.lang + "/apps/convicted-jail-break/fb/" + fileName + "/jpg/";
 
         AudioManager.Instance.Play(AudioManager.AudioType.Tap, true, 0.0f);
         InternetConnection.CheckInternetConnected(() =>

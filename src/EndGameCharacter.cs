@@ -57,13 +57,13 @@ public class EndGameCharacter : CharacterScreen {
             // Posts only when the logged-in provider is Facebook; other providers do nothing.
             if (SocialHolder.Instance.AuthenticatedProvider == Provider.FACEBOOK)
             {
-                string str = "_";
+                string placeholder = "_";
 
                 string postFile = "http://media.example/" + GameData.current.lang + "/apps/convicted-jail-break/fb/" + ActionPostController.CurrentCharacterName + "_end/png/";
                 Debug.Log("EndGameCharacter::_InternalSocialPost() url = " + postFile);
                 // The "EndGameCharacter" payload tags this post so the handlers below release
                 // isBlock only for this screen's own actions.
-                SocialProfile.UpdateStoryDialog(SocialHolder.Instance.AuthenticatedProvider, str, str, str, postFile, postFile, "EndGameCharacter", null);
+                SocialProfile.UpdateStoryDialog(SocialHolder.Instance.AuthenticatedProvider, placeholder, placeholder, placeholder, postFile, postFile, "EndGameCharacter", null);
             }
         }
     }

@@ -278,27 +278,27 @@ namespace BRILATIA.State
 		{
 			// Only the three social providers are accepted. FIREBASE, null or any other value
 			// throws ArgumentException synchronously.
-			string p = null;
+			string providerId = null;
 			if (provider == BRILATIA.Social.Provider.FACEBOOK)
 			{
-				p = "facebook.com";
+				providerId = "facebook.com";
 			}
 			else if (provider == BRILATIA.Social.Provider.TWITTER)
 			{
-				p = "twitter.com";
+				providerId = "twitter.com";
 			}
 			else if (provider == BRILATIA.Social.Provider.GOOGLE)
 			{
-				p = "google.com";
+				providerId = "google.com";
 			}
 
-			if (p == null)
+			if (providerId == null)
 			{
 				throw new ArgumentException("provider");
 			}
 
 			var tcs = new TaskCompletionSource<User>();
-			this._firebaseUser.UnlinkAsync(p).ContinueWith(task => {
+			this._firebaseUser.UnlinkAsync(providerId).ContinueWith(task => {
 				if (task.IsCanceled)
 				{
 					tcs.SetCanceled();
