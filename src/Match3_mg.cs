@@ -20,7 +20,7 @@ public class Match3_mg : MgBase {
 	[SerializeField]
 	private LayerMask chipMask;
 	Camera camera;
-	LayerMask currentMask;
+	LayerMask originalMask;
 	[SerializeField]
 	private BombButtonController bombButtonController;
 
@@ -37,7 +37,7 @@ public class Match3_mg : MgBase {
 		controlAssistant.controlCamera = camera;
 		// This is kept so ShowChips can restore the original mask after HideChips swaps in
 		// chipMask and pauses input.
-		currentMask = camera.cullingMask;
+		originalMask = camera.cullingMask;
 		bombButtonController.uiCamera = camera;
 		SubscribeOnEvents ();
 		LoadGameField();
@@ -67,10 +67,10 @@ public class Match3_mg : MgBase {
 			SessionAssistant.main.Crab.GetComponentInChildren<SpriteRenderer> ().sprite = crabSprite;
 		}
 	}
-	private void OnChangeCounter(int i)
+	private void OnChangeCounter(int moves)
 	{
-		PlayerInfo.Instance.energy = i;
-		energyIndicator.DisplayDigitalValue(i,false);
+		PlayerInfo.Instance.energy = moves;
+		energyIndicator.DisplayDigitalValue(moves,false);
 	}
 	private void OnVictoryGame()
 	{
@@ -138,7 +138,7 @@ public class Match3_mg : MgBase {
 	public void ShowChips()
 	{
 		controlAssistant.Resume ();
-		camera.cullingMask = currentMask;
+		camera.cullingMask = originalMask;
 	}
 	private void HidePlus()
 	{

@@ -59,15 +59,15 @@ public class TargetPanel : MonoBehaviour {
         };
     }
 
-    private void UpdateValue(Text label, int counter) {
-        label.text = counter.ToString();
+    private void UpdateValue(Text label, int count) {
+        label.text = count.ToString();
     }
 
     /// <summary>
     /// Only pulses the label, which needs a PulsingObject on its parent. The number itself comes
     /// from onChange.
     /// </summary>
-    private void IncreaseValue(Text label, int counter) {
+    private void IncreaseValue(Text label, int count) {
         label.transform.parent.GetComponent<PulsingObject>().Pulse();
     }
 }
