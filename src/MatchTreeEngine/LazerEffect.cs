@@ -43,9 +43,9 @@ namespace MatchTreeEngine
         {
             float startPositionAngle = Mathf.Atan2(startPosition.x, startPosition.y);
 
-            Array.Sort(chips, delegate (Chip i, Chip k) {            
-                return (Mathf.Atan2(i.transform.position.x, i.transform.position.y) - startPositionAngle).CompareTo(
-                        Mathf.Atan2(k.transform.position.x, k.transform.position.y) - startPositionAngle);
+            Array.Sort(chips, delegate (Chip a, Chip b) {            
+                return (Mathf.Atan2(a.transform.position.x, a.transform.position.y) - startPositionAngle).CompareTo(
+                        Mathf.Atan2(b.transform.position.x, b.transform.position.y) - startPositionAngle);
             });
         }
         

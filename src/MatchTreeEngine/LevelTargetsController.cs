@@ -64,14 +64,13 @@ namespace MatchTreeEngine {
                 this.transform.GetChild(i).gameObject.SetActive(false);
             }
 
-            int k = 0;
-            var targets = LevelProfile.main.targets;
-            foreach (FieldTarget target in targets) {
+            int slotIndex = 0;
+            foreach (FieldTarget target in LevelProfile.main.targets) {
                 if (target == FieldTarget.Score) {
                     continue;
                 }
 
-                if (k == this.maxTargets) {
+                if (slotIndex == this.maxTargets) {
                     return;
                 }
 
@@ -86,47 +85,47 @@ namespace MatchTreeEngine {
                     for (int j = 0; j < LevelProfile.main.countOfEachTargetCount.Length; j++) {
                         if (LevelProfile.main.countOfEachTargetCount[j] > 0) {
                             // Checked again here because one Color goal can fill several slots.
-                            if (k == this.maxTargets) {
+                            if (slotIndex == this.maxTargets) {
                                 return;
                             }
 
-                            this.imageTarget[k].sprite = targetItem.sprites[j];
-                            this.textTarget[k].text = this.GetTextByWindow(windowID, targetItem.target, j);
+                            this.imageTarget[slotIndex].sprite = targetItem.sprites[j];
+                            this.textTarget[slotIndex].text = this.GetTextByWindow(windowID, targetItem.target, j);
 
                             if (subscribe) {
-                                SubscribeChipTarget(this.textTarget[k], this.imageTarget[k], target, j);
+                                SubscribeChipTarget(this.textTarget[slotIndex], this.imageTarget[slotIndex], target, j);
                             }
 
                             // Activates the Image's parent, so the Image must sit directly under
                             // its slot object. Otherwise this whole panel would be toggled
                             // instead.
-                            this.imageTarget[k].transform.parent.gameObject.SetActive(true);
-                            k++;
+                            this.imageTarget[slotIndex].transform.parent.gameObject.SetActive(true);
+                            slotIndex++;
                         }
                     }
                 }
                 else if (target == FieldTarget.SugarDrop) {
                     // SugarDrop takes sprites[1], so its entry needs at least two sprites. It
                     // subscribes with the fixed id 9.
-                    this.imageTarget[k].sprite = targetItem.sprites[1];
-                    this.textTarget[k].text = this.GetTextByWindow(windowID, targetItem.target);
+                    this.imageTarget[slotIndex].sprite = targetItem.sprites[1];
+                    this.textTarget[slotIndex].text = this.GetTextByWindow(windowID, targetItem.target);
 
                     if (subscribe) {
-                        SubscribeChipTarget(this.textTarget[k], this.imageTarget[k], target, 9);
+                        SubscribeChipTarget(this.textTarget[slotIndex], this.imageTarget[slotIndex], target, 9);
                     }
-                    this.imageTarget[k].transform.parent.gameObject.SetActive(true);
-                    k++;
+                    this.imageTarget[slotIndex].transform.parent.gameObject.SetActive(true);
+                    slotIndex++;
                 }
                 else {
-                    this.imageTarget[k].sprite = targetItem.sprites[0];
-                    this.textTarget[k].text = this.GetTextByWindow(windowID, targetItem.target);
+                    this.imageTarget[slotIndex].sprite = targetItem.sprites[0];
+                    this.textTarget[slotIndex].text = this.GetTextByWindow(windowID, targetItem.target);
 
                     if (subscribe) {
-                        this.SubscribeBlockTarget(this.textTarget[k], target);
+                        this.SubscribeBlockTarget(this.textTarget[slotIndex], target);
                     }
 
-                    this.imageTarget[k].transform.parent.gameObject.SetActive(true);
-                    k++;
+                    this.imageTarget[slotIndex].transform.parent.gameObject.SetActive(true);
+                    slotIndex++;
                 }
             }
         }
