@@ -34,7 +34,7 @@ namespace MatchTreeEngine {
             // seconds.
             ParticleSystem.Burst[] bursts = new ParticleSystem.Burst[level];
             for (int i = 0; i < bursts.Length; i++) {
-                bursts [i] = new ParticleSystem.Burst (rootBurstTimeKeys [i], (short)1, (short)1);
+                bursts [i] = new ParticleSystem.Burst (rootBurstTimeKeys [i], 1, 1);
             }
             var emission = ps.emission;
             emission.SetBursts (bursts);
