@@ -301,11 +301,11 @@ public class Battle : MonoBehaviour {
         // rather than equip.
         bool isOn = (shild == tool || weapon == tool || anabolic == tool);
 
-        BattleSelectToolScreen b = ScreenManager.Instance.
+        BattleSelectToolScreen selectToolScreen = ScreenManager.Instance.
                                         CreateScreen ("BattleSelectToolPanel").
                                         GetComponent<BattleSelectToolScreen> ();
 
-        b.SetScreenView (tool, isOn, x => SetSelectTool(x), x => UnSetSelectTool(x));
+        selectToolScreen.SetScreenView (tool, isOn, x => SetSelectTool(x), x => UnSetSelectTool(x));
     }
 
     private bool isSearch;
@@ -356,10 +356,9 @@ public class Battle : MonoBehaviour {
 
         battleOnAttackTime = Time.time;
 
-        float charBody = PlayerInfo.Instance.body + (weapon == null ? 0 : weapon.Item.damage);
-        // Locals shadow the fields; this enemyBody is the enemy's hit for this round and is
-        // reduced below without touching the stored value.
-        float enemyBody = this.enemyBody; 
+        float charHit = PlayerInfo.Instance.body + (weapon == null ? 0 : weapon.Item.damage);
+        // enemyHit is reduced below without touching the stored enemyBody.
+        float enemyHit = enemyBody;
         float charShild = shild == null ? 0 : shild.Item.block;
 
         List<Toggle> activeToggles = new List<Toggle> (groupAttack.ActiveToggles ());
@@ -375,23 +374,21 @@ public class Battle : MonoBehaviour {
         string AttackEnemyString = enemyAttackStrings [Random.Range (0, 3)];
         List<string> enemyShieldStrings = new List<string> () { enemyAttackStrings [0], enemyAttackStrings [1] };
 
-        // charHealth here holds the enemy's health before the hit, and enemyHealth below holds the
-        // player's; ShowAnimation takes them in the order player, enemy.
-        float charHealth = this.enemyHealth;
+        float enemyHealthBefore = enemyHealth;
 
         bool IsDefendCharEnemy = enemyShieldStrings.Exists (x => x == AttackCharacterString);
         // A guarded hit is halved and rounded up: body 7 becomes 4.
-        charBody = IsDefendCharEnemy ? Mathf.CeilToInt (charBody / 2) : charBody;
-        this.enemyHealth -= charBody;
+        charHit = IsDefendCharEnemy ? Mathf.CeilToInt (charHit / 2) : charHit;
+        this.enemyHealth -= charHit;
         this.enemyHealth = this.enemyHealth < 0 ? 0 : this.enemyHealth;
 
-        float enemyHealth = PlayerInfo.Instance.health;
+        float charHealthBefore = PlayerInfo.Instance.health;
 
         bool IsDefendEnemyChar = activeShieldToggles.Exists (x => x.name == AttackEnemyString);
         // A guarded enemy hit is halved, rounded up, then reduced by shield block: body 9 with
         // block 3 gives 5 - 3 = 2. A larger block stops the hit, it never heals.
-        enemyBody = IsDefendEnemyChar ? Mathf.Max (0, Mathf.CeilToInt (enemyBody / 2) - charShild) : enemyBody;
-        PlayerInfo.Instance.health -= enemyBody;
+        enemyHit = IsDefendEnemyChar ? Mathf.Max (0, Mathf.CeilToInt (enemyHit / 2) - charShild) : enemyHit;
+        PlayerInfo.Instance.health -= enemyHit;
         PlayerInfo.Instance.health = PlayerInfo.Instance.health < 0 ? 0 : PlayerInfo.Instance.health;
 
         // Random.Range(1, 5) picks phrase variants 1..4.
@@ -404,7 +401,7 @@ public class Battle : MonoBehaviour {
 
         // ShowAnimation and ShowFeedBeackAnimation each call OnComplete at their end; OnComplete
         // acts only on the second call, so the round ends when both are done.
-        StartCoroutine(ShowAnimation (enemyHealth, charHealth));
+        StartCoroutine(ShowAnimation (charHealthBefore, enemyHealthBefore));
         StartCoroutine (ShowFeedBeackAnimation (chAction, enemyBlock, enemyAction, charBlock));
 
         // Motion queues are cleared before refilling so only this round's moves play; the order
@@ -436,26 +433,26 @@ public class Battle : MonoBehaviour {
         battleEnemyController.Play();
     }
 
-    private IEnumerator ShowFeedBeackAnimation(string char1, string char1b, string char2, string char2b)
+    private IEnumerator ShowFeedBeackAnimation(string chAction, string enemyBlock, string enemyAction, string charBlock)
     {
         FeedbeackText.transform.localPosition = new Vector3 (0, -660, 0);
         FeedbeackText.MoveTo (0, -373, 2);
 
         yield return new WaitForSeconds (0.5f);
 
-        FeedbeackText.text = char1;
+        FeedbeackText.text = chAction;
 
-        if (char1b != string.Empty) {
+        if (enemyBlock != string.Empty) {
             yield return new WaitForSeconds (0.5f);
-            FeedbeackText.text += "\n" + char1b;
+            FeedbeackText.text += "\n" + enemyBlock;
         }
 
         yield return new WaitForSeconds (0.5f);
-        FeedbeackText.text += "\n" + char2;
+        FeedbeackText.text += "\n" + enemyAction;
 
-        if (char2b != string.Empty) {
+        if (charBlock != string.Empty) {
             yield return new WaitForSeconds (0.5f);
-            FeedbeackText.text += "\n" + char2b;
+            FeedbeackText.text += "\n" + charBlock;
         }
 
         OnComplete();

@@ -189,9 +189,9 @@ public class BattleController : MonoBehaviour {
         {
             foreach (var motion in bufferMotion) {
                 yield return new WaitForSeconds (speed * 0.2f);
-                BattleBodyController tmp;
+                BattleBodyController pose;
                 if (motion.motion == "idle") {
-                    tmp = idleImage;
+                    pose = idleImage;
 
                     // On an idle step after the battle ends, the outcome pose replaces the loop.
                     if (isComplete) {
@@ -201,21 +201,21 @@ public class BattleController : MonoBehaviour {
                 } else if (motion.motion == "attack") {
                     // The attack sound is one of SoundName values 13..15; the damage sound below
                     // uses 17..18.
-                    tmp = attackImages [stringOffset [motion.target]];
+                    pose = attackImages [stringOffset [motion.target]];
                     AudioManager.Instance.Play ((SoundName)UnityEngine.Random.Range (13, 16), true, 0f);
                 }
                 else if (motion.motion == "block") {
-                    tmp = blockImages [stringOffset [motion.target]];
+                    pose = blockImages [stringOffset [motion.target]];
                     yield return new WaitForSeconds (speed * 0.1f);
                 }
                 else {
-                    tmp = damageImages [stringOffset [motion.target]];
+                    pose = damageImages [stringOffset [motion.target]];
                     yield return new WaitForSeconds (speed * 0.1f);
                     AudioManager.Instance.Play ((SoundName)UnityEngine.Random.Range (17, 19), true, 0f);
                 }
 
                 idleImage.SetActive (false);
-                tmp.SetActive (true);
+                pose.SetActive (true);
 
                 if (motion.motion == "damage" || motion.motion == "block") {
                     yield return new WaitForSeconds (speed * 0.2f);
@@ -223,7 +223,7 @@ public class BattleController : MonoBehaviour {
                     yield return new WaitForSeconds (speed * 0.3f);
                 }
 
-                tmp.SetActive (false);
+                pose.SetActive (false);
 
                 idleImage.SetActive (true);
                 // A losing fighter shows defeat right after its current move instead of waiting

@@ -20,15 +20,15 @@ public class BattleHelpScreen : ScreenBase {
 	/// <summary>
 	/// Fills the help texts in order; headIndex must lie within Heads or this throws.
 	/// </summary>
-	public void SetText(string str0,
-	                    string str1,
-	                    string str2,
-	                    string str3,
+	public void SetText(string header,
+	                    string matchNumber,
+	                    string enemy,
+	                    string help,
 	                    int headIndex) {
-		HeaderText.text = str0;
-		MatchNumberText.text = str1;
-		EnemyText.text = str2;
-		HelpText.text = str3;
+		HeaderText.text = header;
+		MatchNumberText.text = matchNumber;
+		EnemyText.text = enemy;
+		HelpText.text = help;
 		Head.sprite = Heads[headIndex];
 	}
 
