@@ -335,7 +335,7 @@ public class Battle : MonoBehaviour {
     public void OnAttack()
     {
         // Both an attack target and at least one guard toggle are needed before a round can start.
-        if (!groupAttack.AnyTogglesOn () || !groupShield.allowSwitchOff) {
+        if (!groupAttack.AnyTogglesOn () || !groupShield.isSelectionComplete) {
             ScreenManager.CreateHintScreen ("BATTLE_TOGGLE_NOT_SELECT").transform.SetParent(Inventory.Instance.transform.parent, true);
             ScreenManager.Instance.current = ScreenManager.Instance.transform.GetChild (0).gameObject;
             return;

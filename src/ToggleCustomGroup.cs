@@ -5,11 +5,11 @@ public class ToggleCustomGroup : MonoBehaviour {
 
     [SerializeField]
     int maxSelect = 1;
-    int selectedToggle = 0;
-    public bool allowSwitchOff
+    int selectedCount = 0;
+    public bool isSelectionComplete
     {
         // True only when the count has reached exactly maxSelect.
-        get { return selectedToggle == maxSelect; }
+        get { return selectedCount == maxSelect; }
     }
 
     public void OnSelect(Toggle toggle)
@@ -17,15 +17,15 @@ public class ToggleCustomGroup : MonoBehaviour {
         AudioManager.Instance.Play(0, true);
         if (toggle.isOn)
         {
-            selectedToggle++;
+            selectedCount++;
         }
         else
         {
-            selectedToggle--;
+            selectedCount--;
         }
 
         // Over the limit, the toggle just switched on is turned back off and a hint shown.
-        if (selectedToggle > maxSelect)
+        if (selectedCount > maxSelect)
         {
             toggle.isOn = false;
             ScreenManager.CreateHintScreen("BATTLE_TOGGLE_MAX_HELP");
@@ -34,9 +34,9 @@ public class ToggleCustomGroup : MonoBehaviour {
 
     public Toggle[] ActiveToggles()
     {
-        List<Toggle> list_value = new List<Toggle>(GetComponentsInChildren<Toggle>());
+        List<Toggle> toggles = new List<Toggle>(GetComponentsInChildren<Toggle>());
 
-        return list_value.FindAll(x => x.isOn).ToArray();
+        return toggles.FindAll(x => x.isOn).ToArray();
     }
     
     public void SoundPlay()
