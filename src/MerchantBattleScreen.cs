@@ -17,7 +17,7 @@ public class MerchantBattleScreen : MerchantScreen
         // cash, otherwise the currency exchange opens.
         if (obj.item.name != "bailiff")
         {
-            AudioManager.Instance.Play((int)default(EAudio));
+            AudioManager.Instance.Play(SoundName.button_back);
 
 
             if (GameData.current.cash_soft >= obj.item.cost_soft)

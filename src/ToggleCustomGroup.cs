@@ -14,7 +14,7 @@ public class ToggleCustomGroup : MonoBehaviour {
 
     public void OnSelect(Toggle toggle)
     {
-        AudioManager.Instance.Play(0, true);
+        AudioManager.Instance.Play(SoundName.button_back, true);
         if (toggle.isOn)
         {
             selectedCount++;
@@ -41,6 +41,6 @@ public class ToggleCustomGroup : MonoBehaviour {
     
     public void SoundPlay()
     {
-        AudioManager.Instance.Play(0, true);
+        AudioManager.Instance.Play(SoundName.button_back, true);
     }
 }
