@@ -186,11 +186,10 @@ public class Battle : MonoBehaviour {
         // Index 0 counts as unset along with -1, so Enemys[0] is only ever reached through the
         // random roll, not as a chosen opponent.
         if (PersonalEnemyIndex < 1) {
-            int rnd = 0;
             // Random.Range with ints excludes the upper bound, so rnd is 0..119; Find returns the
             // first enemy whose percent exceeds it, so Enemys must be ordered by ascending
             // percent, and a roll above every percent leaves enemy null.
-            rnd = Random.Range(0, 120);
+            int rnd = Random.Range(0, 120);
 
             enemy = System.Array.Find(Enemys, x => rnd < x.percent);
         } else {

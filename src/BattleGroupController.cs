@@ -61,7 +61,7 @@ public class BattleGroupController : MonoBehaviour {
 				// Only stats with a BATTLE_ string are listed. Positive values get a green "+" and
 				// zero or negative ones show red with their own sign. For example, stat "cash"
 				// with value 50 gives the BATTLE_CASH text followed by a green "+50".
-				rewardsString += Localization.Instance.GetLocale( "BATTLE_" + pas.stat.ToUpper ()) + (pas.value > 0 ? " <color=#147832>+" : " <color=#FF0000FF>") + pas.value + "</color>\n";
+				rewardsString += Localization.Instance.GetLocale(key) + (pas.value > 0 ? " <color=#147832>+" : " <color=#FF0000FF>") + pas.value + "</color>\n";
 			}
 		}
 
@@ -85,9 +85,7 @@ public class BattleGroupController : MonoBehaviour {
 	public void SetVictoryOutcome(BattleEnemy enemy)
 	{
 		ResetVictoryOutcome ();
-		Parameter[] pasArr = levelEnemys[enemy.Level].parameterVictory;
-
-		ChangeOutcome (pasArr, OutcomVictory);
+		ChangeOutcome (levelEnemys[enemy.Level].parameterVictory, OutcomVictory);
 	}
 	#endregion
 	#region DEFEAT_OUTCOME
@@ -100,9 +98,7 @@ public class BattleGroupController : MonoBehaviour {
 	public void SetDefeatOutcome(BattleEnemy enemy)
 	{
 		ResetDefeatOutcome ();
-		Parameter[] pasArr = levelEnemys[enemy.Level].parameterDefeat;
-
-		ChangeOutcome (pasArr, OutcomDefeat);
+		ChangeOutcome (levelEnemys[enemy.Level].parameterDefeat, OutcomDefeat);
 	}
 	#endregion
 	private void ChangeOutcome(Parameter[] parameters, Outcome outcome)

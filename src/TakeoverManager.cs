@@ -92,7 +92,7 @@ public class TakeoverManager : MonoBehaviour {
         ProjectedPowerText = GameObject.Find("ProjectedPowerText").GetComponent<Text>();
         HireGoonsButton = GameObject.Find("HireGoonsButton");
         HireGoonsButtonText = GameObject.Find("HireGoonsButtonText").GetComponent<Text>();
-        GameObject.Find("ConfirmGoonsButtonText").GetComponent<Text>().GetComponent<Text>().text = locale.GetLocale(823);
+        GameObject.Find("ConfirmGoonsButtonText").GetComponent<Text>().text = locale.GetLocale(823);
         foreach (Transform child in PrisonTakeoverGoonSelectionPanel.transform) {
             switch (child.name) {
                 case "Goon":
