@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -68,8 +67,7 @@ public class BaseActionController : MonoBehaviour, IPointerClickHandler, IPointe
         this.HealthIconText.text = " +";
         if (value > 0f)
         {
-            Text healthIconText = this.HealthIconText;
-            healthIconText.text = healthIconText.text + value;
+            this.HealthIconText.text += value;
         }
         this.HealthIconText.gameObject.SetActive(true);
         this.HealthIcon.SetActive(true);
@@ -94,72 +92,67 @@ public class BaseActionController : MonoBehaviour, IPointerClickHandler, IPointe
         action.SendMessage("Draw", action, SendMessageOptions.DontRequireReceiver);
         base.gameObject.SetActive(true);
         this.ActionText.text = " " + Localization.Instance.GetLocale(action.text_id);
-        bool flag = false;
+        bool hasStatIcon = false;
         if (action.requireStat.Count > 0)
         {
             float energyCost = 0f;
             float cashCost = 0f;
-            using (List<statReq>.Enumerator enumerator = action.requireStat.GetEnumerator())
+            foreach (statReq req in action.requireStat)
             {
-                while (enumerator.MoveNext())
+                if (req.name == "energy")
                 {
-                    statReq stats = enumerator.Current;
-                    if (stats.name == "energy")
+                    hasStatIcon = true;
+                    // Only the last "energy" entry counts. The cost is appended after the
+                    // loop, so it follows any "+" text.
+                    energyCost = req.value;
+                    this.EnergyIconText.gameObject.SetActive(true);
+                    this.EnergyIcon.SetActive(true);
+                    // A zero energy cost shows " +" in place of a cost.
+                    if (energyCost == 0f)
                     {
-                        flag = true;
-                        // Only the last "energy" entry counts. The cost is appended after the
-                        // loop, so it follows any "+" text.
-                        energyCost = stats.value;
-                        this.EnergyIconText.gameObject.SetActive(true);
-                        this.EnergyIcon.SetActive(true);
-                        // A zero energy cost shows " +" in place of a cost.
-                        if (energyCost == 0f)
-                        {
-                            this.EnergyIconText.text = this.EnergyIconText.text + " +";
-                        }
+                        this.EnergyIconText.text = this.EnergyIconText.text + " +";
                     }
-                    else if (stats.name == "energy+")
+                }
+                else if (req.name == "energy+")
+                {
+                    hasStatIcon = true;
+                    this.EnergyIconText.gameObject.SetActive(true);
+                    this.EnergyIcon.SetActive(true);
+                    this.EnergyIconText.text = this.EnergyIconText.text + " +" + req.value;
+                }
+                else if (req.name == "cash")
+                {
+                    hasStatIcon = true;
+                    cashCost = req.value;
+                    this.CashIconText.gameObject.SetActive(true);
+                    this.CashIcon.SetActive(true);
+                }
+                else if (req.name == "cash_soft")
+                {
+                    hasStatIcon = true;
+                    // cash and cash_soft share cashCost, so the later entry wins and both
+                    // icons can end up shown.
+                    cashCost = req.value;
+                    this.CashIconText.gameObject.SetActive(true);
+                    this.CashSoftIcon.SetActive(true);
+                }
+                else if (req.name == "cash+")
+                {
+                    hasStatIcon = true;
+                    // This text is replaced after the loop if a nonzero cash or cash_soft cost
+                    // is also present.
+                    this.CashIconText.text = " +";
+                    if (req.value > 0)
                     {
-                        flag = true;
-                        this.EnergyIconText.gameObject.SetActive(true);
-                        this.EnergyIcon.SetActive(true);
-                        this.EnergyIconText.text = this.EnergyIconText.text + " +" + stats.value;
+                        this.CashIconText.text += req.value;
                     }
-                    else if (stats.name == "cash")
-                    {
-                        flag = true;
-                        cashCost = stats.value;
-                        this.CashIconText.gameObject.SetActive(true);
-                        this.CashIcon.SetActive(true);
-                    }
-                    else if (stats.name == "cash_soft")
-                    {
-                        flag = true;
-                        // cash and cash_soft share cashCost, so the later entry wins and both
-                        // icons can end up shown.
-                        cashCost = stats.value;
-                        this.CashIconText.gameObject.SetActive(true);
-                        this.CashSoftIcon.SetActive(true);
-                    }
-                    else if (stats.name == "cash+")
-                    {
-                        flag = true;
-                        // This text is replaced after the loop if a nonzero cash or cash_soft cost
-                        // is also present.
-                        this.CashIconText.text = " +";
-                        if (stats.value > 0)
-                        {
-                            Text cashIconText = this.CashIconText;
-                            cashIconText.text = cashIconText.text + stats.value;
-                        }
-                        this.CashIconText.gameObject.SetActive(true);
-                        this.CashIcon.SetActive(true);
-                    }
-                    else if (stats.name == "health+")
-                    {
-                        flag = true;
-                        this.DrawHealth(stats.value);
-                    }
+                    this.CashIconText.gameObject.SetActive(true);
+                    this.CashIcon.SetActive(true);
+                }
+                else if (req.name == "health+")
+                {
+                    hasStatIcon = true;
+                    this.DrawHealth(req.value);
                 }
             }
             // Costs are written last. Cash text is replaced, so a cost of 10 gives " -10". Energy
@@ -173,7 +166,7 @@ public class BaseActionController : MonoBehaviour, IPointerClickHandler, IPointe
                 this.EnergyIconText.text = this.EnergyIconText.text + " -" + energyCost;
             }
         }
-        if (!flag)
+        if (!hasStatIcon)
         {
             this.ActionText.text = " " + Localization.Instance.GetLocale(action.text_id);
         }
@@ -209,10 +202,10 @@ public class BaseActionController : MonoBehaviour, IPointerClickHandler, IPointe
         }
         if (special_action.type == "merchant")
         {
-            Image component = this.HealthIcon.GetComponent<Image>();
-            component.sprite = SpriteManager.Instatce.GetSprite("Icons/Stats/cart_icon");
+            Image cartIcon = this.HealthIcon.GetComponent<Image>();
+            cartIcon.sprite = SpriteManager.Instatce.GetSprite("Icons/Stats/cart_icon");
             this.HealthIcon.SetActive(true);
-            component.color = new Color32(0, 140, 0, 255);
+            cartIcon.color = new Color32(0, 140, 0, 255);
         }
     }
 
