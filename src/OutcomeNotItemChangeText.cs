@@ -22,19 +22,19 @@ public class OutcomeNotItemChangeText : MonoBehaviour
         {
             return;
         }
-        Outcome component = base.GetComponent<Outcome>();
+        Outcome outcome = base.GetComponent<Outcome>();
         // When change is set, the header replaces the outcome description. Otherwise it is added
         // below the description.
-        string str = !this.change ? (Localization.Instance.GetLocale(component.description_id) + "\n" + Localization.Instance.GetLocale(this.headerTextKey) + "\n") : Localization.Instance.GetLocale(this.headerTextKey);
-        str = str + "<color=#147832>";
-        foreach (string str2 in this.items)
+        string text = !this.change ? (Localization.Instance.GetLocale(outcome.description_id) + "\n" + Localization.Instance.GetLocale(this.headerTextKey) + "\n") : Localization.Instance.GetLocale(this.headerTextKey);
+        text = text + "<color=#147832>";
+        foreach (string toolName in this.items)
         {
-            if (!Inventory.Instance.HasTool(str2))
+            if (!Inventory.Instance.HasTool(toolName))
             {
-                str = str + Localization.Instance.GetLocale(PlayerInfo.Instance.GetItem(str2).text_id) + "\n";
+                text = text + Localization.Instance.GetLocale(PlayerInfo.Instance.GetItem(toolName).text_id) + "\n";
             }
         }
-        str = str + "</color>";
-        PanelManager.Instance.EventPanel.descriptionText.text = str;
+        text = text + "</color>";
+        PanelManager.Instance.EventPanel.descriptionText.text = text;
     }
 }
