@@ -9,7 +9,7 @@ public class guard_rep_const : guard_rep
 	public override void ChangeStat()
 	{
 		// Delta is taken before assignment and truncated toward zero, so 50 from 20.5 gives 29.
-		int num = (int)(value - PlayerInfo.Instance.guard_rep);
+		int change = (int)(value - PlayerInfo.Instance.guard_rep);
 		PlayerInfo.Instance.guard_rep = value;
 		if (PlayerInfo.Instance.guard_rep < -200f)
 		{
@@ -20,10 +20,10 @@ public class guard_rep_const : guard_rep
 			PlayerInfo.Instance.guard_rep = 200f;
 		}
 		// No floating effect when nothing changed, though the icon still updates.
-		if (num != 0)
+		if (change != 0)
 		{
-			GUIController.Instance.CreateParameterChangeEffect(PanelManager.Instance.ActionPanel.GuardRepText.gameObject, (float)num);
+			GUIController.Instance.CreateParameterChangeEffect(PanelManager.Instance.ActionPanel.GuardRepText.gameObject, change);
 		}
-		PanelManager.Instance.ActionPanel.ActivateChangeIcon((float)num, PanelManager.Instance.ActionPanel.GuardrepChangeIcon);
+		PanelManager.Instance.ActionPanel.ActivateChangeIcon(change, PanelManager.Instance.ActionPanel.GuardrepChangeIcon);
 	}
 }

@@ -13,14 +13,14 @@ public class health : Parameter
 
 	public override void ChangeStat()
 	{
-		float num = value;
+		float change = value;
 		// Only gains are boosted by the tough trait; losses apply unchanged.
-		if (num > 0f)
+		if (change > 0f)
 		{
 			// With a trait result of 0.5, a gain of 10 becomes 15.
-			num *= 1f + PlayerInfo.Instance.CheckTrait("tough", true);
+			change *= 1f + PlayerInfo.Instance.CheckTrait("tough", true);
 		}
-		PlayerInfo.Instance.health += num;
+		PlayerInfo.Instance.health += change;
 		// Clamp to max_health first, then to zero.
 		if (PlayerInfo.Instance.health > PlayerInfo.Instance.max_health)
 		{

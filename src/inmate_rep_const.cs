@@ -10,7 +10,7 @@ public class inmate_rep_const : inmate_rep
 	{
 		// Delta is taken before assignment and truncated toward zero, so the shown amount is
 		// whole.
-		int num = (int)(value - PlayerInfo.Instance.inmate_rep);
+		int change = (int)(value - PlayerInfo.Instance.inmate_rep);
 		PlayerInfo.Instance.inmate_rep = value;
 		// Inmate reputation always stays within -200..200.
 		if (PlayerInfo.Instance.inmate_rep < -200f)
@@ -22,10 +22,10 @@ public class inmate_rep_const : inmate_rep
 			PlayerInfo.Instance.inmate_rep = 200f;
 		}
 		// No floating effect for a zero delta; the change icon still updates.
-		if (num != 0)
+		if (change != 0)
 		{
-			GUIController.Instance.CreateParameterChangeEffect(PanelManager.Instance.ActionPanel.InmateRepText.gameObject, num);
+			GUIController.Instance.CreateParameterChangeEffect(PanelManager.Instance.ActionPanel.InmateRepText.gameObject, change);
 		}
-		PanelManager.Instance.ActionPanel.ActivateChangeIcon(num, PanelManager.Instance.ActionPanel.InmaterepChangeIcon);
+		PanelManager.Instance.ActionPanel.ActivateChangeIcon(change, PanelManager.Instance.ActionPanel.InmaterepChangeIcon);
 	}
 }

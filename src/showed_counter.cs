@@ -17,8 +17,8 @@ public class showed_counter : Parameter
 	public override bool Verify()
 	{
 		// Each call changes the count: it passes value times, then resets to zero and fails once.
-		bool flag = this.finish_number < value;
-		if (!flag)
+		bool passes = this.finish_number < value;
+		if (!passes)
 		{
 			this.finish_number = 0f;
 		}
@@ -26,6 +26,6 @@ public class showed_counter : Parameter
 		{
 			this.finish_number += 1f;
 		}
-		return flag;
+		return passes;
 	}
 }

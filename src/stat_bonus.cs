@@ -10,14 +10,14 @@ public class stat_bonus : Parameter
 		{
 			// Gains scale with charisma and traits; losses shrink as charisma rises, so 60
 			// charisma turns -10 into -4.
-			float value = (this.value <= 0f) ? ((100f - PlayerInfo.Instance.charisma) / 100f * this.value) : ((1f + PlayerInfo.Instance.charisma / 100f) * this.value * (1f + PlayerInfo.Instance.CheckTrait("silvertongue", true) + PlayerInfo.Instance.CheckTrait("ugly", true)));
-			new inmate_rep(this.stat, this.event_name, value).ChangeStat();
+			float change = (this.value <= 0f) ? ((100f - PlayerInfo.Instance.charisma) / 100f * this.value) : ((1f + PlayerInfo.Instance.charisma / 100f) * this.value * (1f + PlayerInfo.Instance.CheckTrait("silvertongue", true) + PlayerInfo.Instance.CheckTrait("ugly", true)));
+			new inmate_rep(this.stat, this.event_name, change).ChangeStat();
 		}
 		else if (this.event_name == "guard_rep")
 		{
 			// Same as inmate_rep plus the friendly_guards_bonus trigger for gains.
-			float value2 = (this.value <= 0f) ? ((100f - PlayerInfo.Instance.charisma) / 100f * this.value) : ((1f + PlayerInfo.Instance.charisma / 100f) * this.value * (1f + PlayerInfo.Instance.CheckTrait("silvertongue", true) + PlayerInfo.Instance.CheckTrait("ugly", true) + PlayerInfo.Instance.CheckTrigger("friendly_guards_bonus", true)));
-			new guard_rep(this.stat, this.event_name, value2).ChangeStat();
+			float change = (this.value <= 0f) ? ((100f - PlayerInfo.Instance.charisma) / 100f * this.value) : ((1f + PlayerInfo.Instance.charisma / 100f) * this.value * (1f + PlayerInfo.Instance.CheckTrait("silvertongue", true) + PlayerInfo.Instance.CheckTrait("ugly", true) + PlayerInfo.Instance.CheckTrigger("friendly_guards_bonus", true)));
+			new guard_rep(this.stat, this.event_name, change).ChangeStat();
 		}
 	}
 }
