@@ -52,19 +52,19 @@ public class DefaultTool : Tool, IPointerClickHandler
     /// <param name="eventData">Event data.</param>
     public void OnPointerClick(PointerEventData eventData)
     {
-        Battle b = (ScreenManager.Instance.current != null) ? ScreenManager.Instance.current.GetComponent<Battle> () : null;
+        Battle battle = (ScreenManager.Instance.current != null) ? ScreenManager.Instance.current.GetComponent<Battle> () : null;
 
         // Outside battle, or when the item adds no damage, block or health, the detail screen
         // opens. Only tools that help in combat go to battle selection.
-        if (b == null || (Item.damage <= 0 && Item.block <= 0	&& Item.health <= 0))
+        if (battle == null || (Item.damage <= 0 && Item.block <= 0	&& Item.health <= 0))
         {
-            var cmpCraete = ScreenManager.Instance.CreateScreen ("ToolScreen", false);
-            ToolScreen SC = cmpCraete.GetComponent<ToolScreen> ();
-            SC.SetScreenView(this);
+            var screen = ScreenManager.Instance.CreateScreen ("ToolScreen", false);
+            ToolScreen view = screen.GetComponent<ToolScreen> ();
+            view.SetScreenView(this);
         }
         else
         {
-            b.CreateBattleSelectToolScreen(this);
+            battle.CreateBattleSelectToolScreen(this);
         }
     }
 

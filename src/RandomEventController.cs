@@ -36,29 +36,29 @@ public class RandomEventController : MonoBehaviour
             return null;
         }
         this.ModifyChanceRandomEventList();
-        List<GeneralEvent> list = this.randomEventList.FindAll(x => x.chance > 0f);
-        if (list.Count == 0)
+        List<GeneralEvent> events = this.randomEventList.FindAll(x => x.chance > 0f);
+        if (events.Count == 0)
         {
             return null;
         }
-        list.Shuffle<GeneralEvent>();
+        events.Shuffle();
         // After shuffling, any event with chance above 100 that is not a fail or quest event wins
         // outright.
-        GeneralEvent item = list.Find(x => ((x.chance > 100f) && (x.tag != "FailEvent")) && (x.tag != "QuestEvent"));
-        if (item != null)
+        GeneralEvent sureEvent = events.Find(x => ((x.chance > 100f) && (x.tag != "FailEvent")) && (x.tag != "QuestEvent"));
+        if (sureEvent != null)
         {
-            return item;
+            return sureEvent;
         }
-        List<GeneralEvent> list2 = list.FindAll(x => x.tag == "FailEvent");
-        if (list2.Count > 0)
+        List<GeneralEvent> failEvents = events.FindAll(x => x.tag == "FailEvent");
+        if (failEvents.Count > 0)
         {
             // Fail events are moved to the end so they are tried last.
-            list.RemoveAll(x => x.tag == "FailEvent");
-            list.AddRange(list2);
+            events.RemoveAll(x => x.tag == "FailEvent");
+            events.AddRange(failEvents);
         }
         // Each event passes if its chance exceeds a fresh draw of 1 to 99. Returns null if none
         // pass.
-        return list.Find(re => re.chance > UnityEngine.Random.Range(1, 100));
+        return events.Find(re => re.chance > UnityEngine.Random.Range(1, 100));
     }
 
     public GeneralEvent GetEvent(uint index)
