@@ -26,24 +26,24 @@ public class ChanceModifier : MonoBehaviour, IChanceModifier
     {
         float result = 0f;
 
-        // IsRequirements is true when the requirements fail, so a failed check returns zero.
-        if (check_requirements && IsRequirements())
+        // RequirementsFail is true when the requirements fail, so a failed check returns zero.
+        if (check_requirements && RequirementsFail())
         {
             return result;
         }
 
-        foreach (Parameter item in modifiers)
+        foreach (Parameter modifier in modifiers)
         {
-            result += item.GetModifier();
+            result += modifier.GetModifier();
         }
 
         return result;
     }
 
-    public bool IsRequirements()
+    public bool RequirementsFail()
     {
-        var component = GetComponent<RequireStatAction>();
+        var requirement = GetComponent<RequireStatAction>();
         // With no RequireStatAction on the object, the requirements count as met.
-        return component != null && !component.Verify();
+        return requirement != null && !requirement.Verify();
     }
 }
