@@ -26,7 +26,7 @@ public class ActionStateCounter : MonoBehaviour
         if (!string.IsNullOrEmpty(this.stateName) && SaveLoadXML.HasKey(this.stateName))
         {
             float value = SaveLoadXML.GetValue<float>(this.stateName, 0f);
-            if (value <= (float)PlayerInfo.Instance.day)
+            if (value <= PlayerInfo.Instance.day)
             {
                 if (!string.IsNullOrEmpty(this.changeStateKey))
                 {

@@ -22,7 +22,7 @@ public class CraftingPanelController : MonoBehaviour {
         var recipeFilterResult = new List<Recipe> (recipeList.FindAll (x => PlayerInfo.Instance.mind >= x.mindReq && (x.characterReq < 0 || x.characterReq == GameData.current.currentCharacterID)));
         // Index of the last page. For example, 7 recipes on 3 slots gives ceil(2.33) - 1 = 2. With
         // no recipes it is -1, hence the Max below.
-        var lastPageNumber = Mathf.CeilToInt ((float) recipeFilterResult.Count / (float) recipeControllers.Length) - 1;
+        var lastPageNumber = Mathf.CeilToInt ((float) recipeFilterResult.Count / recipeControllers.Length) - 1;
         if (current_page >= lastPageNumber) {
             current_page = Mathf.Max (lastPageNumber, 0);
             ArrowButtonF.SetActive (false);

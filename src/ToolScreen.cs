@@ -28,7 +28,7 @@ public class ToolScreen : ScreenBase
 
     void Start()
     {
-        transform.SetParent(Inventory.Instance.transform.parent.transform,false);
+        transform.SetParent(Inventory.Instance.transform.parent,false);
     }
 
     public void SetScreenView(DefaultTool tool)
