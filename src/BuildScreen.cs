@@ -50,7 +50,7 @@ public class BuildScreen : ScreenBase
 		SaveLoadXML.LoadGameF6();
 		
 		// Reloads scene index 2 so the loaded save is applied from scratch.
-		UnityEngine.SceneManagement.SceneManager.LoadScene(2);
+		SceneManager.LoadScene((int)SceneIndexes.GAMESCREEN);
 	}
 	
 	public void Close()

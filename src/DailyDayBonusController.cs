@@ -55,7 +55,7 @@ public class DailyDayBonusController : MonoBehaviour
        
         if (CheckNtpTime())
         {
-            AudioManager.Instance.Play(1);
+            AudioManager.Instance.Play((int)EAudio.CLICK);
             var obj = ScreenManager.Instance.CreateScreen("DailyDayBonusPanel");
             var sb = obj.GetComponent<ScreenBase>();
             // The button hides while the bonus panel is open and comes back when that panel is
@@ -63,7 +63,7 @@ public class DailyDayBonusController : MonoBehaviour
             sb.onDestroy += () =>
             {
                 gameObject.SetActive(true);
-                AudioManager.Instance.Play(1);
+                AudioManager.Instance.Play((int)EAudio.CLICK);
             };
 
             gameObject.SetActive(false);

@@ -10,7 +10,7 @@ public class MgBase : ScreenBase
 
     public virtual void CreateExitDialog()
     {
-        AudioManager.Instance.Play(1, true);
+        AudioManager.Instance.Play((int)EAudio.CLICK, true);
         if (IsComplite)
         {
             Destroy(gameObject);

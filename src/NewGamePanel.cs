@@ -51,7 +51,7 @@ public class NewGamePanel : MonoBehaviour
 
     public void CharacterGeneration(int i)
     {
-        AudioManager.Instance.Play(1);
+        AudioManager.Instance.Play((int)EAudio.CLICK);
         // Converts a slot to a character index. With 3 tiers, slot 1 on page 1 is character 4.
         MainMenu.Instance.CharacterGeneration(i + page * CharacterTiers.Length, false);
     }

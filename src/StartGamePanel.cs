@@ -58,7 +58,7 @@ public class StartGamePanel : MonoBehaviour
 
         isBlockNewGame = true;
 
-        AudioManager.Instance.Play(1);
+        AudioManager.Instance.Play((int)EAudio.CLICK);
         // When connected, the version is checked first. Otherwise the game starts directly.
         InternetConnection.CheckInternetConnected(OnVersionCheck, StartNewGame, false);
     }

@@ -97,7 +97,7 @@ public class StarterPackController : MonoBehaviour {
 
     public void Show() {
         gameObject.SetActive(true);
-        AudioManager.Instance.Play(1, true, 0);
+        AudioManager.Instance.Play((int)EAudio.CLICK, true, 0);
         // The shown position is 152 units left of the start; raycasts stay off until the move
         // ends.
         this.MoveTo(startPosition.x - 152, startPosition.y, timeMove).SetFinalMessage(gameObject, "OnArrivedToShow");
@@ -110,7 +110,7 @@ public class StarterPackController : MonoBehaviour {
 
     public void Hide() {
         if (gameObject.activeSelf) {
-            AudioManager.Instance.Play(1, true, 0);
+            AudioManager.Instance.Play((int)EAudio.CLICK, true, 0);
             this.MoveTo(startPosition.x, startPosition.y, timeMove).SetFinalMessage(gameObject, "OnArrivedToHide");
             image.raycastTarget = false;
         }

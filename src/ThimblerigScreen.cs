@@ -37,7 +37,7 @@ public class ThimblerigScreen : MgBase
 			return;
 		isBlockStart = true;
 
-		AudioManager.Instance.Play(1, true);
+		AudioManager.Instance.Play((int)EAudio.CLICK, true);
 		// A non-zero cost pays with soft cash; a zero cost means watching an ad.
 		if(startAddCashSoft != 0 )
 		{
@@ -75,7 +75,7 @@ public class ThimblerigScreen : MgBase
 
 	public void OnClickRoundButton()
 	{
-		AudioManager.Instance.Play(1, true);
+		AudioManager.Instance.Play((int)EAudio.CLICK, true);
 		roundButton.SetActive(false);
 		rotator.Shuffle();
 	}

@@ -7,7 +7,7 @@ public class UpdateScreen : ScreenBase {
     private bool isBlock;
     public void OnBttnClick() {
         if (!isBlock) {
-            AudioManager.Instance.Play(1, true, 0f);
+            AudioManager.Instance.Play((int)EAudio.CLICK, true, 0f);
             isBlock = true;
             InternetConnection.CheckInternetConnected(OnUpdate, OnExite, false);
         }
