@@ -56,11 +56,10 @@ public class DailyDayBonusController : MonoBehaviour
         if (CheckNtpTime())
         {
             AudioManager.Instance.Play((int)EAudio.CLICK);
-            var obj = ScreenManager.Instance.CreateScreen("DailyDayBonusPanel");
-            var sb = obj.GetComponent<ScreenBase>();
+            var bonusScreen = ScreenManager.Instance.CreateScreen("DailyDayBonusPanel").GetComponent<ScreenBase>();
             // The button hides while the bonus panel is open and comes back when that panel is
             // destroyed.
-            sb.onDestroy += () =>
+            bonusScreen.onDestroy += () =>
             {
                 gameObject.SetActive(true);
                 AudioManager.Instance.Play((int)EAudio.CLICK);

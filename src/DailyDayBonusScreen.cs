@@ -174,7 +174,7 @@ public class DailyDayBonusScreen : ScreenBase
 
         for (int i = 0; i < Folders.Length; i++)
         {
-            Folders[i].SetOk(i < currentDailyDay ? true : false);
+            Folders[i].SetOk(i < currentDailyDay);
         }
     }
 

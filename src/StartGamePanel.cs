@@ -80,15 +80,13 @@ public class StartGamePanel : MonoBehaviour
             !SaveLoadXML.HasKey("StartShowCriminalist") &&
             !SaveLoadXML.GetGameData().HasKey("StartShowCriminalist"))
         {
-            var obj = ScreenManager.Instance.CreateScreen("IntroScreen");
-            var sb = obj.GetComponent<ScreenBase>();
+            var intro = ScreenManager.Instance.CreateScreen("IntroScreen").GetComponent<ScreenBase>();
             // IntroScreen2 opens when the first intro closes. The flag is saved only after the
             // second closes, so leaving earlier replays both.
-            sb.onDestroy += () =>
+            intro.onDestroy += () =>
             {
-                var obj2 = ScreenManager.Instance.CreateScreen("IntroScreen2");
-                var sb2 = obj2.GetComponent<ScreenBase>();
-                sb2.onDestroy += () =>
+                var secondIntro = ScreenManager.Instance.CreateScreen("IntroScreen2").GetComponent<ScreenBase>();
+                secondIntro.onDestroy += () =>
                 {
                     SaveLoadXML.GetGameData().SetValue("StartShowCriminalist", true);
                 };

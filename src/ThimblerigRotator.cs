@@ -114,7 +114,7 @@ public class ThimblerigRotator : MonoBehaviour
         AudioManager.Play("SwapSuccess", true);
         // The anchor turns one way and both cups turn the opposite way, so the cups stay upright
         // while they trade places.
-        bool isLeft = Random.Range(0f, 1f) > 0.5f ? true : false;
+        bool isLeft = Random.Range(0f, 1f) > 0.5f;
         t1.SetParent(parent, true);
         t1.RotateTo(180f, speed, false, !isLeft);
         t2.SetParent(parent, true);

@@ -73,7 +73,7 @@ public class TimeTableScreen : ScreenBase
 			if(count >= numberOnPage)
 				break;
 			
-			Text newItem = (Text)Instantiate(timeItem);
+			Text newItem = Instantiate(timeItem);
 			newItem.transform.SetParent(transform, false);
 			newItem.transform.localPosition = newItem.transform.localPosition - new Vector3(0, 68 * count);
 			count++;
