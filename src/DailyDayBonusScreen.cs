@@ -134,9 +134,9 @@ public class DailyDayBonusScreen : ScreenBase
 
         // Записываем новый список бонусов в папки
         toolNames = new List<string>();
-        foreach(var x in Folders)
+        foreach(var folder in Folders)
         {
-            toolNames.Add(x.ToolName);
+            toolNames.Add(folder.ToolName);
         }
 
         // This only sets the value. The file is written later by SaveGameDataXML.
@@ -144,22 +144,22 @@ public class DailyDayBonusScreen : ScreenBase
     }
 
     // Вытаскиваем рандомные бонусы
-    private List<string> GetRandomTools(int count, string[] array)
+    private List<string> GetRandomTools(int count, string[] names)
     {
-        // Picks distinct indexes by retrying. count must not exceed array.Length or this loop
+        // Picks distinct indexes by retrying. count must not exceed names.Length or this loop
         // never ends.
         var indexes = new List<int>();
         while (count > indexes.Count)
         {
-            var index = UnityEngine.Random.Range(0, array.Length);
+            var index = UnityEngine.Random.Range(0, names.Length);
             if (!indexes.Exists(x => x == index))
                 indexes.Add(index);
         }
 
         var toolNames = new List<string>();
-        foreach (var x in indexes)
+        foreach (var index in indexes)
         {
-            toolNames.Add(array[x]);
+            toolNames.Add(names[index]);
         }
 
         return toolNames;
@@ -279,9 +279,9 @@ public class DailyDayBonusScreen : ScreenBase
             DailyBonusRewardText.text = Folders[6].ToolName != "bullet" ?
                           Localization.Instance.GetLocale("DAILY_DAY_BONUS2") : // На 7-й день ты получишь:
                           Localization.Instance.GetLocale("DAILY_DAY_BONUS2a"); // На 7-й день ты получишь удивительный Бонус, который может быть полезен.
-            foreach (var x in Folders)
+            foreach (var folder in Folders)
             {
-                x.ShowTool();
+                folder.ShowTool();
             }
         }
         // This must come before ReloadDailyBonusTimer, which writes the save file including this

@@ -26,7 +26,7 @@ public class PurchaseMatchScreen : PurchaseScreen
     {
         var values = value.Split(',');
 
-        var temp = (float)Convert.ChangeType(values[0], typeof(float));
+        var amount = (float)Convert.ChangeType(values[0], typeof(float));
         var price = (float)Convert.ChangeType(values[1], typeof(float));
 
         // Without enough hard cash, the in-app purchase panel opens instead.
@@ -36,7 +36,7 @@ public class PurchaseMatchScreen : PurchaseScreen
         }
         else
         {
-            PlayerInfo.Instance.CashSoftPanel.AddCash(temp);
+            PlayerInfo.Instance.CashSoftPanel.AddCash(amount);
             PlayerInfo.Instance.CashPanel.AddCash(-price);
         }
     }

@@ -83,22 +83,22 @@ public class ThimblerigRotator : MonoBehaviour
 
         // Twenty swaps in round 0, plus ten more per round, so round 2 makes 40 swaps.
         var steps = GetSteps(numberShuffle + currentRound * 10);
-        foreach (var item in steps)
+        foreach (var step in steps)
         {
             // Jitters each swap by plus or minus 0.03s so the moves do not look mechanical.
-            var _f = Random.Range(-1f, 1f) > 0 ? 1 : -1;
-            float spd = speed + _f * 0.03f;
+            var sign = Random.Range(-1f, 1f) > 0 ? 1 : -1;
+            float spd = speed + sign * 0.03f;
 
-            switch (item)
+            switch (step)
             {
                 case 0:
-                    Rotate(GetLeft().transform, GetCenter().transform, Anchors[item], spd);
+                    Rotate(GetLeft().transform, GetCenter().transform, Anchors[step], spd);
                     break;
                 case 1:
-                    Rotate(GetCenter().transform, GetRight().transform, Anchors[item], spd);
+                    Rotate(GetCenter().transform, GetRight().transform, Anchors[step], spd);
                     break;
                 case 2:
-                    Rotate(GetLeft().transform, GetRight().transform, Anchors[item], spd);
+                    Rotate(GetLeft().transform, GetRight().transform, Anchors[step], spd);
                     break;
             }
             // Waits 1.2 times the base speed, so each swap should finish before the next one

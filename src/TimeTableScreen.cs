@@ -33,12 +33,12 @@ public class TimeTableScreen : ScreenBase
 		// found in several slots becomes one row with several slot marks.
 		foreach(GameObject go in EventManager.Instance.GeneralEventList)
 		{
-			foreach(Action a in go.GetComponent<ActionListController>().actions)
+			foreach(Action action in go.GetComponent<ActionListController>().actions)
 			{
-				if(a.tag == "Action")
+				if(action.tag == "Action")
 				{
 					TimeTableData data = new TimeTableData();
-					data.action = a;
+					data.action = action;
 
 					switch(go.name)
 					{
@@ -106,23 +106,23 @@ public class TimeTableScreen : ScreenBase
 
 	private void ChangeTimeTable(TimeTableData data)
 	{
-		TimeTableData oTemp = timetable.Find(x => x.action == data.action);
+		TimeTableData existing = timetable.Find(x => x.action == data.action);
 		// Requirements are checked only when an action is first added. Later slots of an added
 		// action just turn on their flags.
-		if(oTemp == null && data.action.VerifyActionRequirements())
+		if(existing == null && data.action.VerifyActionRequirements())
 		{
 			timetable.Add(data);
 		}
-		else if(oTemp != null)
+		else if(existing != null)
 		{
 			if(data.morning)
-				oTemp.morning = true;
+				existing.morning = true;
 			if(data.day)
-				oTemp.day = true;
+				existing.day = true;
 			if(data.evening)
-				oTemp.evening = true;
+				existing.evening = true;
 			if(data.night)
-				oTemp.night = true;
+				existing.night = true;
 		}
 	}
 
