@@ -55,15 +55,14 @@ public class DailyDayBonusController : MonoBehaviour
        
         if (CheckNtpTime())
         {
-            AudioManager.Instance.Play(1);
-            var obj = ScreenManager.Instance.CreateScreen("DailyDayBonusPanel");
-            var sb = obj.GetComponent<ScreenBase>();
+            AudioManager.Instance.Play((int)EAudio.CLICK);
+            var bonusScreen = ScreenManager.Instance.CreateScreen("DailyDayBonusPanel").GetComponent<ScreenBase>();
             // The button hides while the bonus panel is open and comes back when that panel is
             // destroyed.
-            sb.onDestroy += () =>
+            bonusScreen.onDestroy += () =>
             {
                 gameObject.SetActive(true);
-                AudioManager.Instance.Play(1);
+                AudioManager.Instance.Play((int)EAudio.CLICK);
             };
 
             gameObject.SetActive(false);

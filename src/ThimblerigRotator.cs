@@ -83,22 +83,22 @@ public class ThimblerigRotator : MonoBehaviour
 
         // Twenty swaps in round 0, plus ten more per round, so round 2 makes 40 swaps.
         var steps = GetSteps(numberShuffle + currentRound * 10);
-        foreach (var item in steps)
+        foreach (var step in steps)
         {
             // Jitters each swap by plus or minus 0.03s so the moves do not look mechanical.
-            var _f = Random.Range(-1f, 1f) > 0 ? 1 : -1;
-            float spd = speed + _f * 0.03f;
+            var sign = Random.Range(-1f, 1f) > 0 ? 1 : -1;
+            float spd = speed + sign * 0.03f;
 
-            switch (item)
+            switch (step)
             {
                 case 0:
-                    Rotate(GetLeft().transform, GetCenter().transform, Anchors[item], spd);
+                    Rotate(GetLeft().transform, GetCenter().transform, Anchors[step], spd);
                     break;
                 case 1:
-                    Rotate(GetCenter().transform, GetRight().transform, Anchors[item], spd);
+                    Rotate(GetCenter().transform, GetRight().transform, Anchors[step], spd);
                     break;
                 case 2:
-                    Rotate(GetLeft().transform, GetRight().transform, Anchors[item], spd);
+                    Rotate(GetLeft().transform, GetRight().transform, Anchors[step], spd);
                     break;
             }
             // Waits 1.2 times the base speed, so each swap should finish before the next one
@@ -114,7 +114,7 @@ public class ThimblerigRotator : MonoBehaviour
         AudioManager.Play("SwapSuccess", true);
         // The anchor turns one way and both cups turn the opposite way, so the cups stay upright
         // while they trade places.
-        bool isLeft = Random.Range(0f, 1f) > 0.5f ? true : false;
+        bool isLeft = Random.Range(0f, 1f) > 0.5f;
         t1.SetParent(parent, true);
         t1.RotateTo(180f, speed, false, !isLeft);
         t2.SetParent(parent, true);
