@@ -26,7 +26,7 @@ public class AnimatorDestroer : MonoBehaviour
         else
         {
             UnityEngine.Object.Destroy(base.gameObject, this.delay);
-            AudioManager.Instance.Play(3, true, 0f);
+            AudioManager.Instance.Play((int)EAudio.PLACE, true, 0f);
         }
     }
 
@@ -37,7 +37,7 @@ public class AnimatorDestroer : MonoBehaviour
         {
             this.animator.enabled = true;
             UnityEngine.Object.Destroy(base.gameObject, this.delay);
-            AudioManager.Instance.Play(3, true, 0f);
+            AudioManager.Instance.Play((int)EAudio.PLACE, true, 0f);
         }
     }
 

@@ -55,7 +55,7 @@ public class AnimatorFloatCounterDisplay : MonoBehaviour
     {
         // Target is the fraction of fullCounterValue, clamped to 0..1. For example, 4 of 10 gives
         // 0.4 and 15 of 10 gives 1.
-        requeredLevel = Mathf.Clamp((float) counter / (float) fullCounterValue, 0, 1);
+        requeredLevel = Mathf.Clamp((float) counter / fullCounterValue, 0, 1);
 		// The first value snaps straight to the target, so a loaded saved count shows at once
 		// instead of filling up from zero.
 		if (firstTime) {

@@ -33,7 +33,7 @@ public class FillAmountCounterDisplay : MonoBehaviour {
 
     public void DisplayDigitalValue(int counter, bool isSound = false) {
         // Counter 7 with full value 10 gives 0.7; values above full clamp to 1, negatives to 0.
-        requeredLevel = Mathf.Clamp ((float)counter / (float)fullCounterValue, 0, 1);
+        requeredLevel = Mathf.Clamp ((float)counter / fullCounterValue, 0, 1);
         // The first value snaps without animation so the bar does not fill from empty on load.
         if (firstStart)
         {

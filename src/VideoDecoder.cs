@@ -282,7 +282,7 @@ public class VideoDecoder : MonoBehaviour
         // Failure is detected through the plugin's last error rather than the returned handle.
         // Resetting the handle keeps IsVideoLoaded false, so the next show or play call tries
         // loading again.
-        if ((int)VideoDecoderPlugin.GetLastPluginError() != 0)
+        if (VideoDecoderPlugin.GetLastPluginError() != VideoPluginError.None)
         {
             Debug.LogError("CreateVideoContext has an error = " + VideoDecoderPlugin.GetLastPluginError());
             Stop();

@@ -31,7 +31,7 @@ public class VideoDecodersManager : MonoBehaviour
     public void Awake()
     {
         VideoDecoderPlugin.ResetVideoPluginSettings();
-        if ((int)VideoDecoderPlugin.GetLastPluginError() != 0)
+        if (VideoDecoderPlugin.GetLastPluginError() != VideoPluginError.None)
         {
             Debug.LogError("VideoDecoderPlugin has an error = " + VideoDecoderPlugin.GetLastPluginError());
         }
