@@ -32,9 +32,9 @@ public class AnimatorContoller : MonoBehaviour
             Execute(string.Empty, true);
     }
 
-    public void Execute(string param = "", bool b = true)
+    public void Execute(string param = "", bool value = true)
     {
-        parameterBool = b;
+        parameterBool = value;
 
         // An empty param keeps the previously set parameterName, so later calls reuse it.
         if (param != string.Empty)
@@ -54,11 +54,11 @@ public class AnimatorContoller : MonoBehaviour
         }
     }
 
-    public void Execute(ControlMode mode, string param = "", bool b = true)
+    public void Execute(ControlMode mode, string param = "", bool value = true)
     {
         this.mode = mode;
 
-        Execute(param, b);
+        Execute(param, value);
     }
 
     void DoAction()

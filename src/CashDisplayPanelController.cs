@@ -41,7 +41,7 @@ public class CashDisplayPanelController : MonoBehaviour, IPointerClickHandler {
             // An inactive object cannot start coroutines, so the change is kept and replayed in
             // OnEnable.
             if (!gameObject.activeInHierarchy) {
-                _value += value;
+                pendingChange += value;
             } else {
                 StartCoroutine (ShowCoroutine (value));
             }
@@ -53,15 +53,15 @@ public class CashDisplayPanelController : MonoBehaviour, IPointerClickHandler {
         SendAnalyticsLog(value);
     }
 
-    int _value;
+    int pendingChange;
     public void SetCash () {
         textCounterDisplay.SetTextValue (GetCashBD ());
     }
 
     void OnEnable () {
-        if (_value != 0) {
-            StartCoroutine (ShowCoroutine (_value));
-            _value = 0;
+        if (pendingChange != 0) {
+            StartCoroutine (ShowCoroutine (pendingChange));
+            pendingChange = 0;
         }
         if (textCounterDisplay != null) {
             textCounterDisplay.SetTextValue (GetCashBD ());

@@ -85,31 +85,31 @@ public class FillAmountCounterDisplay : MonoBehaviour {
         // is 0.5 per second.
         fillSpeed = Mathf.Abs(requeredLevel - currentLevel) / timeAnimation;
         while (currentLevel != requeredLevel) {
-            float deltaTime = Time.deltaTime * fillSpeed;
+            float step = Time.deltaTime * fillSpeed;
             
             float delta = requeredLevel - currentLevel;
             if (delta > 0)
             {
                 // Snaps to the target when the next step would overshoot, so the exact equality in
                 // the loop condition is reached.
-                if (delta < deltaTime)
+                if (delta < step)
                 {
                     currentLevel = requeredLevel;
                 }
                 else
                 {
-                    currentLevel += deltaTime;
+                    currentLevel += step;
                 }
             }
             else
             {
-                if (delta * -1 < deltaTime)
+                if (delta * -1 < step)
                 {
                     currentLevel = requeredLevel;
                 }
                 else
                 {
-                    currentLevel -= deltaTime;
+                    currentLevel -= step;
                 }
             }
 

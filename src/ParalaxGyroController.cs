@@ -21,11 +21,11 @@ public class ParalaxGyroController : MonoBehaviour {
     }
 
     private void GyroModifyAnimator() {
-        Vector3 accelerator = Input.acceleration;
+        Vector3 acceleration = Input.acceleration;
         // Each axis is clamped to [-1, 1] and then negated, so an x reading of 1.3 sends -1 to
         // parameterX.
-        var gyroscopeX = accelerator.x < -1 ? -1 : accelerator.x > 1 ? 1 : accelerator.x;
-        var gyroscopeY = accelerator.y < -1 ? -1 : accelerator.y > 1 ? 1 : accelerator.y;
+        var gyroscopeX = acceleration.x < -1 ? -1 : acceleration.x > 1 ? 1 : acceleration.x;
+        var gyroscopeY = acceleration.y < -1 ? -1 : acceleration.y > 1 ? 1 : acceleration.y;
         animator.SetFloat(parameterX, -gyroscopeX);
         animator.SetFloat(parameterY, -gyroscopeY);
     }

@@ -51,31 +51,31 @@ public class TextCounterDisplay : MonoBehaviour {
         fillSpeed = (fillSpeed < 20) ? 20 : fillSpeed; 
         while (currentLevel != requeredLevel)
         {
-            float deltaTime = Time.deltaTime * fillSpeed;
+            float step = Time.deltaTime * fillSpeed;
 
             float delta = requeredLevel - currentLevel;
             if (delta > 0)
             {
                 // Snaps when the step would overshoot, so the exact equality in the loop condition
                 // is reached.
-                if (delta < deltaTime)
+                if (delta < step)
                 {
                     currentLevel = requeredLevel;
                 }
                 else
                 {
-                    currentLevel += deltaTime;
+                    currentLevel += step;
                 }
             }
             else
             {
-                if (delta * -1 < deltaTime)
+                if (delta * -1 < step)
                 {
                     currentLevel = requeredLevel;
                 }
                 else
                 {
-                    currentLevel -= deltaTime;
+                    currentLevel -= step;
                 }
             }
 

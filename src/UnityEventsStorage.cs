@@ -34,7 +34,7 @@ public class UnityEventsList
         UnityEvents.Add(obj);
     }
 
-    public UnityEventBase GetEventType(Type t)
+    public UnityEventBase GetEventOfType(Type t)
     {
         // Matches the exact runtime type, so a subclass is not found. Returns null when no event
         // of that type exists yet.
@@ -43,10 +43,10 @@ public class UnityEventsList
 
     public void AddEvent(UnityAction listener)
     {
-        UnityEventBase genericType = GetEventType(typeof(ObjectUnityEvent));
-        if (genericType != null)
+        UnityEventBase unityEvent = GetEventOfType(typeof(ObjectUnityEvent));
+        if (unityEvent != null)
         {
-            (genericType as ObjectUnityEvent).AddListener(listener);
+            (unityEvent as ObjectUnityEvent).AddListener(listener);
         }
         else
         {
@@ -56,10 +56,10 @@ public class UnityEventsList
 
     public void AddEvent<T>(UnityAction<T> listener)
     {
-        UnityEventBase genericType = GetEventType(typeof(ObjectUnityEvent<T>));
-        if(genericType != null)
+        UnityEventBase unityEvent = GetEventOfType(typeof(ObjectUnityEvent<T>));
+        if(unityEvent != null)
         {
-            (genericType as ObjectUnityEvent<T>).AddListener(listener);
+            (unityEvent as ObjectUnityEvent<T>).AddListener(listener);
         }
         else
         {
@@ -72,19 +72,19 @@ public class UnityEventsList
     /// </summary>
     public void RemoveEvent(UnityAction listener)
     {
-        UnityEventBase genericType = GetEventType(typeof(ObjectUnityEvent));
-        if (genericType != null)
+        UnityEventBase unityEvent = GetEventOfType(typeof(ObjectUnityEvent));
+        if (unityEvent != null)
         {
-            (genericType as ObjectUnityEvent).RemoveListener(listener);
+            (unityEvent as ObjectUnityEvent).RemoveListener(listener);
         }
     }
 
     public void RemoveEvent<T>(UnityAction<T> listener)
     {
-        UnityEventBase genericType = GetEventType(typeof(ObjectUnityEvent<T>));
-        if (genericType != null)
+        UnityEventBase unityEvent = GetEventOfType(typeof(ObjectUnityEvent<T>));
+        if (unityEvent != null)
         {
-            (genericType as ObjectUnityEvent<T>).RemoveListener(listener);
+            (unityEvent as ObjectUnityEvent<T>).RemoveListener(listener);
         }
     }
 
@@ -107,7 +107,7 @@ public class UnityEventsList
     /// ExecuteEvents&lt;int&gt;(5) runs parameterless and int listeners but not string or object
     /// ones.
     /// </summary>
-    public void ExecuteEvents<T>(T go)
+    public void ExecuteEvents<T>(T arg)
     {
         foreach(var t in UnityEvents)
         {
@@ -117,7 +117,7 @@ public class UnityEventsList
             }
             else if (t is ObjectUnityEvent<T>)
             {
-                (t as ObjectUnityEvent<T>).Invoke(go);
+                (t as ObjectUnityEvent<T>).Invoke(arg);
             }
         }
     }
