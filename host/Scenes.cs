@@ -126,8 +126,8 @@ namespace Host
         /// <summary>The hard-cash counter: its text counts to the value and a change shows "+N".</summary>
         static GameObject CashPanel(Transform parent, string name = "CashPanel")
         {
-            GameObject panel = Blank.Object(name, parent, typeof(UnityEngine.UI.Text), typeof(TextCounterDisplay), typeof(EffectCreator));
-            Blank.Set(panel.GetComponent<TextCounterDisplay>(), "textCounter", panel.GetComponent<UnityEngine.UI.Text>());
+            GameObject panel = Blank.Object(name, parent, typeof(Text), typeof(TextCounterDisplay), typeof(EffectCreator));
+            Blank.Set(panel.GetComponent<TextCounterDisplay>(), "textCounter", panel.GetComponent<Text>());
             Blank.Set(panel.GetComponent<EffectCreator>(), "effect", Player.GetPrefab("ChangeEffect"));
             return panel;
         }

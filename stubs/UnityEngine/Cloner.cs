@@ -30,7 +30,7 @@ namespace UnityEngine.StandIn
             bool was = Player.BuildingAsset;
             try
             {
-                Player.BuildingAssetOverride(false);
+                Player.BuildingAsset = false;
                 clone = CreateTree(source, map);
                 foreach (KeyValuePair<Object, Object> pair in map)
                     if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
@@ -40,7 +40,7 @@ namespace UnityEngine.StandIn
             }
             finally
             {
-                Player.BuildingAssetOverride(was);
+                Player.BuildingAsset = was;
             }
             if (clone.activeInHierarchy) Player.Activate(clone);
             return map[original];

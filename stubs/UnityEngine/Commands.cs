@@ -53,7 +53,7 @@ namespace UnityEngine.StandIn
         public static bool Send(GameObject go, string method, string argument, Component target = null)
         {
             bool received = false;
-            foreach (Component c in go.GetComponents<MonoBehaviour>())
+            foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())
             {
                 if (target != null && c != target) continue;
                 MethodInfo m = Find(c.GetType(), method, argument);
@@ -63,7 +63,7 @@ namespace UnityEngine.StandIn
                 object[] args = new object[ps.Length];
                 for (int i = 0; i < ps.Length; i++)
                     args[i] = i == 0 && argument != null ? Convert(argument, ps[0].ParameterType) : ps[i].DefaultValue;
-                if (Messages.Invoke((MonoBehaviour)c, m, args) is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
+                if (Messages.Invoke(c, m, args) is System.Collections.IEnumerator routine) c.StartCoroutine(routine);
             }
             if (!received) Debug.LogError("SendMessage " + method + " has no receiver!");
             return received;

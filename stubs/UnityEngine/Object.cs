@@ -168,7 +168,7 @@ namespace UnityEngine
             return c;
         }
 
-        // Adds a component without messages: the cloner and the prefab builder use it.
+        // Adds a component without messages: the cloner uses it.
         internal Component AddComponentRaw(Type type)
         {
             if (type == typeof(Transform)) return transform;

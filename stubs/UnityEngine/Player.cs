@@ -22,11 +22,9 @@ namespace UnityEngine.StandIn
         /// <summary>Game time of one frame, in seconds.</summary>
         const float FrameStep = 1f / 30f;
 
-        internal static bool BuildingAsset { get; private set; }
+        internal static bool BuildingAsset { get; set; }
 
         internal static bool Deferring { get { return deferDepth > 0; } }
-
-        internal static void BuildingAssetOverride(bool value) { BuildingAsset = value; }
 
         public static string ActiveScene { get; private set; } = "";
 
