@@ -97,8 +97,6 @@ namespace UnityEngine
 
         public void Play(string stateName) { State = stateName; }
 
-        public void Play(string stateName, int layer) { State = stateName; }
-
         public void SetBool(string name, bool value) { parameters[name] = value; }
 
         public void SetFloat(string name, float value) { parameters[name] = value; }
@@ -148,8 +146,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public LayerMask cullingMask;
-
-        public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
     }
 
     public class Canvas : Behaviour { }

@@ -195,13 +195,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -216,13 +209,6 @@ namespace UnityEngine
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(type, false, list);
-            return list.Count > 0 ? list[0] : null;
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -291,8 +277,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return go.GetComponent(type); }
 
-        public Component GetComponent(string type) { return go.GetComponent(type); }
-
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
@@ -342,8 +326,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }

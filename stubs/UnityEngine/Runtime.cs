@@ -33,8 +33,6 @@ namespace UnityEngine
 
         /// <summary>A float in [min, max], both ends included.</summary>
         public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
-
-        public static float value { get { return (float)generator.NextDouble(); } }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -166,15 +164,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string v;
-            float result;
-            return Values.TryGetValue(key, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result) ? result : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 
         public static string GetString(string key, string defaultValue = "")
         {
