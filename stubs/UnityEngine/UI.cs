@@ -176,7 +176,7 @@ namespace UnityEngine.UI
 
         public ToggleGroup group;
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public bool m_IsOn;
+        [SerializeField] bool m_IsOn;
 
         public bool isOn
         {
@@ -226,7 +226,7 @@ namespace UnityEngine.UI
         [Serializable]
         public class SubmitEvent : UnityEvent<string> { }
 
-        public string m_Text = "";
+        [SerializeField] protected string m_Text = "";
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
 
