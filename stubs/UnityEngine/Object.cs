@@ -74,14 +74,6 @@ namespace UnityEngine
             return (T)Cloner.Instantiate(original, parent, worldPositionStays);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = (T)Cloner.Instantiate(original, null, false);
-            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
-
         public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false); }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -100,8 +92,6 @@ namespace UnityEngine
         [NonSerialized] internal bool persistent;
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, null) { }
 
@@ -280,8 +270,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-
-        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
 
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 
