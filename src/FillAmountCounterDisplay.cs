@@ -33,7 +33,7 @@ public class FillAmountCounterDisplay : MonoBehaviour {
 
     public void DisplayDigitalValue(int counter, bool isSound = false) {
         // Counter 7 with full value 10 gives 0.7; values above full clamp to 1, negatives to 0.
-        requeredLevel = Mathf.Clamp ((float)counter / (float)fullCounterValue, 0, 1);
+        requeredLevel = Mathf.Clamp ((float)counter / fullCounterValue, 0, 1);
         // The first value snaps without animation so the bar does not fill from empty on load.
         if (firstStart)
         {
@@ -85,31 +85,31 @@ public class FillAmountCounterDisplay : MonoBehaviour {
         // is 0.5 per second.
         fillSpeed = Mathf.Abs(requeredLevel - currentLevel) / timeAnimation;
         while (currentLevel != requeredLevel) {
-            float deltaTime = Time.deltaTime * fillSpeed;
+            float step = Time.deltaTime * fillSpeed;
             
             float delta = requeredLevel - currentLevel;
             if (delta > 0)
             {
                 // Snaps to the target when the next step would overshoot, so the exact equality in
                 // the loop condition is reached.
-                if (delta < deltaTime)
+                if (delta < step)
                 {
                     currentLevel = requeredLevel;
                 }
                 else
                 {
-                    currentLevel += deltaTime;
+                    currentLevel += step;
                 }
             }
             else
             {
-                if (delta * -1 < deltaTime)
+                if (delta * -1 < step)
                 {
                     currentLevel = requeredLevel;
                 }
                 else
                 {
-                    currentLevel -= deltaTime;
+                    currentLevel -= step;
                 }
             }
 

@@ -74,14 +74,6 @@ namespace UnityEngine
             return (T)Cloner.Instantiate(original, parent, worldPositionStays);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = (T)Cloner.Instantiate(original, null, false);
-            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
-
         public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false); }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -100,8 +92,6 @@ namespace UnityEngine
         [NonSerialized] internal bool persistent;
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, null) { }
 
@@ -168,7 +158,7 @@ namespace UnityEngine
             return c;
         }
 
-        // Adds a component without messages: the cloner and the prefab builder use it.
+        // Adds a component without messages: the cloner uses it.
         internal Component AddComponentRaw(Type type)
         {
             if (type == typeof(Transform)) return transform;
@@ -195,13 +185,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -216,13 +199,6 @@ namespace UnityEngine
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(type, false, list);
-            return list.Count > 0 ? list[0] : null;
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -291,13 +267,9 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return go.GetComponent(type); }
 
-        public Component GetComponent(string type) { return go.GetComponent(type); }
-
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-
-        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
 
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 
@@ -342,8 +314,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
